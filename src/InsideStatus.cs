@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum InsideStatus {
+  /// <summary>
+  /// inBufferArea lies between outside and inside.
+  /// </summary>
+  outside, inBufferArea, inside
+}

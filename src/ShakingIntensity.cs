@@ -1,0 +1,4 @@
+/// <summary>
+/// Screen shake strength levels.
+/// </summary>
+public enum ShakingIntensity{Medium,High}

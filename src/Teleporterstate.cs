@@ -1,0 +1,4 @@
+/// <summary>
+/// Teleporter phases, from idle through pulling in and sending out.
+/// </summary>
+enum Teleporterstate{Idle,DrawingIn, Active,CastingOut}

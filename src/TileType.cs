@@ -1,0 +1,4 @@
+/// <summary>
+/// Tile shapes, which match CollisionType.
+/// </summary>
+public enum TileType{Box,Sphere,Halfcube,Cylinder,Capsule}
