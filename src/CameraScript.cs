@@ -58,10 +58,9 @@ public class CameraScript : MonoBehaviour {
         if (xconfigblock)
             return 0f;
         float x = !xInverted ? GamePadScript.instance.cleft() : GamePadScript.instance.cright();
-        // Under auto movement the stick is ignored. Only the sign-matching part of autoCX is
-        // passed on, so this value can be negative.
+        // Under auto movement the stick is ignored. Only the size of a negative autoCX is passed on.
         if (UserPlayer.instance.autoMovement)
-            return UserPlayer.instance.autoCX < 0f ? UserPlayer.instance.autoCX : 0f;
+            return UserPlayer.instance.autoCX < 0f ? -UserPlayer.instance.autoCX : 0f;
         else if (x < deadzone)
             return 0f;
         else if (x > 1f - deadzone)
@@ -100,7 +99,7 @@ public class CameraScript : MonoBehaviour {
             return 0f;
         float x = !yInverted ? GamePadScript.instance.cdown() : GamePadScript.instance.cup();
         if (UserPlayer.instance.autoMovement)
-            return UserPlayer.instance.autoCY < 0f ? UserPlayer.instance.autoCY : 0f;
+            return UserPlayer.instance.autoCY < 0f ? -UserPlayer.instance.autoCY : 0f;
         else if (x < deadzone)
             return 0f;
         else if (x > 1f - deadzone)
@@ -210,7 +209,6 @@ public class CameraScript : MonoBehaviour {
         transform.position = cameraPositionOffset();
         transform.LookAt(UserPlayer.instance.camerabaseViewpoint());
         if (UserPlayer.instance.grinding) {
-            grindingCounter = 0;
             goalRotation = UserPlayer.instance.transform.rotation;
             oldPosition = positionGoal;
             // While grinding, the camera sits 7 units back along the last grind direction and 2

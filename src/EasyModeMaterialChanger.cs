@@ -38,7 +38,8 @@ public class EasyModeMaterialChanger : MonoBehaviour {
 		}
 		// If only one instance registered, the second slot is null.
 		for (int i = 0; i < instances.Length; i++) {
-			instances [i].trigger ();
+			if (instances [i] != null)
+				instances [i].trigger ();
 		}
 	}
 }

@@ -102,10 +102,8 @@ public class EasyModeTileModifier : MonoBehaviour {
 		if (stopAtEndFrames != 0) {
 			tile.stopAtEndFrames = stopAtEndFrames;
 		}
-		// The start-stop value is written to stopAtEndFrames. When both values are set, this one
-		// wins.
 		if (stopAtStartFrames != 0) {
-			tile.stopAtEndFrames = stopAtStartFrames;
+			tile.stopAtStartFrames = stopAtStartFrames;
 		}
 		if (!slippery) {
 			tile.slippery = false;

@@ -443,9 +443,7 @@ public class GameManager : MonoBehaviour
 
     public int getNonoNumberFromSave(int level)
     {
-        // This checks the levelIndex field, not the level argument, so the guard depends on the
-        // current level.
-        if (levelIndex > 9) return 0;
+        if (level > 9) return 0;
         int rueck = 0;
         for (int i = 0; i < 100; i++)
         {
@@ -459,7 +457,7 @@ public class GameManager : MonoBehaviour
 
     public int getFloppyNumberFromSave(int level)
     {
-        if (levelIndex > 9) return 0;
+        if (level > 9) return 0;
         int rueck = 0;
         for (int i = 0; i < 10; i++)
         {

@@ -98,7 +98,7 @@ public class NonoBlock : MonoBehaviour {
 	/// Update.
 	/// </summary>
 	public static void rotate() {
-        if (nonos.Length == 0) {
+        if (nonos == null || nonos[0] == null) {
             return;
         }
 		nonos[0].transform.Rotate(Vector3.right, 2.0f);

@@ -317,13 +317,13 @@ public class PauseMenu : MonoBehaviour {
 	
 	/// <summary>
 	/// Menu update driven externally; lowercase, so Unity does not call it. Paging is blocked while
-	/// confirmflag is set.
+	/// requestConfirmation is set.
 	/// </summary>
 	public void update () {
-		if ((GamePadScript.instance.menuRight) && (!confirmflag)){
+		if ((GamePadScript.instance.menuRight) && (!requestConfirmation)){
 			pageRight ();
 		}
-		if ((GamePadScript.instance.menuLeft) && (!confirmflag)){
+		if ((GamePadScript.instance.menuLeft) && (!requestConfirmation)){
 			pageLeft ();
 		}
 		// The pointer returns to the first entry whenever a stats page is shown.

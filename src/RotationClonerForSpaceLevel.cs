@@ -123,7 +123,7 @@ public class RotationClonerForSpaceLevel : GeometryCloner {
 		}
 
 		//Adjust static colliders
-		CollisionObject collisionObj = GetComponent<CollisionObject> ();
+		CollisionObject collisionObj = obj.GetComponent<CollisionObject> ();
 		if (collisionObj != null) {
 			if (collisionObj.staticCollider) {
 				collisionObj.initStatic();
@@ -131,7 +131,7 @@ public class RotationClonerForSpaceLevel : GeometryCloner {
 		}
 
 		// adjusts step spawner
-		StepSpawner spawner = GetComponent<StepSpawner>();
+		StepSpawner spawner = obj.GetComponent<StepSpawner>();
 		if (spawner != null) {
 			// Records how the axes 1, 2 and 3 are permuted and signed, e.g. rotation 2 gives
 			// (1,-2,-3).

@@ -258,7 +258,7 @@ public class Tile : MonoBehaviour
                 sphere = true;
         }
         groundeffect = new GroundEffect(uneven, Quaternion.identity, false, false, false, Vector3.left, sphere, 0f, Vector3.zero, jumpEffect,
-                                   runningspeedEffect, slippery, safePosition, checkpointPosition, increasedDistance, runnableUnevenSurface, false,false);
+                                   runningspeedEffect, slippery, safePosition, checkpointPosition, false, increasedDistance, runnableUnevenSurface, false);
         groundeffect.slipperyslide = slipperyslide;
         if (!GameManager.instance.demolevel && !noCollision)
             GameManager.instance.registerTile(this);

@@ -1,4 +1,4 @@
 /// <summary>
 /// Tile shapes, which match CollisionType.
 /// </summary>
-public enum TileType{Box,Sphere,Halfcube,Cylinder,Capsule}
+public enum TileType{Cube,Sphere,Halfcube,Cylinder,Capsule}

@@ -403,7 +403,7 @@ public class UserPlayer : MonoBehaviour {
 
     /// <summary>
     /// Stick value from 0 to 1, with values under 0.01 read as 0 and over 0.99 as 1. In scripted
-    /// mode only a negative autoX is returned.
+    /// mode the size of a negative autoX is returned.
     /// </summary>
     public float left()
     {
@@ -413,7 +413,7 @@ public class UserPlayer : MonoBehaviour {
             {
                 return 0f;
             }
-            return autoX;
+            return -autoX;
         }
 
         float ret = GamePadScript.instance.left();
@@ -479,7 +479,7 @@ public class UserPlayer : MonoBehaviour {
             {
                 return 0f;
             }
-            return autoZ;
+            return -autoZ;
         }
         float ret = GamePadScript.instance.down();
         if (ret < deadzone)

@@ -61,7 +61,7 @@ public class footscript : MonoBehaviour
 		if(UserAnimationStateMachine.instance.animstate == AnimationState.Walking){
 			// initialdirection shifts the cycle by 8 steps so two feet can run out of phase; e.g.
 			// direction 1 at cycle 0 gives (17+8+0)%17 = 8.
-			int index = (17+(this.initialdirection*8) + UserAnimationStateMachine.instance.animationcycle)%17;
+			int index = (int)((17+(this.initialdirection*8) + UserAnimationStateMachine.instance.animationcycle)%17);
 			// For steps 4 to 11 the cosine term is subtracted, putting the foot on a different
 			// curve than in the rest of the cycle.
 			if(index > 3 && index < 12)

@@ -1,0 +1,91 @@
+// Plain stand-in for the Unity engine: Material, a shader with its colours and textures (nothing is drawn).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        private Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        private Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        private Dictionary<string, Vector2> textureScales = new Dictionary<string, Vector2>();
+        private Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
+        // The Renderer that made this copy (Renderer.material).
+        internal Renderer owner;
+
+        public Shader shader { get; set; }
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+            colors["_Color"] = Color.white;
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            shader = source.shader;
+            colors = new Dictionary<string, Color>(source.colors);
+            textures = new Dictionary<string, Texture>(source.textures);
+            textureScales = new Dictionary<string, Vector2>(source.textureScales);
+            textureOffsets = new Dictionary<string, Vector2>(source.textureOffsets);
+        }
+
+        internal override Object CloneAsset() { return new Material(this); }
+
+        public Color color
+        {
+            get { return GetColor("_Color"); }
+            set { SetColor("_Color", value); }
+        }
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
+        }
+
+        public Vector2 mainTextureScale
+        {
+            get { return GetTextureScale("_MainTex"); }
+            set { SetTextureScale("_MainTex", value); }
+        }
+
+        public Vector2 mainTextureOffset
+        {
+            get { return GetTextureOffset("_MainTex"); }
+            set { SetTextureOffset("_MainTex", value); }
+        }
+
+        public void SetColor(string name, Color value) { colors[name] = value; }
+
+        public Color GetColor(string name)
+        {
+            Color c;
+            return colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f);
+        }
+
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+
+        public Texture GetTexture(string name)
+        {
+            Texture t;
+            return textures.TryGetValue(name, out t) ? t : null;
+        }
+
+        public void SetTextureScale(string name, Vector2 value) { textureScales[name] = value; }
+
+        public Vector2 GetTextureScale(string name)
+        {
+            Vector2 v;
+            return textureScales.TryGetValue(name, out v) ? v : new Vector2(1f, 1f);
+        }
+
+        public void SetTextureOffset(string name, Vector2 value) { textureOffsets[name] = value; }
+
+        public Vector2 GetTextureOffset(string name)
+        {
+            Vector2 v;
+            return textureOffsets.TryGetValue(name, out v) ? v : new Vector2(0f, 0f);
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Plain stand-in for the Unity engine: MeshFilter, the mesh of an object.
+namespace UnityEngine
+{
+    public sealed class MeshFilter : Component
+    {
+        private Mesh sharedMeshField;
+
+        public Mesh sharedMesh
+        {
+            get { return sharedMeshField; }
+            set { sharedMeshField = value; }
+        }
+
+        // First read gives this filter its own copy of the shared mesh, as in Unity.
+        public Mesh mesh
+        {
+            get
+            {
+                if (sharedMeshField == null || !ReferenceEquals(sharedMeshField.owner, this))
+                {
+                    Mesh copy = sharedMeshField != null ? sharedMeshField.Copy() : new Mesh();
+                    if (sharedMeshField != null) copy.name = sharedMeshField.name + " Instance";
+                    copy.owner = this;
+                    sharedMeshField = copy;
+                }
+                return sharedMeshField;
+            }
+            set { sharedMeshField = value; }
+        }
+    }
+}

@@ -1,0 +1,293 @@
+// Plain stand-in for the Unity engine: Object, the base of every engine object (null checks, Instantiate, Find, Destroy).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        private string objectName = "";
+        internal bool destroyed;
+
+        public string name
+        {
+            get { return GetObjectName(); }
+            set { SetObjectName(value); }
+        }
+
+        internal virtual string GetObjectName() { return objectName; }
+        internal virtual void SetObjectName(string value) { objectName = value; }
+
+        // Alive as Unity sees it: not destroyed (a component also dies with its GameObject).
+        internal virtual bool IsAlive() { return !destroyed; }
+
+        private static bool IsNull(Object o)
+        {
+            return ReferenceEquals(o, null) || !o.IsAlive();
+        }
+
+        public static implicit operator bool(Object exists) { return !IsNull(exists); }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = IsNull(x);
+            bool yNull = IsNull(y);
+            if (xNull || yNull) return xNull && yNull;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y) { return !(x == y); }
+
+        public override bool Equals(object other)
+        {
+            if (other != null && !(other is Object)) return false;
+            return this == (Object)other;
+        }
+
+        public override int GetHashCode() { return base.GetHashCode(); }
+
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        // Copy of a non-scene object (Material, Mesh, ...); scene objects go through CloneHierarchy.
+        internal virtual Object CloneAsset()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.destroyed = false;
+            return copy;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)InstantiateInternal(original, false, Vector3.zero, Quaternion.identity, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)InstantiateInternal(original, true, position, rotation, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)InstantiateInternal(original, true, position, rotation, parent);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)InstantiateInternal(original, false, Vector3.zero, Quaternion.identity, parent);
+        }
+
+        private static Object InstantiateInternal(Object original, bool placed, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            if (IsNull(original))
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject sourceObject = original as GameObject;
+            if (sourceObject == null && original is Component)
+                sourceObject = ((Component)original).gameObject;
+            if (sourceObject == null)
+            {
+                Object asset = original.CloneAsset();
+                asset.name = original.name + "(Clone)";
+                return asset;
+            }
+
+            Transform source = sourceObject.transform;
+            Vector3 worldPosition = source.position;
+            Quaternion worldRotation = source.rotation;
+
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+            List<Component[]> pairs = new List<Component[]>();
+            GameObject copy = CloneHierarchy(sourceObject, map, pairs);
+            copy.name = sourceObject.name + "(Clone)";
+            foreach (Component[] pair in pairs)
+                CopyFields(pair[0], pair[1], map);
+
+            Transform t = copy.transform;
+            if (parent != null)
+            {
+                t.SetParent(parent, false);
+                if (placed)
+                {
+                    t.position = position;
+                    t.rotation = rotation;
+                }
+            }
+            else if (placed)
+            {
+                t.position = position;
+                t.rotation = rotation;
+            }
+            else
+            {
+                t.position = worldPosition;
+                t.rotation = worldRotation;
+            }
+
+            // Unity runs Awake inside Instantiate, once the whole copy exists.
+            foreach (Component[] pair in pairs)
+            {
+                MonoBehaviour b = pair[1] as MonoBehaviour;
+                if (b != null)
+                    StandIn.AwakeIfReady(b);
+            }
+
+            Object result;
+            return map.TryGetValue(original, out result) ? result : copy;
+        }
+
+        private static GameObject CloneHierarchy(GameObject source, Dictionary<Object, Object> map, List<Component[]> pairs)
+        {
+            GameObject copy = new GameObject(source.name);
+            copy.activeSelfField = source.activeSelfField;
+            copy.tag = source.tag;
+            copy.layer = source.layer;
+            map[source] = copy;
+
+            Transform st = source.transform;
+            Transform ct = copy.transform;
+            map[st] = ct;
+            ct.localPositionField = st.localPositionField;
+            ct.localRotationField = st.localRotationField;
+            ct.localScaleField = st.localScaleField;
+
+            foreach (Component c in source.components)
+            {
+                if (c is Transform || !c.IsAlive()) continue;
+                Component cc = copy.CreateComponent(c.GetType());
+                map[c] = cc;
+                pairs.Add(new Component[] { c, cc });
+            }
+            foreach (Transform child in st.children.ToArray())
+            {
+                if (!child.gameObject.IsAlive()) continue;
+                GameObject childCopy = CloneHierarchy(child.gameObject, map, pairs);
+                childCopy.transform.SetParent(ct, false);
+            }
+            return copy;
+        }
+
+        private static readonly Dictionary<Type, System.Reflection.FieldInfo[]> fieldCache = new Dictionary<Type, System.Reflection.FieldInfo[]>();
+
+        private static System.Reflection.FieldInfo[] CopiedFields(Type type)
+        {
+            System.Reflection.FieldInfo[] fields;
+            if (fieldCache.TryGetValue(type, out fields)) return fields;
+            List<System.Reflection.FieldInfo> list = new List<System.Reflection.FieldInfo>();
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour)
+                 && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+            {
+                list.AddRange(t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly));
+            }
+            fields = list.ToArray();
+            fieldCache[type] = fields;
+            return fields;
+        }
+
+        private static void CopyFields(Component source, Component copy, Dictionary<Object, Object> map)
+        {
+            Behaviour sb = source as Behaviour;
+            if (sb != null) ((Behaviour)copy).enabledField = sb.enabledField;
+            foreach (System.Reflection.FieldInfo f in CopiedFields(source.GetType()))
+                f.SetValue(copy, CopyValue(f.GetValue(source), map));
+        }
+
+        // Arrays and List<T> become new collections; references into the copied hierarchy point at the copies.
+        private static object CopyValue(object value, Dictionary<Object, Object> map)
+        {
+            if (value == null) return null;
+            Object o = value as Object;
+            if (!ReferenceEquals(o, null))
+            {
+                Object mapped;
+                return map.TryGetValue(o, out mapped) ? mapped : value;
+            }
+            Array array = value as Array;
+            if (array != null)
+            {
+                Array copy = (Array)array.Clone();
+                if (!array.GetType().GetElementType().IsValueType)
+                {
+                    if (array.Rank == 1)
+                    {
+                        for (int i = 0; i < array.Length; i++)
+                            copy.SetValue(CopyValue(array.GetValue(i), map), i);
+                    }
+                    else
+                    {
+                        int[] index = new int[array.Rank];
+                        for (int n = 0; n < array.Length; n++)
+                        {
+                            int rest = n;
+                            for (int d = array.Rank - 1; d >= 0; d--)
+                            {
+                                int len = array.GetLength(d);
+                                index[d] = rest % len;
+                                rest /= len;
+                            }
+                            copy.SetValue(CopyValue(array.GetValue(index), map), index);
+                        }
+                    }
+                }
+                return copy;
+            }
+            Type type = value.GetType();
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                System.Collections.IList source = (System.Collections.IList)value;
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type, source.Count);
+                foreach (object item in source)
+                    list.Add(CopyValue(item, map));
+                return list;
+            }
+            return value;
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = StandIn.FindAll(type);
+            Array result = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++)
+                result.SetValue(found[i], i);
+            return (Object[])result;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return (T[])FindObjectsOfType(typeof(T));
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            List<Object> found = StandIn.FindAll(typeof(T));
+            return found.Count > 0 ? (T)found[0] : null;
+        }
+
+        public static void Destroy(Object obj)
+        {
+            if (IsNull(obj)) return;
+            GameObject go = obj as GameObject;
+            if (go != null)
+            {
+                go.activeSelfField = false;
+                if ((object)go.transform.parentField != null)
+                    go.transform.parentField.children.Remove(go.transform);
+                go.transform.parentField = null;
+                go.MarkDestroyed();
+                return;
+            }
+            Component c = obj as Component;
+            if (c != null)
+            {
+                if (c is Transform)
+                {
+                    Debug.LogError("Can't destroy Transform component of '" + c.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
+                    return;
+                }
+                c.destroyed = true;
+                c.gameObject.components.Remove(c);
+                return;
+            }
+            obj.destroyed = true;
+        }
+    }
+}
