@@ -1,0 +1,212 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class TextAndCameraTests
+{
+    /// <summary>
+    /// A level with the player at the origin on a wide floor tile (top face at y 0): a fresh game
+    /// with a fresh save folder, or the next scene of the game saving to the given one.
+    /// </summary>
+    internal static SceneBuilder Floor(string saves = null)
+    {
+        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
+        if (saves == null)
+        {
+            Play.FreshSaves();
+            // What a scene change hands on to the next scene (texts, start point, camera side).
+            GameManager.startEmitText = null;
+            GameManager.useSpecialStartpoint = false;
+            CameraScript.initiateRotationFromFront = false;
+        }
+        else
+        {
+            Application.persistentDataPath = saves;
+        }
+        scene.AddTile(new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+        return scene;
+    }
+
+    /// <summary>A touch key at position and the vanishing door (Lock) it opens, far from the player.</summary>
+    static Key KeyAndDoor(Vector3 position)
+    {
+        MeshRenderer door = SceneBuilder.NewRenderer("Door");
+        door.transform.position = new Vector3(0f, 5f, 15f);
+        door.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
+        Lock locking = door.gameObject.AddComponent<Lock>();
+        locking.requiredKeys = 1;
+        MeshRenderer renderer = SceneBuilder.NewRenderer("Key");
+        renderer.transform.position = position;
+        renderer.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
+        Key key = renderer.gameObject.AddComponent<Key>();
+        key.locking = locking;
+        return key;
+    }
+
+    /// <summary>The camera's angle round the player as seen from above (0 = behind, looking along +z).</summary>
+    static float Orbit(SceneBuilder scene)
+    {
+        Vector3 d = scene.player.transform.position - scene.camera.transform.position;
+        return Mathf.Atan2(d.x, d.z);
+    }
+
+    [Fact]
+    public void J20_TextBoxPagesTurnWithAAndTheKeysU64RisesAndSinks()
+    {
+        SceneBuilder scene = Floor();
+        GameObject prop = SceneBuilder.NewObject("U64");
+        prop.AddComponent<AudioSource>();
+        U64 u64 = prop.AddComponent<U64>();
+        Key key = KeyAndDoor(new Vector3(0f, 0.5f, 0f));
+        Texture2D[] pages = SceneBuilder.NewTextures(3);
+        key.firstTouchText = pages;
+        key.u64Position = new Vector3(2f, 3f, 4f);
+
+        StandIn.RunFrame();
+        Material box = scene.textboxRenderer.material;
+        Assert.True(GameManager.instance.textbox);
+        Assert.True(scene.textboxRenderer.enabled);
+        Assert.Same(pages[0], box.GetTexture("_MainTex"));
+        Assert.True(prop.activeSelf);
+        Assert.Equal(-1f, u64.transform.position.y, 3);
+
+        Input.SetAxis("sx", 1f);
+        Play.Press("a");
+        Assert.Same(pages[1], box.GetTexture("_MainTex"));
+        Play.Press("a");
+        Assert.Same(pages[2], box.GetTexture("_MainTex"));
+        StandIn.RunFrames(40);
+        // The stick was held all along, but the player stands still while the box is open.
+        Assert.Equal(0f, scene.player.transform.position.x, 3);
+        Assert.InRange(u64.transform.position.y, 2.85f, 3.01f);
+        Assert.False(key.locking.activated);
+
+        Play.Press("a");
+        Assert.False(GameManager.instance.textbox);
+        Assert.False(scene.textboxRenderer.enabled);
+        StandIn.RunFrames(45);
+        Assert.False(prop.activeSelf);
+        Assert.InRange(u64.transform.position.y, -1.01f, -0.85f);
+        Assert.True(key.locking.activated);
+        Assert.True(scene.player.transform.position.x > 5f);
+        Input.SetAxis("sx", 0f);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    [Fact]
+    public void J21_FormatterSplitsSpeakerBoxesRowsAndCutsLongWords()
+    {
+        // 10 px a character, 20 a row: 9 characters fit in 100 px, two rows in 40.
+        List<string> boxes = TextFormatter.formatTextToRect(new Rect(0f, 0f, 100f, 40f), new GUIStyle(),
+            "€characterMac€Hello there€newbox Supercalifragilistic ok");
+        Assert.Equal(new[] { "€character", "Mac", "Hello \nthere", "Supercal-\nifragili-", "stic ok" }, boxes);
+    }
+
+    [Fact]
+    public void FormatterMarkupAndRowRules()
+    {
+        Rect rect = new Rect(0f, 0f, 100f, 60f);
+        GUIStyle style = new GUIStyle();
+        // "€newline" starts a row even when both would fit in one; three rows make one box entry.
+        Assert.Equal(new[] { "one\ntwo\nthree", "four" },
+            TextFormatter.formatTextToRect(rect, style, "one€newline two€newline three€newline four"));
+        // "€newbox" closes a box that is not full yet, and each box may name its own speaker.
+        Assert.Equal(new[] { "€character", "Regina", "Hi", "€character", "Mac", "Yo" },
+            TextFormatter.formatTextToRect(rect, style, "€characterRegina€Hi€newbox €characterMac€Yo"));
+        // The speaker tag counts only at the start of a box.
+        Assert.Equal(new[] { "Hi", "€characterMac€" },
+            TextFormatter.formatTextToRect(new Rect(0f, 0f, 200f, 20f), style, "Hi€newline €characterMac€"));
+        // A line exactly as wide as the rect does not fit: the row must be narrower.
+        Assert.Equal(new[] { "aaaa \nbbbbb" }, TextFormatter.formatTextToRect(rect, style, "aaaa bbbbb"));
+    }
+
+    [Fact]
+    public void J22_CameraOrbitsZoomsRecentresAndPlaysACinematicShot()
+    {
+        SceneBuilder scene = Floor();
+        Key key = KeyAndDoor(new Vector3(3f, 0.5f, 0f));
+        CinematicCamera shot = SceneBuilder.NewObject("Shot").AddComponent<CinematicCamera>();
+        shot.transitionframes = shot.timespan = shot.returntransitionframes = 10;
+        shot.goalPosition = new Vector3(0f, 20f, 15f);
+        key.locking.cinematicCamera = shot;
+        key.locking.cinematicCameraOnActivate = true;
+        MeshRenderer wall = SceneBuilder.NewRenderer("Wall");
+        wall.transform.position = new Vector3(0f, 1.8f, -3.5f);
+        wall.transform.localScale = new Vector3(0.4f, 1f, 1f);
+        wall.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
+        TransparencyForCamera see = wall.gameObject.AddComponent<TransparencyForCamera>();
+        see.shader2 = Shader.Find("Transparent");
+        StandIn.RunFrames(10);
+        CameraScript cam = scene.camera;
+        Assert.Equal(0f, Orbit(scene), 3);
+        // The CamFollower box between camera and player covers the wall: it turns transparent.
+        Assert.Same(see.shader2, wall.material.shader);
+
+        Play.Axis("cx", 1f, 5);
+        Assert.Equal(0.5f, cam.alpha, 3);
+        Assert.Equal(0.5f, Orbit(scene), 3);
+        StandIn.RunFrames(10);
+        Assert.Same(see.shader1, wall.material.shader);
+        cam.xInverted = true;
+        Play.Axis("cx", 1f, 10);
+        Assert.Equal(-0.5f, cam.alpha, 3);
+        Assert.Equal(-0.5f, Orbit(scene), 3);
+        Play.Axis("lt", 1f, 5);
+        Assert.Equal(0f, cam.alpha, 3);
+
+        Play.Axis("cy", 1f, 60);
+        Assert.Equal(14f, cam.distance, 3);
+        float far = (cam.transform.position - scene.player.transform.position).magnitude;
+        Play.Axis("cy", -1f, 60);
+        Assert.Equal(1.5f, cam.distance, 3);
+        Assert.True((cam.transform.position - scene.player.transform.position).magnitude < far / 3f);
+
+        // Walking into the key opens the door with a shot: the camera flies to its goal and back.
+        Input.SetAxis("sx", 1f);
+        Vector3 before = cam.transform.position;
+        int frames = 0;
+        while (scene.player.enabled && frames++ < 60)
+        {
+            before = cam.transform.position;
+            StandIn.RunFrame();
+        }
+        Input.SetAxis("sx", 0f);
+        while (!shot.inPositionFlag && frames++ < 60)
+        {
+            StandIn.RunFrame();
+        }
+        Assert.Equal(shot.goalPosition, cam.transform.position);
+        while (shot.enabled && frames++ < 60)
+        {
+            StandIn.RunFrame();
+        }
+        Assert.True(key.locking.activated);
+        Assert.True(scene.player.enabled);
+        Assert.True(cam.enabled);
+        Assert.True((cam.transform.position - before).magnitude < 0.01f);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    [Fact]
+    public void CameraInversionAndScriptedCameraInputFollowTheStickRules()
+    {
+        SceneBuilder scene = Floor();
+        StandIn.RunFrames(10);
+        CameraScript cam = scene.camera;
+        // Stick left (cx < 0) turns the camera the negative way; stick down (cy > 0) zooms out,
+        // but zooms in when y is inverted.
+        Play.Axis("cx", -1f, 3);
+        Assert.Equal(-0.3f, cam.alpha, 3);
+        cam.yInverted = true;
+        Play.Axis("cy", 1f, 4);
+        Assert.Equal(2f, cam.distance, 3);
+        // A movement script (as a Teleporter starts it) drives the camera like the stick: a
+        // negative autoCX turns like stick left, a negative autoCY zooms out like stick down.
+        scene.player.initMovementScript(new[] { "0;0;0;0;0;0;-1;-1", "4;end" });
+        StandIn.RunFrames(5);
+        Assert.False(scene.player.autoMovement);
+        Assert.Equal(-0.7f, cam.alpha, 3);
+        Assert.Equal(3f, cam.distance, 3);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+}
