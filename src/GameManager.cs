@@ -433,11 +433,13 @@ public class GameManager : MonoBehaviour
         // Save layout per row: columns 0 to 9 hold floppies, 10 to 109 nonos, and 110 upward
         // jinjos and switches. Row 0 also uses its top columns for moves and config flags, and row
         // 1 uses 197 to 199 for the special flags.
+        if (level > 9) return false;
         return savedata[level, floppy];
     }
 
     public bool getNonoFromSave(int level, int nono)
     {
+        if (level > 9) return false;
         return savedata[level, 10 + nono];
     }
 
