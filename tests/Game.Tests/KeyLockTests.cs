@@ -1,0 +1,232 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J16 keys and locks, then the Lock behaviours and Key methods it rests on.</summary>
+public class KeyLockTests
+{
+    /// <summary>The player at the origin on a floor (top at y 0) that runs along +x; a TimeBar.</summary>
+    internal static SceneBuilder Floor()
+    {
+        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
+        scene.AddTile(new Vector3(10f, -0.5f, 0f), new Vector3(60f, 1f, 20f));
+        SceneBuilder.NewRenderer("TimeBar").gameObject.AddComponent<TimeBar>();
+        return scene;
+    }
+
+    /// <summary>A door tile beside the path (z 6) with a Lock.</summary>
+    static Lock AddLock(SceneBuilder scene, float x, Lock.UnlockBehaviour behaviour, int requiredKeys = 1)
+    {
+        Lock door = scene.AddTile(new Vector3(x, 1f, 6f), new Vector3(1f, 2f, 1f)).gameObject.AddComponent<Lock>();
+        door.unlockBehaviour = behaviour;
+        door.requiredKeys = requiredKeys;
+        return door;
+    }
+
+    /// <summary>A flat key box on the path at x (the player walks through it).</summary>
+    internal static Key AddKey(Lock door, float x, KeyActivationMethod method = KeyActivationMethod.touch, int index = 0)
+    {
+        MeshRenderer r = SceneBuilder.NewRenderer("Key");
+        r.transform.position = new Vector3(x, 0.2f, 0f);
+        r.transform.localScale = new Vector3(1f, 0.4f, 1f);
+        r.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
+        Key key = r.gameObject.AddComponent<Key>();
+        key.locking = door;
+        key.activationMethod = method;
+        key.index = index;
+        return key;
+    }
+
+    /// <summary>The sign of required floppies or nonos: two external digits and both symbols.</summary>
+    internal static Billboard AddBillboard(SceneBuilder scene)
+    {
+        Billboard sign = SceneBuilder.NewObject("Billboard").AddComponent<Billboard>();
+        sign.floppySymbol = SceneBuilder.NewRenderer("FloppySymbol", sign.transform);
+        sign.nonoSymbol = SceneBuilder.NewRenderer("NonoSymbol", sign.transform);
+        sign.digits = new overlay[2];
+        for (int i = 0; i < 2; i++)
+        {
+            sign.digits[i] = SceneBuilder.NewRenderer("SignDigit" + i, sign.transform).gameObject.AddComponent<overlay>();
+            sign.digits[i].symbols = scene.digits;
+            sign.digits[i].type = SymbolType.external;
+            sign.digits[i].digit = i;
+        }
+        return sign;
+    }
+
+    static bool Closed(Lock door)
+    {
+        return door.GetComponent<CollisionObject>().isActive && door.GetComponent<Renderer>().enabled;
+    }
+
+    /// <summary>Jumps on the spot and stomps once near the top.</summary>
+    internal static void JumpAndStomp()
+    {
+        Input.SetButton("a", true);
+        StandIn.RunFrames(12);
+        Input.SetButton("a", false);
+        Play.Press("b");
+        StandIn.RunFrames(6);
+    }
+
+    [Fact]
+    public void J16_KeysOpenLocksByTouchStompAndTimeAndReplayFromTheSave()
+    {
+        SceneBuilder scene = Floor();
+        Lock door = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish);
+        Key saved = AddKey(door, 2f, KeyActivationMethod.touch, 7);
+        GameObject dune = SceneBuilder.NewObject("Dune");
+        dune.AddComponent<KillByKey>().index = 7;
+        Lock twoKeys = AddLock(scene, 3f, Lock.UnlockBehaviour.Vanish, 2);
+        Key first = AddKey(twoKeys, 5f);
+        Key stomp = AddKey(twoKeys, 8f, KeyActivationMethod.stomp);
+        Lock timed = AddLock(scene, 6f, Lock.UnlockBehaviour.Vanish);
+        timed.timed = true;
+        timed.timerLimit = 30;
+        Key timedKey = AddKey(timed, 11f);
+        Lock floppyDoor = AddLock(scene, 9f, Lock.UnlockBehaviour.Vanish);
+        Key floppyKey = AddKey(floppyDoor, 16f);
+        floppyKey.requiredFloppies = 3;
+        Billboard sign = AddBillboard(scene);
+        string saves = Play.FreshSaves();
+        StandIn.RunFrames(10);
+        scene.player.moveset.stomp = true;
+        GameManager.instance.setFloppyInSave(0, 0, true);
+        Assert.True(Closed(door) && dune.activeSelf);
+
+        // Walking through the first three keys, standing on the stomp key without stomping.
+        Play.Axis("sx", 1f, 27);
+        Assert.False(saved.active);
+        Assert.False(Closed(door));
+        Assert.False(door.GetComponent<Tile>().enabled);
+        Assert.False(dune.activeSelf);
+        Assert.True(GameManager.savedata[0, 117]);
+        Assert.False(first.active);
+        Assert.True(stomp.active);
+        Assert.True(Closed(twoKeys));
+        JumpAndStomp();
+        Assert.False(stomp.active);
+        Assert.False(Closed(twoKeys));
+
+        // The timed lock opens on its key and closes after 30 frames, re-arming the key.
+        Play.Axis("sx", 1f, 20);
+        Assert.False(Closed(timed));
+        StandIn.RunFrames(20);
+        Assert.True(Closed(timed));
+        Assert.True(timedKey.active);
+
+        // One floppy of three: the sign shows 3 with the floppy symbol and the key stays.
+        Play.Axis("sx", 1f, 7);
+        StandIn.RunFrame();
+        Assert.True(floppyKey.active && Closed(floppyDoor));
+        Assert.True(sign.enabled && sign.floppySymbol.enabled && !sign.nonoSymbol.enabled);
+        Assert.Same(scene.digits[3], sign.digits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Equal(0, StandIn.ExceptionCount);
+
+        // The switch is written 120 frames later; a new scene replays the key as unlocked.
+        StandIn.RunFrames(125);
+        string file = Path.Combine(saves, "ReginaAndMac1.sav");
+        for (int i = 0; i < 100 && !(File.Exists(file) && new FileInfo(file).Length == 250); i++) Thread.Sleep(20);
+        scene = Floor();
+        Application.persistentDataPath = saves;
+        door = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish);
+        saved = AddKey(door, 20f, KeyActivationMethod.touch, 7);
+        StandIn.RunFrames(5);
+        Assert.False(saved.active);
+        Assert.False(Closed(door));
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    /// <summary>A lock at the origin's side with a touch key at x 2: before, after the walk through the key.</summary>
+    static Lock Open(Lock.UnlockBehaviour behaviour, Action<Lock> setup, Action<Lock> before)
+    {
+        SceneBuilder scene = Floor();
+        Lock door = AddLock(scene, 0f, behaviour);
+        AddKey(door, 2f);
+        setup(door);
+        Play.FreshSaves();
+        StandIn.RunFrames(10);
+        before(door);
+        Play.Axis("sx", 1f, 8);
+        StandIn.RunFrames(15);
+        Assert.True(door.activated);
+        Assert.Equal(0, StandIn.ExceptionCount);
+        return door;
+    }
+
+    [Fact]
+    public void LockBehavioursAppearMoveUpAndTurnActive()
+    {
+        Lock appear = Open(Lock.UnlockBehaviour.Appear, l => l.GetComponent<CollisionObject>().isActive = false,
+            l => Assert.False(l.GetComponent<Renderer>().enabled));
+        Assert.True(Closed(appear));   // now shown and solid
+        Lock up = Open(Lock.UnlockBehaviour.MoveUp, l => { l.relativeUpDownPositions = true; l.UpPosition = new Vector3(0f, 3f, 0f); },
+            l => Assert.Equal(1f, l.transform.position.y, 3));
+        Assert.Equal(4f, up.transform.position.y, 3);
+        Lock active = Open(Lock.UnlockBehaviour.TurnActive, l => l.GetComponent<Tile>().active = false,
+            l => Assert.False(l.GetComponent<Tile>().active));
+        Assert.True(active.GetComponent<Tile>().active);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void OrderedKeysUnlockTheirTargetOnlyInTheRightOrder(bool rightOrder)
+    {
+        SceneBuilder scene = Floor();
+        Lock target = AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish);
+        Key targetKey = AddKey(target, 40f, KeyActivationMethod.kill);
+        Lock ordered = AddLock(scene, 0f, Lock.UnlockBehaviour.OrderedKeys, 2);
+        Key a = AddKey(ordered, 2f), b = AddKey(ordered, 4f);
+        ordered.keyOrder = rightOrder ? new[] { a, b } : new[] { b, a };
+        ordered.keyToActivate = targetKey;
+        ordered.visualRepresentationOfKeyOrder = new[] { SceneBuilder.NewObject("Mark0"), SceneBuilder.NewObject("Mark1") };
+        Play.FreshSaves();
+        StandIn.RunFrames(10);
+        Play.Axis("sx", 1f, 20);
+        Assert.Equal(rightOrder, target.activated);
+        Assert.True(ordered.visualRepresentationOfKeyOrder[1].activeSelf);
+        StandIn.RunFrames(20);
+        // Right: the markers go out; wrong: the keys are re-armed for another try.
+        Assert.False(ordered.visualRepresentationOfKeyOrder[1].activeSelf);
+        Assert.Equal(!rightOrder, a.active && b.active);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    [Fact]
+    public void KeyMethodsSynchroPlatesSensorsAnyInputAndEnoughFloppies()
+    {
+        SceneBuilder scene = Floor();
+        // Keys off the path unless they are touched: a synchro key follows the touch key at x 2.
+        Lock pair = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish, 2);
+        Key touched = AddKey(pair, 2f);
+        Key synchro = AddKey(pair, 40f, KeyActivationMethod.synchro);
+        synchro.synchroKey = touched;
+        OnOffPlate plate = SceneBuilder.NewRenderer("Plate").gameObject.AddComponent<OnOffPlate>();
+        plate.transform.position = new Vector3(4f, 0.05f, 0f);
+        plate.transform.localScale = new Vector3(1f, 0.1f, 1f);
+        plate.ticksound = plate.gameObject.AddComponent<AudioSource>();
+        Key plates = AddKey(AddLock(scene, 2f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.onoffplates);
+        plates.onOffPlates = new[] { plate };
+        Tile sensorTile = scene.AddTile(new Vector3(6f, -0.5f, 0f), new Vector3(1f, 1f, 2f));
+        sensorTile.gameObject.AddComponent<OneTimeTouchSensor>().ticksound = plate.ticksound;
+        Key sensors = AddKey(AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.onetimetouchsensors);
+        Key anyInput = AddKey(AddLock(scene, 6f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.anyinput);
+        Key floppies = AddKey(AddLock(scene, 8f, Lock.UnlockBehaviour.Vanish), 8f);
+        floppies.requiredFloppies = 1;
+        Play.FreshSaves();
+        StandIn.RunFrames(10);
+        GameManager.instance.setFloppyInSave(0, 0, true);
+        Key[] keys = { touched, synchro, plates, sensors, anyInput, floppies };
+        Assert.All(keys, k => Assert.True(k.active));
+
+        Play.Axis("sx", 1f, 30);
+        Assert.All(keys, k => Assert.False(k.active));
+        Assert.All(keys, k => Assert.True(k.locking.activated));
+        Assert.False(plate.enabled);
+        Assert.False(sensorTile.enabled);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+}
