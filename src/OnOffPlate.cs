@@ -30,7 +30,8 @@ public class OnOffPlate : MonoBehaviour
 			ticksoundstatic=ticksound;
 		}
 		renderer = GetComponent<Renderer> ();
-		if (allPlates==null) {
+		// A list left from an earlier scene holds destroyed plates and no administrator: start anew.
+		if (allPlates==null || (allPlates.Count > 0 && !allPlates[0])) {
 			allPlates=new List<OnOffPlate> ();
 			// The first plate to start becomes the administrator that flips the shared touch
 			// buffer each frame.
