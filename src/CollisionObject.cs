@@ -91,12 +91,12 @@ public class CollisionObject : MonoBehaviour
 
     /// <summary>
     /// True when the two volumes overlap now. Positions are read at the time of the call, so a
-    /// transform moved for a trial test is seen at once. False when either volume is disabled or
-    /// inactive.
+    /// transform moved for a trial test is seen at once. False when either volume is disabled, sits
+    /// on an inactive object or is not isActive.
     /// </summary>
     public bool collisionDetection(CollisionObject other)
     {
-        if (other == null || !enabled || !other.enabled || !isActive || !other.isActive)
+        if (other == null || !isActiveAndEnabled || !other.isActiveAndEnabled || !isActive || !other.isActive)
             return false;
         update();
         other.update();

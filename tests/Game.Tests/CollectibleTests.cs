@@ -1,0 +1,199 @@
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>J14 collectibles and J15 the perfect ending.</summary>
+public class CollectibleTests
+{
+    /// <summary>A floor scene with the player at the origin, saving into dir (a fresh folder when null).</summary>
+    static SceneBuilder Floor(string dir = null)
+    {
+        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
+        if (dir == null)
+            Play.FreshSaves();
+        else
+            Application.persistentDataPath = dir;
+        GameManager.saveFileNumber = 1;
+        scene.AddTile(new Vector3(0f, -0.5f, 0f), new Vector3(30f, 1f, 30f));
+        return scene;
+    }
+
+    /// <summary>A floppy at position whose shadow comes from a SquareShadowRegisterer child.</summary>
+    static Floppy AddFloppy(Vector3 position, short index)
+    {
+        MeshRenderer disk = SceneBuilder.NewRenderer("Floppy" + index);
+        disk.transform.position = position;
+        disk.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        disk.gameObject.AddComponent<CollisionObject>().type = CollisionType.Sphere;
+        Floppy floppy = disk.gameObject.AddComponent<Floppy>();
+        floppy.index = index;
+        floppy.meshes = new MeshRenderer[] { disk };
+        SceneBuilder.NewObject("Shadow", disk.transform).AddComponent<SquareShadowRegisterer>().distance = new Vector3(0f, -0.7f, 0f);
+        return floppy;
+    }
+
+    static NonoBlock AddNono(Vector3 position, short index)
+    {
+        MeshRenderer cube = SceneBuilder.NewRenderer("Nono" + index);
+        cube.transform.position = position;
+        cube.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        cube.gameObject.AddComponent<CollisionObject>().type = CollisionType.Sphere;
+        NonoBlock nono = cube.gameObject.AddComponent<NonoBlock>();
+        nono.myIndex = index;
+        return nono;
+    }
+
+    /// <summary>The static square shadows: a registry with its shadow prefab.</summary>
+    static void AddShadowDrop()
+    {
+        GameObject shadow = SceneBuilder.NewRenderer("SquareShadow").gameObject;
+        StandIn.MakePrefab(shadow);
+        SceneBuilder.NewObject("ShadowDrop").AddComponent<SquareStaticShadowDrop>().SquareShadow = shadow;
+    }
+
+    static byte[] WaitForSave(string dir)
+    {
+        string path = Path.Combine(dir, "ReginaAndMac1.sav");
+        for (int i = 0; i < 200 && (!File.Exists(path) || new FileInfo(path).Length < 250); i++)
+            Thread.Sleep(10);
+        Thread.Sleep(20);
+        return File.ReadAllBytes(path);
+    }
+
+    [Fact]
+    public void J14_CollectiblesAreCollectedSavedAndCounted()
+    {
+        SceneBuilder scene = Floor();
+        string dir = Application.persistentDataPath;
+        AddShadowDrop();
+        Renderer effect = SceneBuilder.NewRenderer("Sparkle", SceneBuilder.NewObject("ItemCollectionEffect").transform);
+        effect.transform.parent.gameObject.AddComponent<ItemCollectionEffect>();
+        Floppy floppy = AddFloppy(new Vector3(3f, 0.8f, 0f), 2);
+        floppy.maxTimer = 60;
+        NonoBlock nono = AddNono(new Vector3(6f, 0.8f, 0f), 3);
+        NonoBlock spinner = AddNono(new Vector3(0f, 0.8f, 8f), 0);
+        StandIn.RunFrames(25);
+        Assert.NotNull(floppy.shadow);
+        Assert.True(floppy.shadow.activeSelf);
+        Assert.False(effect.enabled);
+        // Nono blocks take on the spin of the one with index 0 (a frame later).
+        Quaternion spin = spinner.transform.rotation;
+        Assert.NotEqual(Quaternion.identity, spin);
+        StandIn.RunFrame();
+        Assert.Equal(spin, nono.transform.rotation);
+        // The HUD has risen out of view.
+        Assert.False(scene.hud.enabled);
+        Assert.Equal(0.2f, scene.hud.transform.localPosition.y, 3);
+
+        // Walking into the floppy collects it: saved, counted, shown on the HUD, orbiting the player.
+        Play.Axis("sx", 1f, 9);
+        Assert.True(floppy.collected);
+        Assert.True(GameManager.savedata[0, 2]);
+        Assert.Equal(1, Floppy.collectedFloppies);
+        Assert.False(floppy.shadow.activeSelf);
+        Assert.True(scene.soundManager.floppySound.isPlaying);
+        StandIn.RunFrame();
+        Assert.Same(scene.digits[1], scene.hudDigits[0].GetComponent<Renderer>().material.mainTexture);
+        float orbit = (floppy.transform.position - scene.player.transform.position - Vector3.up * 1.5f).magnitude;
+        Assert.Equal(1.5f, orbit, 2);
+
+        // The nono block beside it likewise, with its own bit and counter.
+        Play.Axis("sx", 1f, 10);
+        Assert.False(nono.GetComponent<Renderer>().enabled);
+        Assert.False(nono.enabled);
+        Assert.True(GameManager.savedata[0, 13]);
+        Assert.Equal(1, NonoBlock.collectedNonos);
+        Assert.Same(scene.digits[1], scene.hudDigits[2].GetComponent<Renderer>().material.mainTexture);
+        // The changed digits bring the HUD down into view.
+        Assert.True(scene.hud.enabled);
+        Assert.Equal(0.1f, scene.hud.transform.localPosition.y, 3);
+
+        // After maxTimer frames of orbit the floppy hides, and the pick-up effect flashes where it
+        // was, in its colour, then goes.
+        StandIn.RunFrames(60 - 1 - 1 - 10);
+        Assert.True(floppy.meshes[0].enabled);
+        StandIn.RunFrame();
+        Assert.False(floppy.meshes[0].enabled);
+        Assert.True(effect.enabled);
+        Assert.Equal(floppy.transform.position, effect.transform.position);
+        Assert.Equal(Color.yellow, effect.material.color);
+        StandIn.RunFrames(21);
+        Assert.False(effect.enabled);
+
+        // The save is written 120 frames after the last pick-up; the HUD has gone up again.
+        StandIn.RunFrames(120);
+        byte[] save = WaitForSave(dir);
+        Assert.Equal(1 << 2, save[0]);
+        Assert.Equal(1 << 5, save[1]);
+        Assert.False(scene.hud.enabled);
+        Assert.Equal(0.2f, scene.hud.transform.localPosition.y, 3);
+        Assert.Equal(0, StandIn.ExceptionCount);
+
+        // In the level again, both start collected and hidden, and the HUD counts them.
+        scene = Floor(dir);
+        floppy = AddFloppy(new Vector3(3f, 0.8f, 0f), 2);
+        nono = AddNono(new Vector3(6f, 0.8f, 0f), 3);
+        AddShadowDrop();
+        StandIn.RunFrames(2);
+        Assert.True(floppy.collected);
+        Assert.False(floppy.meshes[0].enabled);
+        Assert.False(floppy.shadow.activeSelf);
+        Assert.False(nono.GetComponent<Renderer>().enabled);
+        Assert.Equal(1, Floppy.collectedFloppies);
+        Assert.Equal(1, NonoBlock.collectedNonos);
+        Assert.Same(scene.digits[1], scene.hudDigits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.False(scene.soundManager.floppySound.isPlaying);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    [Fact]
+    public void J15_TheFinalFloppySavesTheU64FloppyAndEndsTheLevel()
+    {
+        SceneBuilder scene = Floor();
+        string dir = Application.persistentDataPath;
+        scene.gameManager.music.loop = true;
+        scene.gameManager.music.Play();
+        Floppy floppy = AddFloppy(new Vector3(3f, 0.8f, 0f), 0);
+        FinalFloppy final = floppy.gameObject.AddComponent<FinalFloppy>();
+        final.victorySound = floppy.gameObject.AddComponent<AudioSource>();
+        final.rightHand = SceneBuilder.NewObject("Hand", scene.player.transform).AddComponent<handscript>();
+        final.rightHand.restingPosition = new Vector3(0.3f, 0.6f, 0f);
+        final.levelLoader = SceneBuilder.NewObject("Door").AddComponent<LevelLoader>();
+        final.levelLoader.transform.position = new Vector3(0f, 0f, 40f);
+        final.levelLoader.levelNumberToLoad = 13;
+        final.levelLoader.loadingScreen = SceneBuilder.NewRenderer("LoadingScreen");
+        AddShadowDrop();
+        StandIn.RunFrames(10);
+        Assert.False(GameManager.savedata[1, 199]);
+
+        // Collecting it stages the victory shot: the player and camera stop, the player is lifted,
+        // the hand raised, the music stops and the U64 floppy is written at once.
+        Play.Axis("sx", 1f, 9);
+        Assert.True(floppy.collected);
+        Assert.False(scene.player.enabled);
+        Assert.False(scene.camera.enabled);
+        Assert.Equal(5f, scene.player.transform.position.y, 1);
+        Vector3 hand = scene.player.transform.TransformPoint(new Vector3(0.3f, 1.1f, 0f));
+        Assert.True((hand - final.rightHand.transform.position).magnitude < 0.001f);
+        Transform player = scene.player.transform;
+        Vector3 shot = player.position + player.forward * 4.5f + player.right * 2f + Vector3.up * 2.5f;
+        Assert.True((shot - scene.camera.transform.position).magnitude < 0.001f);
+        Assert.False(scene.gameManager.music.isPlaying);
+        Assert.True(final.victorySound.isPlaying);
+        Assert.True(GameManager.savedata[1, 199]);
+        Assert.True(Credits.perfectEnding);
+        byte[] save = WaitForSave(dir);
+        Assert.Equal(1 << 7, save[49]);
+        Assert.Equal(1, save[0]);
+
+        // Once the victory sound has ended, the door's scene is asked for.
+        StandIn.RunFrames(58);
+        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
+        StandIn.RunFrames(3);
+        Assert.True(final.levelLoader.loadingScreen.enabled);
+        Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+}
