@@ -30,8 +30,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static void Quit() { }
-
         internal static void ResetState()
         {
             dataPath = null;

@@ -6,11 +6,8 @@ namespace UnityEngine
         // A played sound counts as playing until it is stopped or paused, or 60 frames have passed (unless it loops).
         private const int playFrames = 60;
         private bool playing;
-        private bool paused;
         private int framesPlayed;
 
-        public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public float time { get; set; }
 
@@ -24,29 +21,18 @@ namespace UnityEngine
                 return;
             }
             playing = true;
-            paused = false;
             framesPlayed = 0;
         }
 
         public void Stop()
         {
             playing = false;
-            paused = false;
             time = 0f;
         }
 
         public void Pause()
         {
-            if (!playing) return;
             playing = false;
-            paused = true;
-        }
-
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            playing = true;
         }
 
         internal void AdvanceFrame()

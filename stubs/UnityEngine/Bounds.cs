@@ -1,21 +1,7 @@
-// Plain stand-in for the Unity engine: Bounds, an axis-aligned box (centre and size).
+// Plain stand-in for the Unity engine: Bounds, an axis-aligned box (the type only: no script reads one).
 namespace UnityEngine
 {
     public struct Bounds
     {
-        public Vector3 center;
-        public Vector3 size;
-
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            this.size = size;
-        }
-
-        public Vector3 extents
-        {
-            get { return size * 0.5f; }
-            set { size = value * 2f; }
-        }
     }
 }

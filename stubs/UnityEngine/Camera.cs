@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
+        private const float fieldOfView = 60f;
         private float[] cullDistances = new float[32];
 
         // The first enabled Camera on an active object of the scene.
@@ -22,15 +20,12 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
-
         // Pixels from the bottom left of the screen; z is the distance in front of the camera.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             float tanHalf = Mathf.Tan(fieldOfView * 0.5f * Mathf.PI / 180f);
+            float aspect = (float)Screen.width / Screen.height;
             float ndcY = v.y / (v.z * tanHalf);
             float ndcX = v.x / (v.z * tanHalf * aspect);
             return new Vector3((ndcX + 1f) * 0.5f * Screen.width, (ndcY + 1f) * 0.5f * Screen.height, v.z);

@@ -15,12 +15,6 @@ namespace UnityEngine
         [Obsolete("Property renderer has been deprecated. Use GetComponent<Renderer>() instead. (UnityUpgradable)", true)]
         public Component renderer { get { throw new NotSupportedException("renderer property has been deprecated"); } }
 
-        public string tag
-        {
-            get { return gameObjectField.tag; }
-            set { gameObjectField.tag = value; }
-        }
-
         internal override string GetObjectName() { return (object)gameObjectField != null ? gameObjectField.name : base.GetObjectName(); }
 
         internal override void SetObjectName(string value)
@@ -34,24 +28,10 @@ namespace UnityEngine
             return !destroyed && ((object)gameObjectField == null || !gameObjectField.destroyed);
         }
 
-        public bool CompareTag(string tag) { return gameObjectField.tag == tag; }
-
         public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
 
         public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
-
-        public Component[] GetComponents(Type type) { return gameObjectField.GetComponents(type); }
-
-        public T GetComponentInChildren<T>() { return gameObjectField.GetComponentInChildren<T>(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentInChildren<T>(includeInactive); }
-
-        public T[] GetComponentsInChildren<T>() { return gameObjectField.GetComponentsInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentsInChildren<T>(includeInactive); }
-
-        public T GetComponentInParent<T>() { return gameObjectField.GetComponentInParent<T>(); }
     }
 }

@@ -6,12 +6,6 @@ namespace UnityEngine
         private const float charWidth = 10f;
         private const float lineHeight = 20f;
 
-        public int fontSize { get; set; }
-
-        public GUIStyle() { }
-
-        public GUIStyle(GUIStyle other) { fontSize = other.fontSize; }
-
         // Width: 10 per character of the longest line; height: 20 per line.
         public Vector2 CalcSize(GUIContent content)
         {

@@ -12,11 +12,6 @@ namespace UnityEngine
         internal int sceneId;
         private readonly Transform transformField;
 
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -26,8 +21,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return transformField; } }
-
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return activeSelfField; } }
 
@@ -45,7 +38,6 @@ namespace UnityEngine
         public bool active
         {
             get { return activeInHierarchy; }
-            set { SetActive(value); }
         }
 
         public void SetActive(bool value)
@@ -56,16 +48,7 @@ namespace UnityEngine
                 StandIn.AwakeHierarchy(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         internal bool InScene { get { return sceneId == StandIn.sceneId && !destroyed; } }
-
-        internal void MarkDestroyed()
-        {
-            destroyed = true;
-            foreach (Transform child in transformField.children)
-                child.gameObject.MarkDestroyed();
-        }
 
         // Makes a component without running any message (Instantiate and AddComponent use it).
         internal Component CreateComponent(Type type)
@@ -79,23 +62,18 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            return (T)AddComponent(typeof(T));
-        }
-
-        public Component AddComponent(Type componentType)
-        {
-            if (componentType == typeof(Transform) || componentType.IsAbstract || !typeof(Component).IsAssignableFrom(componentType))
+            if (typeof(T) == typeof(Transform) || typeof(T).IsAbstract)
             {
-                Debug.LogError("AddComponent: cannot add " + componentType.Name + " to '" + name + "'.");
+                Debug.LogError("AddComponent: cannot add " + typeof(T).Name + " to '" + name + "'.");
                 return null;
             }
-            Component c = CreateComponent(componentType);
+            Component c = CreateComponent(typeof(T));
             // During a frame Awake runs at once; components added between frames wait for the next frame,
             // so the host can set their fields first.
             MonoBehaviour b = c as MonoBehaviour;
             if (b != null && StandIn.inFrame)
                 StandIn.AwakeIfReady(b);
-            return c;
+            return (T)c;
         }
 
         public T GetComponent<T>()
@@ -120,46 +98,21 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
+        // Components on this object and its children that are active in the hierarchy.
+        public T[] GetComponentsInChildren<T>()
         {
-            List<Component> list = new List<Component>();
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c)) list.Add(c);
+            List<T> list = new List<T>();
+            CollectInChildren(this, list);
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        private static void CollectInChildren<T>(GameObject go, List<T> list)
         {
-            List<T> list = new List<T>();
-            CollectInChildren(this, includeInactive, list, true);
-            return list.Count > 0 ? list[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            CollectInChildren(this, includeInactive, list, false);
-            return list.ToArray();
-        }
-
-        private static bool CollectInChildren<T>(GameObject go, bool includeInactive, List<T> list, bool firstOnly)
-        {
-            if (!includeInactive && !go.activeInHierarchy) return false;
+            if (!go.activeInHierarchy) return;
             foreach (Component c in go.components)
-            {
-                if (c is T)
-                {
-                    list.Add((T)(object)c);
-                    if (firstOnly) return true;
-                }
-            }
+                if (c is T) list.Add((T)(object)c);
             foreach (Transform child in go.transformField.children)
-                if (CollectInChildren(child.gameObject, includeInactive, list, firstOnly) && firstOnly) return true;
-            return false;
+                CollectInChildren(child.gameObject, list);
         }
 
         public T GetComponentInParent<T>()

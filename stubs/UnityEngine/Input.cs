@@ -8,7 +8,6 @@ namespace UnityEngine
         private static readonly HashSet<string> buttons = new HashSet<string>();
         private static readonly HashSet<string> buttonsLastFrame = new HashSet<string>();
         private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> keysLastFrame = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         // Stand-in setters (host and tests).
@@ -38,8 +37,6 @@ namespace UnityEngine
         {
             buttonsLastFrame.Clear();
             buttonsLastFrame.UnionWith(buttons);
-            keysLastFrame.Clear();
-            keysLastFrame.UnionWith(keys);
         }
 
         public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
@@ -56,28 +53,10 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !keysLastFrame.Contains(key); }
-
-        public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && keysLastFrame.Contains(key); }
-
         public static float GetAxis(string axisName)
         {
             float value;
             return axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
-        public static bool anyKey { get { return buttons.Count > 0 || keys.Count > 0; } }
-
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (string b in buttons) if (!buttonsLastFrame.Contains(b)) return true;
-                foreach (KeyCode k in keys) if (!keysLastFrame.Contains(k)) return true;
-                return false;
-            }
         }
     }
 }

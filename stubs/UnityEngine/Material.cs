@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        private Dictionary<string, Color> colors = new Dictionary<string, Color>();
         private Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         private Dictionary<string, Vector2> textureScales = new Dictionary<string, Vector2>();
         private Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
@@ -14,17 +13,19 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
+        public Color color { get; set; }
+
         public Material(Shader shader)
         {
             this.shader = shader;
-            colors["_Color"] = Color.white;
+            color = Color.white;
         }
 
         public Material(Material source)
         {
             name = source.name;
             shader = source.shader;
-            colors = new Dictionary<string, Color>(source.colors);
+            color = source.color;
             textures = new Dictionary<string, Texture>(source.textures);
             textureScales = new Dictionary<string, Vector2>(source.textureScales);
             textureOffsets = new Dictionary<string, Vector2>(source.textureOffsets);
@@ -32,36 +33,15 @@ namespace UnityEngine
 
         internal override Object CloneAsset() { return new Material(this); }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Texture mainTexture
         {
             get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
         }
 
         public Vector2 mainTextureScale
         {
             get { return GetTextureScale("_MainTex"); }
             set { SetTextureScale("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public void SetColor(string name, Color value) { colors[name] = value; }
-
-        public Color GetColor(string name)
-        {
-            Color c;
-            return colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f);
         }
 
         public void SetTexture(string name, Texture value) { textures[name] = value; }

@@ -10,8 +10,6 @@ namespace UnityEngine
         // The MeshFilter that made this copy (MeshFilter.mesh).
         internal MeshFilter owner;
 
-        public Mesh() { }
-
         // The arrays are copies both ways, as in Unity.
         public Vector3[] vertices
         {
@@ -51,10 +49,6 @@ namespace UnityEngine
         }
 
         public int vertexCount { get { return verticesField.Length; } }
-
-        public void RecalculateNormals() { }
-
-        public void RecalculateBounds() { }
 
         internal Mesh Copy()
         {

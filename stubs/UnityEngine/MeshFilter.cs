@@ -5,12 +5,6 @@ namespace UnityEngine
     {
         private Mesh sharedMeshField;
 
-        public Mesh sharedMesh
-        {
-            get { return sharedMeshField; }
-            set { sharedMeshField = value; }
-        }
-
         // First read gives this filter its own copy of the shared mesh, as in Unity.
         public Mesh mesh
         {

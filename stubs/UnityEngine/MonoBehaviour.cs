@@ -11,7 +11,5 @@ namespace UnityEngine
         internal Action startMessage;
         internal Action updateMessage;
         internal Action lateUpdateMessage;
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine: Object, the base of every engine object (null checks, Instantiate, Find, Destroy).
+// Plain stand-in for the Unity engine: Object, the base of every engine object (null checks, Instantiate, Find).
 using System;
 using System.Collections.Generic;
 
@@ -58,25 +58,15 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)InstantiateInternal(original, false, Vector3.zero, Quaternion.identity, null);
+            return (T)InstantiateInternal(original, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)InstantiateInternal(original, true, position, rotation, null);
+            return (T)InstantiateInternal(original, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)InstantiateInternal(original, true, position, rotation, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)InstantiateInternal(original, false, Vector3.zero, Quaternion.identity, parent);
-        }
-
-        private static Object InstantiateInternal(Object original, bool placed, Vector3 position, Quaternion rotation, Transform parent)
+        private static Object InstantiateInternal(Object original, bool placed, Vector3 position, Quaternion rotation)
         {
             if (IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -102,16 +92,7 @@ namespace UnityEngine
                 CopyFields(pair[0], pair[1], map);
 
             Transform t = copy.transform;
-            if (parent != null)
-            {
-                t.SetParent(parent, false);
-                if (placed)
-                {
-                    t.position = position;
-                    t.rotation = rotation;
-                }
-            }
-            else if (placed)
+            if (placed)
             {
                 t.position = position;
                 t.rotation = rotation;
@@ -138,8 +119,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.name);
             copy.activeSelfField = source.activeSelfField;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
 
             Transform st = source.transform;
@@ -254,40 +233,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return (T[])FindObjectsOfType(typeof(T));
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            List<Object> found = StandIn.FindAll(typeof(T));
-            return found.Count > 0 ? (T)found[0] : null;
-        }
-
-        public static void Destroy(Object obj)
-        {
-            if (IsNull(obj)) return;
-            GameObject go = obj as GameObject;
-            if (go != null)
-            {
-                go.activeSelfField = false;
-                if ((object)go.transform.parentField != null)
-                    go.transform.parentField.children.Remove(go.transform);
-                go.transform.parentField = null;
-                go.MarkDestroyed();
-                return;
-            }
-            Component c = obj as Component;
-            if (c != null)
-            {
-                if (c is Transform)
-                {
-                    Debug.LogError("Can't destroy Transform component of '" + c.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
-                    return;
-                }
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-                return;
-            }
-            obj.destroyed = true;
         }
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
                 const double toDeg = 180.0 / Math.PI;
                 return new Vector3(MakePositive((float)(ex * toDeg)), MakePositive((float)(ey * toDeg)), MakePositive((float)(ez * toDeg)));
             }
-            set { this = Euler(value); }
         }
 
         static float MakePositive(float degrees)
@@ -146,8 +145,6 @@ namespace UnityEngine
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         public Quaternion normalized { get { return Normalize(this); } }
-
-        public void Normalize() { this = Normalize(this); }
 
         public static Quaternion Normalize(Quaternion q)
         {

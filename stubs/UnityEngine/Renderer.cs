@@ -6,8 +6,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private bool enabledField = true;
-        private bool visibleField = true;
-        private Material[] sharedMaterialsField = new Material[0];
+        private Material sharedMaterialField;
 
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
@@ -18,60 +17,27 @@ namespace UnityEngine
             set { enabledField = value; }
         }
 
-        // Settable in the stand-in (no camera draws anything here); true by default.
-        public bool isVisible
-        {
-            get { return visibleField; }
-            set { visibleField = value; }
-        }
+        // No camera draws anything here: always true.
+        public bool isVisible { get { return true; } }
 
-        public Material sharedMaterial
-        {
-            get { return sharedMaterialsField.Length > 0 ? sharedMaterialsField[0] : null; }
-            set
-            {
-                if (sharedMaterialsField.Length == 0) sharedMaterialsField = new Material[1];
-                sharedMaterialsField[0] = value;
-            }
-        }
+        public Material sharedMaterial { get { return sharedMaterialField; } }
 
         // First read gives this renderer its own copy of the shared material, as in Unity.
         public Material material
         {
             get
             {
-                if (sharedMaterialsField.Length == 0) sharedMaterialsField = new Material[1];
-                sharedMaterialsField[0] = OwnCopy(sharedMaterialsField[0]);
-                return sharedMaterialsField[0];
+                if (sharedMaterialField == null || !ReferenceEquals(sharedMaterialField.owner, this))
+                {
+                    // A renderer without a material gets a blank one instead of null.
+                    Material copy = sharedMaterialField != null ? new Material(sharedMaterialField) : new Material((Shader)null);
+                    copy.name = (sharedMaterialField != null ? sharedMaterialField.name : "Default-Material") + " (Instance)";
+                    copy.owner = this;
+                    sharedMaterialField = copy;
+                }
+                return sharedMaterialField;
             }
-            set { sharedMaterial = value; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])sharedMaterialsField.Clone(); }
-            set { sharedMaterialsField = value == null ? new Material[0] : (Material[])value.Clone(); }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < sharedMaterialsField.Length; i++)
-                    sharedMaterialsField[i] = OwnCopy(sharedMaterialsField[i]);
-                return (Material[])sharedMaterialsField.Clone();
-            }
-            set { sharedMaterials = value; }
-        }
-
-        private Material OwnCopy(Material m)
-        {
-            if (m != null && ReferenceEquals(m.owner, this)) return m;
-            // A renderer without a material gets a blank one instead of null.
-            Material copy = m != null ? new Material(m) : new Material((Shader)null);
-            copy.name = (m != null ? m.name : "Default-Material") + " (Instance)";
-            copy.owner = this;
-            return copy;
+            set { sharedMaterialField = value; }
         }
     }
 }

@@ -4,16 +4,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         private readonly string sceneName;
-        private readonly int index;
 
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             sceneName = name;
-            index = buildIndex;
         }
 
         public string name { get { return sceneName; } }
-        public int buildIndex { get { return index; } }
     }
 
     public static class SceneManager
@@ -22,6 +19,6 @@ namespace UnityEngine.SceneManagement
         // and the active scene takes the name asked for.
         public static void LoadScene(string sceneName) { StandIn.RequestLoad(sceneName); }
 
-        public static Scene GetActiveScene() { return new Scene(StandIn.activeSceneName, StandIn.activeSceneBuildIndex); }
+        public static Scene GetActiveScene() { return new Scene(StandIn.activeSceneName); }
     }
 }

@@ -5,25 +5,17 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
-            SetResolution(width, height, fullscreen);
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void ResetState()
         {
             width = 1280;
             height = 720;
-            fullScreen = false;
         }
     }
 }

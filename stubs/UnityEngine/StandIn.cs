@@ -17,14 +17,10 @@ namespace UnityEngine
         internal static int sceneId = 1;
         internal static bool inFrame;
         internal static string activeSceneName = "SampleScene";
-        internal static int activeSceneBuildIndex;
         private static string pendingScene;
 
-        private static readonly List<Exception> exceptions = new List<Exception>();
-
-        public static int ExceptionCount { get { return exceptions.Count; } }
-
-        public static List<Exception> Exceptions { get { return exceptions; } }
+        // Exceptions that scripts' messages threw.
+        public static int ExceptionCount { get; private set; }
 
         public static int FrameCount { get; private set; }
 
@@ -32,11 +28,10 @@ namespace UnityEngine
         {
             LeaveScene();
             FrameCount = 0;
-            exceptions.Clear();
+            ExceptionCount = 0;
             inFrame = false;
             pendingScene = null;
             activeSceneName = "SampleScene";
-            activeSceneBuildIndex = 0;
             Input.ReleaseAll();
             Input.AdvanceFrame();
             Screen.ResetState();
@@ -125,7 +120,6 @@ namespace UnityEngine
         {
             LeaveScene();
             activeSceneName = name;
-            activeSceneBuildIndex = -1;
         }
 
         // The current scene's objects are destroyed, as in Unity: they stop getting messages and
@@ -204,7 +198,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                exceptions.Add(e);
+                ExceptionCount++;
                 Debug.Log(e);
             }
         }

@@ -3,10 +3,6 @@ namespace UnityEngine
 {
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            widthField = width;
-            heightField = height;
-        }
+        public Texture2D(int width, int height) { }
     }
 }

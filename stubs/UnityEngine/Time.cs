@@ -4,9 +4,5 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return 1f / 60f; } }
-        public static float unscaledDeltaTime { get { return 1f / 60f; } }
-        public static float fixedDeltaTime { get { return 0.02f; } }
-        public static float time { get { return StandIn.FrameCount / 60f; } }
-        public static int frameCount { get { return StandIn.FrameCount; } }
     }
 }

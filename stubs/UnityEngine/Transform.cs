@@ -1,10 +1,9 @@
 // Plain stand-in for the Unity engine: Transform, position, rotation and scale along the parent chain.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 localPositionField = Vector3.zero;
         internal Quaternion localRotationField = Quaternion.identity;
@@ -47,7 +46,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 localEulerAngles
@@ -73,19 +71,16 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
         }
 
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
 
         public Transform parent
@@ -94,30 +89,12 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while ((object)t.parentField != null) t = t.parentField;
-                return t;
-            }
-        }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; (object)t != null; t = t.parentField)
                 if (t == parent) return true;
             return false;
         }
-
-        public void SetParent(Transform parent) { SetParent(parent, true); }
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -170,15 +147,11 @@ namespace UnityEngine
             return (object)parentField == null ? p : parentField.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = (object)parentField == null ? position : parentField.InverseTransformPoint(position);
             return DivideByScale(Quaternion.Inverse(localRotationField) * (p - localPositionField));
         }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 TransformVector(Vector3 vector)
         {
@@ -186,23 +159,11 @@ namespace UnityEngine
             return (object)parentField == null ? v : parentField.TransformVector(v);
         }
 
-        public Vector3 TransformVector(float x, float y, float z) { return TransformVector(new Vector3(x, y, z)); }
-
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             Vector3 v = (object)parentField == null ? vector : parentField.InverseTransformVector(vector);
             return DivideByScale(Quaternion.Inverse(localRotationField) * v);
         }
-
-        public Vector3 InverseTransformVector(float x, float y, float z) { return InverseTransformVector(new Vector3(x, y, z)); }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
 
         private Vector3 DivideByScale(Vector3 v)
         {
@@ -212,27 +173,14 @@ namespace UnityEngine
                 localScaleField.z == 0f ? 0f : v.z / localScaleField.z);
         }
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+        // Rotations are about the object's own axes (Space.Self, Unity's default).
+        public void Rotate(Vector3 eulers) { localRotation = localRotationField * Quaternion.Euler(eulers); }
 
-        public void Rotate(Vector3 eulers, Space relativeTo)
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
+
+        public void Rotate(Vector3 axis, float angle)
         {
-            Quaternion e = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-                localRotation = localRotationField * e;
-            else
-                rotation = e * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Vector3 worldAxis = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-            rotation = Quaternion.AngleAxis(angle, worldAxis) * rotation;
+            rotation = Quaternion.AngleAxis(angle, rotation * axis) * rotation;
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -241,10 +189,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
