@@ -7,40 +7,30 @@ using Xunit;
 /// <summary>J14 collectibles and J15 the perfect ending.</summary>
 public class CollectibleTests
 {
-    /// <summary>A floor scene with the player at the origin, saving into dir (a fresh folder when null).</summary>
-    static SceneBuilder Floor(string dir = null)
+    /// <summary>The floor the player starts on at the origin.</summary>
+    static readonly Vector3 FloorSize = new Vector3(30f, 1f, 30f);
+
+    /// <summary>A collectible's body: half a unit across, with a sphere CollisionObject.</summary>
+    static GameObject Item(string name, Vector3 position)
     {
-        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
-        if (dir == null)
-            Play.FreshSaves();
-        else
-            Application.persistentDataPath = dir;
-        GameManager.saveFileNumber = 1;
-        scene.AddTile(new Vector3(0f, -0.5f, 0f), new Vector3(30f, 1f, 30f));
-        return scene;
+        GameObject item = Play.Box(name, position, new Vector3(0.5f, 0.5f, 0.5f));
+        item.AddComponent<CollisionObject>().type = CollisionType.Sphere;
+        return item;
     }
 
     /// <summary>A floppy at position whose shadow comes from a SquareShadowRegisterer child.</summary>
     static Floppy AddFloppy(Vector3 position, short index)
     {
-        MeshRenderer disk = SceneBuilder.NewRenderer("Floppy" + index);
-        disk.transform.position = position;
-        disk.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-        disk.gameObject.AddComponent<CollisionObject>().type = CollisionType.Sphere;
-        Floppy floppy = disk.gameObject.AddComponent<Floppy>();
+        Floppy floppy = Item("Floppy" + index, position).AddComponent<Floppy>();
         floppy.index = index;
-        floppy.meshes = new MeshRenderer[] { disk };
-        SceneBuilder.NewObject("Shadow", disk.transform).AddComponent<SquareShadowRegisterer>().distance = new Vector3(0f, -0.7f, 0f);
+        floppy.meshes = new MeshRenderer[] { floppy.GetComponent<MeshRenderer>() };
+        SceneBuilder.NewObject("Shadow", floppy.transform).AddComponent<SquareShadowRegisterer>().distance = new Vector3(0f, -0.7f, 0f);
         return floppy;
     }
 
     static NonoBlock AddNono(Vector3 position, short index)
     {
-        MeshRenderer cube = SceneBuilder.NewRenderer("Nono" + index);
-        cube.transform.position = position;
-        cube.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-        cube.gameObject.AddComponent<CollisionObject>().type = CollisionType.Sphere;
-        NonoBlock nono = cube.gameObject.AddComponent<NonoBlock>();
+        NonoBlock nono = Item("Nono" + index, position).AddComponent<NonoBlock>();
         nono.myIndex = index;
         return nono;
     }
@@ -65,7 +55,7 @@ public class CollectibleTests
     [Fact]
     public void J14_CollectiblesAreCollectedSavedAndCounted()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor(size: FloorSize);
         string dir = Application.persistentDataPath;
         AddShadowDrop();
         Renderer effect = SceneBuilder.NewRenderer("Sparkle", SceneBuilder.NewObject("ItemCollectionEffect").transform);
@@ -132,7 +122,7 @@ public class CollectibleTests
         Assert.Equal(0, StandIn.ExceptionCount);
 
         // In the level again, both start collected and hidden, and the HUD counts them.
-        scene = Floor(dir);
+        scene = Play.Floor(size: FloorSize, saves: dir);
         floppy = AddFloppy(new Vector3(3f, 0.8f, 0f), 2);
         nono = AddNono(new Vector3(6f, 0.8f, 0f), 3);
         AddShadowDrop();
@@ -151,7 +141,7 @@ public class CollectibleTests
     [Fact]
     public void J15_TheFinalFloppySavesTheU64FloppyAndEndsTheLevel()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor(size: FloorSize);
         string dir = Application.persistentDataPath;
         scene.gameManager.music.loop = true;
         scene.gameManager.music.Play();

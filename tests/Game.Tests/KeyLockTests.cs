@@ -7,11 +7,10 @@ using Xunit;
 /// <summary>J16 keys and locks, then the Lock behaviours and Key methods it rests on.</summary>
 public class KeyLockTests
 {
-    /// <summary>The player at the origin on a floor (top at y 0) that runs along +x; a TimeBar.</summary>
-    internal static SceneBuilder Floor()
+    /// <summary>The player at the origin on a floor (top at y 0) that runs along +x, and a TimeBar.</summary>
+    internal static SceneBuilder FloorWithTimeBar(string saves = null)
     {
-        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
-        scene.AddTile(new Vector3(10f, -0.5f, 0f), new Vector3(60f, 1f, 20f));
+        SceneBuilder scene = Play.Floor(size: new Vector3(60f, 1f, 20f), saves: saves, shift: new Vector3(10f, 0f, 0f));
         SceneBuilder.NewRenderer("TimeBar").gameObject.AddComponent<TimeBar>();
         return scene;
     }
@@ -28,11 +27,7 @@ public class KeyLockTests
     /// <summary>A flat key box on the path at x (the player walks through it).</summary>
     internal static Key AddKey(Lock door, float x, KeyActivationMethod method = KeyActivationMethod.touch, int index = 0)
     {
-        MeshRenderer r = SceneBuilder.NewRenderer("Key");
-        r.transform.position = new Vector3(x, 0.2f, 0f);
-        r.transform.localScale = new Vector3(1f, 0.4f, 1f);
-        r.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
-        Key key = r.gameObject.AddComponent<Key>();
+        Key key = Play.CollisionBox("Key", new Vector3(x, 0.2f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<Key>();
         key.locking = door;
         key.activationMethod = method;
         key.index = index;
@@ -74,7 +69,7 @@ public class KeyLockTests
     [Fact]
     public void J16_KeysOpenLocksByTouchStompAndTimeAndReplayFromTheSave()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = FloorWithTimeBar();
         Lock door = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish);
         Key saved = AddKey(door, 2f, KeyActivationMethod.touch, 7);
         GameObject dune = SceneBuilder.NewObject("Dune");
@@ -90,7 +85,7 @@ public class KeyLockTests
         Key floppyKey = AddKey(floppyDoor, 16f);
         floppyKey.requiredFloppies = 3;
         Billboard sign = AddBillboard(scene);
-        string saves = Play.FreshSaves();
+        string saves = Application.persistentDataPath;
         StandIn.RunFrames(10);
         scene.player.moveset.stomp = true;
         GameManager.instance.setFloppyInSave(0, 0, true);
@@ -129,8 +124,7 @@ public class KeyLockTests
         StandIn.RunFrames(125);
         string file = Path.Combine(saves, "ReginaAndMac1.sav");
         for (int i = 0; i < 100 && !(File.Exists(file) && new FileInfo(file).Length == 250); i++) Thread.Sleep(20);
-        scene = Floor();
-        Application.persistentDataPath = saves;
+        scene = FloorWithTimeBar(saves);
         door = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish);
         saved = AddKey(door, 20f, KeyActivationMethod.touch, 7);
         StandIn.RunFrames(5);
@@ -142,11 +136,10 @@ public class KeyLockTests
     /// <summary>A lock at the origin's side with a touch key at x 2: before, after the walk through the key.</summary>
     static Lock Open(Lock.UnlockBehaviour behaviour, Action<Lock> setup, Action<Lock> before)
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = FloorWithTimeBar();
         Lock door = AddLock(scene, 0f, behaviour);
         AddKey(door, 2f);
         setup(door);
-        Play.FreshSaves();
         StandIn.RunFrames(10);
         before(door);
         Play.Axis("sx", 1f, 8);
@@ -175,7 +168,7 @@ public class KeyLockTests
     [InlineData(false)]
     public void OrderedKeysUnlockTheirTargetOnlyInTheRightOrder(bool rightOrder)
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = FloorWithTimeBar();
         Lock target = AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish);
         Key targetKey = AddKey(target, 40f, KeyActivationMethod.kill);
         Lock ordered = AddLock(scene, 0f, Lock.UnlockBehaviour.OrderedKeys, 2);
@@ -183,7 +176,6 @@ public class KeyLockTests
         ordered.keyOrder = rightOrder ? new[] { a, b } : new[] { b, a };
         ordered.keyToActivate = targetKey;
         ordered.visualRepresentationOfKeyOrder = new[] { SceneBuilder.NewObject("Mark0"), SceneBuilder.NewObject("Mark1") };
-        Play.FreshSaves();
         StandIn.RunFrames(10);
         Play.Axis("sx", 1f, 20);
         Assert.Equal(rightOrder, target.activated);
@@ -198,15 +190,13 @@ public class KeyLockTests
     [Fact]
     public void KeyMethodsSynchroPlatesSensorsAnyInputAndEnoughFloppies()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = FloorWithTimeBar();
         // Keys off the path unless they are touched: a synchro key follows the touch key at x 2.
         Lock pair = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish, 2);
         Key touched = AddKey(pair, 2f);
         Key synchro = AddKey(pair, 40f, KeyActivationMethod.synchro);
         synchro.synchroKey = touched;
-        OnOffPlate plate = SceneBuilder.NewRenderer("Plate").gameObject.AddComponent<OnOffPlate>();
-        plate.transform.position = new Vector3(4f, 0.05f, 0f);
-        plate.transform.localScale = new Vector3(1f, 0.1f, 1f);
+        OnOffPlate plate = Play.Box("Plate", new Vector3(4f, 0.05f, 0f), new Vector3(1f, 0.1f, 1f)).AddComponent<OnOffPlate>();
         plate.ticksound = plate.gameObject.AddComponent<AudioSource>();
         Key plates = AddKey(AddLock(scene, 2f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.onoffplates);
         plates.onOffPlates = new[] { plate };
@@ -216,7 +206,6 @@ public class KeyLockTests
         Key anyInput = AddKey(AddLock(scene, 6f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.anyinput);
         Key floppies = AddKey(AddLock(scene, 8f, Lock.UnlockBehaviour.Vanish), 8f);
         floppies.requiredFloppies = 1;
-        Play.FreshSaves();
         StandIn.RunFrames(10);
         GameManager.instance.setFloppyInSave(0, 0, true);
         Key[] keys = { touched, synchro, plates, sensors, anyInput, floppies };

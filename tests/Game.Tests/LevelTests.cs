@@ -6,11 +6,6 @@ using Xunit;
 
 public class LevelTests
 {
-    static SceneBuilder Floor(string saves = null)
-    {
-        return TextAndCameraTests.Floor(saves);
-    }
-
     /// <summary>The slot-1 save file once the game's save thread has written it.</summary>
     static byte[] SavedBytes(string saves)
     {
@@ -30,7 +25,7 @@ public class LevelTests
     [Fact]
     public void J25_DoorSavesFadesAndLoadsItsLevelAtItsStartPoint()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         string saves = Application.persistentDataPath;
         MeshRenderer loading = SceneBuilder.NewRenderer("LoadingScreen");
         loading.gameObject.AddComponent<FadeOut>();
@@ -64,7 +59,7 @@ public class LevelTests
         Assert.Equal("Swamp (Level 1)", Scene());
         Assert.Equal(0, StandIn.ExceptionCount);
 
-        SceneBuilder next = Floor(saves);
+        SceneBuilder next = Play.Floor(saves: saves, nextScene: true);
         StandIn.RunFrame();
         Assert.Equal(new Vector3(5f, 0f, 5f), next.player.transform.position);
         Assert.Equal(0, StandIn.ExceptionCount);
@@ -73,7 +68,7 @@ public class LevelTests
     [Fact]
     public void J25_TeleporterMovesThePlayerTurnsTheCameraResetsAndRunsItsScript()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         Tile lift = scene.AddTile(new Vector3(-10f, 3f, -10f), new Vector3(2f, 0.5f, 2f));
         lift.driving = true;
         lift.drivingEnd = new Vector3(-10f, 3f, 0f);
@@ -130,7 +125,7 @@ public class LevelTests
     [Fact]
     public void J25_RocketAndScreenEntrancesCarryThePlayerToTheirScenes()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         RocketLevelEntranceScript rocket = Entrance<RocketLevelEntranceScript>("Space (Level 9)");
         rocket.fatherTile = scene.AddTile(new Vector3(0f, -0.4f, 0f), new Vector3(2f, 0.2f, 2f));
         rocket.door = scene.AddTile(new Vector3(0f, 1f, 1f), new Vector3(2f, 2f, 0.2f));
@@ -147,7 +142,7 @@ public class LevelTests
         Assert.Equal("Space (Level 9)", Scene());
         Assert.Equal(0, StandIn.ExceptionCount);
 
-        scene = Floor();
+        scene = Play.Floor();
         screenLevelentranceScript screen = Entrance<screenLevelentranceScript>("Electrocity (Level 7)");
         StandIn.RunFrames(20);
         Assert.True((scene.player.transform.position - new Vector3(0f, 0.5f, 0f)).magnitude < 0.001f);
@@ -161,7 +156,7 @@ public class LevelTests
     [Fact]
     public void J25_RotationCloneTeleporterRingPassesThePlayerToItsRotatedCopy()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         RotationClonerForSpaceLevel cloner = SceneBuilder.NewObject("Cloner").AddComponent<RotationClonerForSpaceLevel>();
         cloner.enabled = false;
         cloner.rotationNumber = 2;
@@ -196,7 +191,7 @@ public class LevelTests
     [Fact]
     public void J26_EasyModeToggleSavesTheFlagsAndEasyLevelsAreGentler()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         string saves = Application.persistentDataPath;
         GameObject spot = SceneBuilder.NewObject("EasyModeToggle");
         spot.transform.position = new Vector3(0f, 0.5f, 0f);
@@ -228,7 +223,7 @@ public class LevelTests
         Assert.Equal(0, StandIn.ExceptionCount);
 
         // The next level loads the saved flags.
-        scene = Floor(saves);
+        scene = Play.Floor(saves: saves, nextScene: true);
         easyOnly = EasyCheckpoint();
         Tile lift = scene.AddTile(new Vector3(0f, 3f, 10f), new Vector3(2f, 0.5f, 2f));
         lift.driving = true;
@@ -267,9 +262,9 @@ public class LevelTests
         return checkpoint;
     }
 
-    static Credits RollCredits(string saves)
+    static Credits RollCredits(string saves = null)
     {
-        Floor(saves);
+        Play.Floor(saves: saves);
         Credits credits = SceneBuilder.NewRenderer("Credits").gameObject.AddComponent<Credits>();
         credits.creditImages = SceneBuilder.NewTextures(3);
         credits.creditImagesText = SceneBuilder.NewTextures(3);
@@ -290,7 +285,7 @@ public class LevelTests
     public void J27_CreditsShowEachImageAndCaptionThenTheTitle()
     {
         Credits.perfectEnding = false;
-        Credits credits = RollCredits(Play.FreshSaves());
+        Credits credits = RollCredits();
         Renderer image = credits.GetComponent<Renderer>();
         for (int i = 0; i < 3; i++)
         {

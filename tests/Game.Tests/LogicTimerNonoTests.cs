@@ -25,11 +25,7 @@ public class LogicTimerNonoTests
 
     static LogicsSwitch AddSwitch(float x, LogicsSignal signal)
     {
-        MeshRenderer r = SceneBuilder.NewRenderer("Switch");
-        r.transform.position = new Vector3(x, 0.2f, 0f);
-        r.transform.localScale = new Vector3(1f, 0.4f, 1f);
-        r.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
-        LogicsSwitch sw = r.gameObject.AddComponent<LogicsSwitch>();
+        LogicsSwitch sw = Play.CollisionBox("Switch", new Vector3(x, 0.2f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<LogicsSwitch>();
         sw.signal = signal;
         return sw;
     }
@@ -54,14 +50,13 @@ public class LogicTimerNonoTests
     [Fact]
     public void J17_StompedSwitchesFeedAnAndGateThatShowsItsPlatform()
     {
-        SceneBuilder scene = KeyLockTests.Floor();
+        SceneBuilder scene = KeyLockTests.FloorWithTimeBar();
         LogicsSignal a = AddSignal(false), b = AddSignal(false), output = AddSignal(false);
         LogicsSwitch switchA = AddSwitch(3f, a);
         AddSwitch(6f, b);
         LogicsGate gate = AddGate(LogicsGateType.and, new[] { a, b }, new[] { output });
         GameObject platform = scene.AddTile(new Vector3(0f, 1f, 6f), new Vector3(2f, 0.5f, 2f)).gameObject;
         output.attachedGameObject = platform;
-        Play.FreshSaves();
         StandIn.RunFrames(10);
         scene.player.moveset.stomp = true;
         Assert.False(platform.activeSelf);
@@ -83,7 +78,7 @@ public class LogicTimerNonoTests
     [Fact]
     public void J18_TimersToggleAndCycleTilesAndTheTimeBarRunsDown()
     {
-        SceneBuilder scene = KeyLockTests.Floor();
+        SceneBuilder scene = KeyLockTests.FloorWithTimeBar();
         Timer timer = AddTimer(3);
         TimerController toggled = AddTimed(scene, 0f, timer, TimerReactionType.EnableDisable);
         TimerController[] cycle = new TimerController[3];
@@ -93,7 +88,6 @@ public class LogicTimerNonoTests
             cycle[i].modulo = 3;
             cycle[i].moduloIndex = i;
         }
-        Play.FreshSaves();
         Tile tile = toggled.GetComponent<Tile>();
         int[] on = new int[4];
         for (int step = 0; step < 4; step++)
@@ -121,7 +115,7 @@ public class LogicTimerNonoTests
     [Fact]
     public void GateTypesComputeTheirOutputs()
     {
-        KeyLockTests.Floor();
+        KeyLockTests.FloorWithTimeBar();
         var cases = new (LogicsGateType type, bool a, bool b, bool expected)[]
         {
             (LogicsGateType.and, true, false, false),
@@ -136,7 +130,6 @@ public class LogicTimerNonoTests
             gates.Add(AddGate(c.type, new[] { AddSignal(c.a), AddSignal(c.b) },
                 new[] { AddSignal(!c.expected), AddSignal(!c.expected) }));
         }
-        Play.FreshSaves();
         StandIn.RunFrames(2);
         for (int i = 0; i < cases.Length; i++)
         {
@@ -152,7 +145,7 @@ public class LogicTimerNonoTests
     [Fact]
     public void TimerControllerModesForTimeSwapAndTurnActiveTurnInactive()
     {
-        SceneBuilder scene = KeyLockTests.Floor();
+        SceneBuilder scene = KeyLockTests.FloorWithTimeBar();
         Timer timer = AddTimer(3);
         TimerController activeForTime = AddTimed(scene, 0f, timer, TimerReactionType.TurnActiveForTime);
         TimerController enableForTime = AddTimed(scene, 2f, timer, TimerReactionType.EnableForTime);
@@ -162,7 +155,6 @@ public class LogicTimerNonoTests
         Tile swapTile = swap.GetComponent<Tile>();
         swapTile.drivingEnd = new Vector3(4f, 5f, 6f);
         turn.GetComponent<Renderer>().enabled = false;
-        Play.FreshSaves();
 
         StandIn.RunFrames(1);
         Assert.False(activeForTime.GetComponent<Tile>().active);
@@ -212,7 +204,7 @@ public class LogicTimerNonoTests
     [Fact]
     public void J19_NonogramStartsWithEnoughNonosIsSolvedAndUnlocksTheLevelKey()
     {
-        SceneBuilder scene = KeyLockTests.Floor();
+        SceneBuilder scene = KeyLockTests.FloorWithTimeBar();
         Billboard sign = KeyLockTests.AddBillboard(scene);
         AvailableNonosUI panel = SceneBuilder.NewObject("AvailableNonos").AddComponent<AvailableNonosUI>();
         overlay available = SceneBuilder.NewRenderer("AvailableDigit", panel.transform).gameObject.AddComponent<overlay>();
@@ -235,7 +227,6 @@ public class LogicTimerNonoTests
         screen.keyIndex = 9;
         screen.onTexture = new Texture2D(1, 1);
         Material textbox = scene.textboxRenderer.material;
-        Play.FreshSaves();
         StandIn.RunFrames(30);
         Assert.False(panel.enabled);
 

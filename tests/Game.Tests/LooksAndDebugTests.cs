@@ -7,11 +7,9 @@ public class LooksAndDebugTests
 {
     static T With<T>(string name, Vector3 position, Vector3 scale) where T : Component
     {
-        MeshRenderer renderer = SceneBuilder.NewRenderer(name);
-        renderer.transform.position = position;
-        renderer.transform.localScale = scale;
-        renderer.gameObject.AddComponent<MeshFilter>().mesh = SpaceLevelTests.CubeMesh();
-        return renderer.gameObject.AddComponent<T>();
+        GameObject box = Play.Box(name, position, scale);
+        box.AddComponent<MeshFilter>().mesh = SpaceLevelTests.CubeMesh();
+        return box.AddComponent<T>();
     }
 
     static int LitFrames(Renderer led, int frames)

@@ -9,7 +9,7 @@ public class MenuTests
     public void J23_ControlConfigDecidesInversionFromTheCameraStick()
     {
         string dir = Play.FreshSaves();
-        SceneBuilder scene = StartAndSaveTests.Floor(dir);
+        SceneBuilder scene = Play.Floor(StartAndSaveTests.Start, StartAndSaveTests.Ground, dir);
         CameraConfigurator config = SceneBuilder.NewRenderer("Configurator").gameObject.AddComponent<CameraConfigurator>();
         config.introtext = SceneBuilder.NewTextures(1);
         config.blackscreen = SceneBuilder.NewRenderer("Blackscreen", null, false);
@@ -53,7 +53,7 @@ public class MenuTests
         bytes[0] = 3;     // floppies 0 and 1 of level 0
         bytes[1] = 0x1C;  // nonos 0 to 2 of level 0
         File.WriteAllBytes(StartAndSaveTests.Slot(dir, 1), bytes);
-        SceneBuilder scene = StartAndSaveTests.Floor(dir);
+        SceneBuilder scene = Play.Floor(StartAndSaveTests.Start, StartAndSaveTests.Ground, dir);
         // A level past the ten save rows, as the final level is.
         scene.gameManager.levelIndex = 10;
         PauseMenu menu = scene.pauseMenu;

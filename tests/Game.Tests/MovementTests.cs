@@ -8,21 +8,6 @@ public class MovementTests
     /// <summary>The usual floor: x -12..12, z -8..8.</summary>
     internal static readonly Vector3 FloorSize = new Vector3(24f, 1f, 16f);
 
-    /// <summary>
-    /// The player at (0, 0, 0) on a floor of the given size whose top is y 0, centred at (0, -0.5,
-    /// centreZ); no frame run yet. Clears what a level change leaves pending for the next scene.
-    /// </summary>
-    internal static SceneBuilder Floor(Vector3 size, float centreZ = 0f)
-    {
-        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
-        GameManager.useSpecialStartpoint = false;
-        GameManager.startEmitText = null;
-        FlyingPad.initFlightOnStart = false;
-        scene.AddTile(new Vector3(0f, -0.5f, centreZ), size);
-        Play.FreshSaves();
-        return scene;
-    }
-
     /// <summary>Runs frames until the player stands again under its own control.</summary>
     internal static void Land(UserPlayer player)
     {
@@ -53,7 +38,7 @@ public class MovementTests
     public void J4_PlayerWalksJumpsStompsSidestepsClimbsIsStoppedAndCaughtByAbsoluteZero()
     {
         // A step 0.3 high at x 3..5 and a wall at x 8..9.
-        SceneBuilder scene = Floor(FloorSize);
+        SceneBuilder scene = Play.Floor(size: FloorSize);
         scene.AddTile(new Vector3(4f, 0.15f, 0f), new Vector3(2f, 0.3f, 16f));
         scene.AddTile(new Vector3(8.5f, 1.5f, 0f), new Vector3(1f, 3f, 16f));
         StandIn.RunFrames(10);
@@ -157,7 +142,7 @@ public class MovementTests
     [Fact]
     public void JumpChainRisesAt04Then045Then05AndRestarts()
     {
-        SceneBuilder scene = Floor(new Vector3(400f, 1f, 16f));
+        SceneBuilder scene = Play.Floor(size: new Vector3(400f, 1f, 16f));
         StandIn.RunFrames(10);
         UserPlayer player = scene.player;
         Input.SetAxis("sx", 1f);
@@ -185,7 +170,7 @@ public class MovementTests
     [Fact]
     public void J5_MoveTeacherTeachesRunOnXAndTheMoveSetGatesIt()
     {
-        SceneBuilder scene = Floor(FloorSize);
+        SceneBuilder scene = Play.Floor(size: FloorSize);
         UserPlayer player = scene.player;
         MoveTeacher teacher = SceneBuilder.NewObject("Teacher").AddComponent<MoveTeacher>();
         teacher.transform.position = new Vector3(5f, 0f, 0f);
@@ -230,7 +215,7 @@ public class MovementTests
     [Fact]
     public void ScriptedMovementStepsLeftAndTowardNegativeZ()
     {
-        SceneBuilder scene = Floor(FloorSize);
+        SceneBuilder scene = Play.Floor(size: FloorSize);
         UserPlayer player = scene.player;
         GameObject go = SceneBuilder.NewObject("Teleporter");
         go.transform.position = new Vector3(0f, 0.5f, 1.5f);

@@ -79,9 +79,7 @@ public class PlatformTests
         OnOffPlate[] plates = new OnOffPlate[2];
         for (int i = 0; i < 2; i++)
         {
-            plates[i] = SceneBuilder.NewRenderer("Plate" + i).gameObject.AddComponent<OnOffPlate>();
-            plates[i].transform.position = new Vector3(3f + 2f * i, 0.5f, 0f);
-            plates[i].transform.localScale = new Vector3(2f, 0.1f, 2f);
+            plates[i] = Play.Box("Plate" + i, new Vector3(3f + 2f * i, 0.5f, 0f), new Vector3(2f, 0.1f, 2f)).AddComponent<OnOffPlate>();
             plates[i].onMaterial = SceneBuilder.NewMaterial();
             plates[i].offMaterial = SceneBuilder.NewMaterial();
             plates[i].dangerousMaterial = SceneBuilder.NewMaterial();

@@ -2,9 +2,54 @@ using System;
 using System.IO;
 using UnityEngine;
 
-/// <summary>Input and save-folder steps the tests share.</summary>
+/// <summary>Scenes, input and save-folder steps the tests share.</summary>
 static class Play
 {
+    /// <summary>
+    /// SceneBuilder.Level with the player's feet at start on a floor tile of the given size (default
+    /// 40 x 1 x 40) whose top is start.y, centred below the start moved by shift; the game saves to
+    /// slot 1 of saves (a fresh folder when null). Clears what a scene change hands on to the next
+    /// scene (texts, start point, flight, camera side), as a fresh start of the game has it, unless
+    /// nextScene: then the scene finds what the last one handed on. No frame run yet.
+    /// </summary>
+    public static SceneBuilder Floor(Vector3 start = default, Vector3? size = null, string saves = null,
+        Vector3 shift = default, bool nextScene = false)
+    {
+        SceneBuilder scene = SceneBuilder.Level(start);
+        if (saves == null)
+            FreshSaves();
+        else
+            Application.persistentDataPath = saves;
+        GameManager.saveFileNumber = 1;
+        if (!nextScene)
+        {
+            GameManager.useSpecialStartpoint = false;
+            GameManager.startEmitText = null;
+            FlyingPad.initFlightOnStart = false;
+            CameraScript.initiateRotationFromFront = false;
+        }
+        Vector3 floor = size ?? new Vector3(40f, 1f, 40f);
+        scene.AddTile(start + shift - new Vector3(0f, floor.y / 2f, 0f), floor);
+        return scene;
+    }
+
+    /// <summary>An object with a MeshRenderer (blank material), placed at position and scaled.</summary>
+    public static GameObject Box(string name, Vector3 position, Vector3 scale)
+    {
+        GameObject box = SceneBuilder.NewRenderer(name).gameObject;
+        box.transform.position = position;
+        box.transform.localScale = scale;
+        return box;
+    }
+
+    /// <summary>A Box with a box CollisionObject of its size (a zone, or a block with the component that makes it one).</summary>
+    public static GameObject CollisionBox(string name, Vector3 position, Vector3 scale)
+    {
+        GameObject box = Box(name, position, scale);
+        box.AddComponent<CollisionObject>().type = CollisionType.Box;
+        return box;
+    }
+
     /// <summary>A fresh, empty save folder for this test.</summary>
     public static string FreshSaves()
     {

@@ -25,14 +25,6 @@ public class SpaceLevelTests
         return mesh;
     }
 
-    static GameObject Box(string name, Vector3 position, Vector3 scale)
-    {
-        GameObject go = SceneBuilder.NewRenderer(name).gameObject;
-        go.transform.position = position;
-        go.transform.localScale = scale;
-        return go;
-    }
-
     [Fact]
     public void J28_ClonerBuildsARotatedCopyToStandOnAndDisablersSwitchByDistance()
     {
@@ -42,7 +34,7 @@ public class SpaceLevelTests
         ObjectDisablerForPerformance.mute = false;
         Tile wall = scene.AddTile(new Vector3(0f, 0f, -0.5f), new Vector3(6f, 6f, 1f));
         wall.staticTile = true;
-        GameObject cube = Box("Cube", new Vector3(0f, 10f, 0f), Vector3.one);
+        GameObject cube = Play.Box("Cube", new Vector3(0f, 10f, 0f), Vector3.one);
         cube.AddComponent<MeshFilter>().mesh = CubeMesh();
         cube.AddComponent<DelayedCubeSideDeletion>().killFrontsideOfCube = true;
         scene.AddTile(new Vector3(50f, -0.5f, 10f), new Vector3(6f, 1f, 14f));
@@ -57,27 +49,27 @@ public class SpaceLevelTests
 
         // Along the walk to +z: a group shown within 4 in z, an object switched off from 5 on,
         // a zone from z -5 to 3 with its inside and outside sets, two meshes merged outside z 4.
-        GameObject near = Box("Near", new Vector3(50f, 0f, 9f), Vector3.one);
+        GameObject near = Play.Box("Near", new Vector3(50f, 0f, 9f), Vector3.one);
         ObjectDisablerForPerformance disabler = SceneBuilder.NewObject("Disabler").AddComponent<ObjectDisablerForPerformance>();
         disabler.transform.position = new Vector3(50f, 0f, 9f);
         disabler.invisibleFromDistance = new Vector3(5f, 5f, 4f);
         disabler.managedObjects = new List<GameObject> { near };
-        GameObject behind = Box("Behind", new Vector3(50f, 0f, -3f), Vector3.one);
+        GameObject behind = Play.Box("Behind", new Vector3(50f, 0f, -3f), Vector3.one);
         RadicalDisablerForPerformance radical = behind.AddComponent<RadicalDisablerForPerformance>();
         radical.toDisableRadically = behind;
         radical.disableFromDistanceX = radical.disableFromDistanceY = radical.disableFromDistanceZ = 5f;
-        GameObject inside = Box("Inside", new Vector3(50f, 0f, 0f), Vector3.one);
-        GameObject outside = Box("Outside", new Vector3(50f, 0f, 8f), Vector3.one);
+        GameObject inside = Play.Box("Inside", new Vector3(50f, 0f, 0f), Vector3.one);
+        GameObject outside = Play.Box("Outside", new Vector3(50f, 0f, 8f), Vector3.one);
         ObjectDisablerComplex zone = SceneBuilder.NewObject("Zone").AddComponent<ObjectDisablerComplex>();
         zone.vertex1 = new Vector3(45f, -5f, -5f);
         zone.vertex2 = new Vector3(55f, 5f, 3f);
         zone.insideObjects = new List<GameObject> { inside };
         zone.outsideObjects = new List<GameObject> { outside };
         zone.bufferareaVertices1 = zone.bufferareaVertices2 = new Vector3[0];
-        GameObject[] parts = { Box("Part0", new Vector3(50f, 0f, 8f), Vector3.one), Box("Part1", new Vector3(52f, 0f, 8f), 2f * Vector3.one) };
+        GameObject[] parts = { Play.Box("Part0", new Vector3(50f, 0f, 8f), Vector3.one), Play.Box("Part1", new Vector3(52f, 0f, 8f), 2f * Vector3.one) };
         foreach (GameObject part in parts)
             part.AddComponent<MeshFilter>().mesh = CubeMesh();
-        GameObject merged = Box("Merged", Vector3.zero, Vector3.one);
+        GameObject merged = Play.Box("Merged", Vector3.zero, Vector3.one);
         MeshFilter mergedMesh = merged.AddComponent<MeshFilter>();
         ObjectCombiner combiner = merged.AddComponent<ObjectCombiner>();
         combiner.objects = parts;

@@ -4,22 +4,12 @@ using Xunit;
 /// <summary>J6 flying, J8 walljump, J9 rush.</summary>
 public class SpecialMoveTests
 {
-    /// <summary>A box zone (not a tile: it does not block) with the given centre and size.</summary>
-    static GameObject Zone(string name, Vector3 position, Vector3 scale, bool withRenderer = false)
-    {
-        GameObject go = withRenderer ? SceneBuilder.NewRenderer(name).gameObject : SceneBuilder.NewObject(name);
-        go.transform.position = position;
-        go.transform.localScale = scale;
-        go.AddComponent<CollisionObject>().type = CollisionType.Box;
-        return go;
-    }
-
     [Fact]
     public void J6_FlyingPadStartsAFlightThatSteersAndEndsOnStompOrAtMaxDistance()
     {
-        SceneBuilder scene = MovementTests.Floor(new Vector3(40f, 1f, 40f));
+        SceneBuilder scene = Play.Floor();
         UserPlayer player = scene.player;
-        FlyingPad pad = Zone("FlyingPad", new Vector3(0f, 0.5f, 2f), new Vector3(2f, 1f, 6f)).AddComponent<FlyingPad>();
+        FlyingPad pad = Play.CollisionBox("FlyingPad", new Vector3(0f, 0.5f, 2f), new Vector3(2f, 1f, 6f)).AddComponent<FlyingPad>();
         pad.maxdistance = 20f;
         MeshRenderer wing = SceneBuilder.NewRenderer("Wing", player.transform);
         Flugfluegel fluegel = wing.gameObject.AddComponent<Flugfluegel>();
@@ -91,11 +81,11 @@ public class SpecialMoveTests
     [Fact]
     public void J8_WalljumpWallLetsThePlayerSlideDownAndJumpOffWithA()
     {
-        SceneBuilder scene = MovementTests.Floor(MovementTests.FloorSize);
+        SceneBuilder scene = Play.Floor(size: MovementTests.FloorSize);
         UserPlayer player = scene.player;
         // A wall tile at x 4..5 and its walljump zone on the face toward the player (x 3.4..4).
         Tile wall = scene.AddTile(new Vector3(4.5f, 5f, 0f), new Vector3(1f, 10f, 16f));
-        WalljumpWall walljump = Zone("Walljump", new Vector3(3.7f, 5f, 0f), new Vector3(0.6f, 10f, 16f), true)
+        WalljumpWall walljump = Play.CollisionBox("Walljump", new Vector3(3.7f, 5f, 0f), new Vector3(0.6f, 10f, 16f))
             .AddComponent<WalljumpWall>();
         walljump.wall = wall;
         StandIn.RunFrames(10);
@@ -149,9 +139,9 @@ public class SpecialMoveTests
     [Fact]
     public void J9_RushInitiatorForcesARushThatStopsRushtimerFramesAfterTheZone()
     {
-        SceneBuilder scene = MovementTests.Floor(new Vector3(40f, 1f, 100f), 40f);
+        SceneBuilder scene = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f));
         UserPlayer player = scene.player;
-        RushInitiator zone = Zone("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>();
+        RushInitiator zone = Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>();
         zone.rushtimer = 20;
         StandIn.RunFrames(10);
 

@@ -7,7 +7,8 @@ using Xunit;
 
 public class StartAndSaveTests
 {
-    static readonly Vector3 Start = new Vector3(0f, 1f, 0f);
+    /// <summary>The start and the floor tile (2 high, top at y 1) of the scenes reading slot 1 in their first frame.</summary>
+    internal static readonly Vector3 Start = new Vector3(0f, 1f, 0f), Ground = new Vector3(40f, 2f, 40f);
 
     internal static string Slot(string dir, int slot)
     {
@@ -23,16 +24,6 @@ public class StartAndSaveTests
             Thread.Sleep(5);
         }
         return File.ReadAllBytes(Slot(dir, slot));
-    }
-
-    /// <summary>A scene on a floor tile (top at y 1) reading slot 1 of dir in its first frame.</summary>
-    internal static SceneBuilder Floor(string dir)
-    {
-        SceneBuilder scene = SceneBuilder.Level(Start);
-        Application.persistentDataPath = dir;
-        GameManager.saveFileNumber = 1;
-        scene.AddTile(new Vector3(0f, 0f, 0f), new Vector3(40f, 2f, 40f));
-        return scene;
     }
 
     [Fact]
@@ -97,7 +88,7 @@ public class StartAndSaveTests
         expected[1] = 128;
         Assert.Equal(expected, WrittenSlot(dir, 2));
 
-        scene = Floor(dir);
+        scene = Play.Floor(Start, Ground, dir);
         StandIn.RunFrames(2);
         gm = scene.gameManager;
         Assert.True(gm.getFloppyFromSave(3, 4));
@@ -112,7 +103,7 @@ public class StartAndSaveTests
         // retreiveSaveStateInfo leaves no slot loaded; a short file then falls back to blank data.
         Assert.Null(GameManager.savedata);
         File.WriteAllBytes(Slot(dir, 1), new byte[100]);
-        scene = Floor(dir);
+        scene = Play.Floor(Start, Ground, dir);
         StandIn.RunFrames(2);
         Assert.False(scene.gameManager.getFloppyFromSave(3, 4));
         Assert.Equal(0, scene.gameManager.totalFloppy);
@@ -125,7 +116,7 @@ public class StartAndSaveTests
     /// </summary>
     static SceneBuilder TitleScene(string dir, out SavestateLoader pad, out overlay[] counts)
     {
-        SceneBuilder scene = Floor(dir);
+        SceneBuilder scene = Play.Floor(Start, Ground, dir);
         pad = SceneBuilder.NewObject("Slot2Pad").AddComponent<SavestateLoader>();
         pad.transform.position = new Vector3(3f, 1f, 0f);
         pad.saveFileNumber = 2;
@@ -217,7 +208,7 @@ public class StartAndSaveTests
         bytes[49] = 0x80;  // cell [1,199]: the U64 floppy
         bytes[249] = 0x80; // cell [9,199]: the last one
         File.WriteAllBytes(Slot(dir, 1), bytes);
-        SceneBuilder scene = Floor(dir);
+        SceneBuilder scene = Play.Floor(Start, Ground, dir);
         StandIn.RunFrame();
         GameManager gm = scene.gameManager;
         Assert.True(gm.getFloppyFromSave(0, 0));

@@ -4,41 +4,12 @@ using Xunit;
 
 public class TextAndCameraTests
 {
-    /// <summary>
-    /// A level with the player at the origin on a wide floor tile (top face at y 0): a fresh game
-    /// with a fresh save folder, or the next scene of the game saving to the given one.
-    /// </summary>
-    internal static SceneBuilder Floor(string saves = null)
-    {
-        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
-        if (saves == null)
-        {
-            Play.FreshSaves();
-            // What a scene change hands on to the next scene (texts, start point, camera side).
-            GameManager.startEmitText = null;
-            GameManager.useSpecialStartpoint = false;
-            CameraScript.initiateRotationFromFront = false;
-        }
-        else
-        {
-            Application.persistentDataPath = saves;
-        }
-        scene.AddTile(new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-        return scene;
-    }
-
     /// <summary>A touch key at position and the vanishing door (Lock) it opens, far from the player.</summary>
     static Key KeyAndDoor(Vector3 position)
     {
-        MeshRenderer door = SceneBuilder.NewRenderer("Door");
-        door.transform.position = new Vector3(0f, 5f, 15f);
-        door.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
-        Lock locking = door.gameObject.AddComponent<Lock>();
+        Lock locking = Play.CollisionBox("Door", new Vector3(0f, 5f, 15f), Vector3.one).AddComponent<Lock>();
         locking.requiredKeys = 1;
-        MeshRenderer renderer = SceneBuilder.NewRenderer("Key");
-        renderer.transform.position = position;
-        renderer.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
-        Key key = renderer.gameObject.AddComponent<Key>();
+        Key key = Play.CollisionBox("Key", position, Vector3.one).AddComponent<Key>();
         key.locking = locking;
         return key;
     }
@@ -53,7 +24,7 @@ public class TextAndCameraTests
     [Fact]
     public void J20_TextBoxPagesTurnWithAAndTheKeysU64RisesAndSinks()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         GameObject prop = SceneBuilder.NewObject("U64");
         prop.AddComponent<AudioSource>();
         U64 u64 = prop.AddComponent<U64>();
@@ -123,18 +94,16 @@ public class TextAndCameraTests
     [Fact]
     public void J22_CameraOrbitsZoomsRecentresAndPlaysACinematicShot()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         Key key = KeyAndDoor(new Vector3(3f, 0.5f, 0f));
         CinematicCamera shot = SceneBuilder.NewObject("Shot").AddComponent<CinematicCamera>();
         shot.transitionframes = shot.timespan = shot.returntransitionframes = 10;
         shot.goalPosition = new Vector3(0f, 20f, 15f);
         key.locking.cinematicCamera = shot;
         key.locking.cinematicCameraOnActivate = true;
-        MeshRenderer wall = SceneBuilder.NewRenderer("Wall");
-        wall.transform.position = new Vector3(0f, 1.8f, -3.5f);
-        wall.transform.localScale = new Vector3(0.4f, 1f, 1f);
-        wall.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
-        TransparencyForCamera see = wall.gameObject.AddComponent<TransparencyForCamera>();
+        TransparencyForCamera see = Play.CollisionBox("Wall", new Vector3(0f, 1.8f, -3.5f), new Vector3(0.4f, 1f, 1f))
+            .AddComponent<TransparencyForCamera>();
+        Renderer wall = see.GetComponent<Renderer>();
         see.shader2 = Shader.Find("Transparent");
         StandIn.RunFrames(10);
         CameraScript cam = scene.camera;
@@ -190,7 +159,7 @@ public class TextAndCameraTests
     [Fact]
     public void CameraInversionAndScriptedCameraInputFollowTheStickRules()
     {
-        SceneBuilder scene = Floor();
+        SceneBuilder scene = Play.Floor();
         StandIn.RunFrames(10);
         CameraScript cam = scene.camera;
         // Stick left (cx < 0) turns the camera the negative way; stick down (cy > 0) zooms out,

@@ -4,40 +4,19 @@ using Xunit;
 /// <summary>J12 floor puzzles and J13 harm and respawn.</summary>
 public class WorldTests
 {
-    /// <summary>A scene with the player's feet at start on a wide floor whose top is start.y.</summary>
-    static SceneBuilder Floor(Vector3 start)
-    {
-        SceneBuilder scene = SceneBuilder.Level(start);
-        Play.FreshSaves();
-        scene.AddTile(new Vector3(start.x, start.y - 0.5f, start.z), new Vector3(30f, 1f, 30f));
-        return scene;
-    }
-
-    static GameObject Zone(string name, Vector3 position, Vector3 scale)
-    {
-        GameObject zone = SceneBuilder.NewRenderer(name).gameObject;
-        zone.transform.position = position;
-        zone.transform.localScale = scale;
-        return zone;
-    }
-
-    static GameObject Box(string name, Vector3 position, Vector3 scale)
-    {
-        GameObject box = Zone(name, position, scale);
-        box.AddComponent<CollisionObject>().type = CollisionType.Box;
-        return box;
-    }
+    /// <summary>The floor under the player's feet, its top at the start's height.</summary>
+    static readonly Vector3 FloorSize = new Vector3(30f, 1f, 30f);
 
     static DamageInducer Hazard(DamageType type, Vector3 position, Vector3 scale)
     {
-        DamageInducer hazard = Box(type.ToString(), position, scale).AddComponent<DamageInducer>();
+        DamageInducer hazard = Play.CollisionBox(type.ToString(), position, scale).AddComponent<DamageInducer>();
         hazard.damageType = type;
         return hazard;
     }
 
     static Checkpoint AddCheckpoint(Vector3 position, bool onlySafe = false, bool onlyEasyMode = false)
     {
-        Checkpoint checkpoint = Zone("Checkpoint", position, new Vector3(2f, 2f, 2f)).AddComponent<Checkpoint>();
+        Checkpoint checkpoint = Play.Box("Checkpoint", position, new Vector3(2f, 2f, 2f)).AddComponent<Checkpoint>();
         checkpoint.onlySafe = onlySafe;
         checkpoint.onlyEasyMode = onlyEasyMode;
         return checkpoint;
@@ -46,7 +25,7 @@ public class WorldTests
     [Fact]
     public void J12_PushBlockSlidesOnTheGridToItsGoal()
     {
-        SceneBuilder scene = Floor(new Vector3(1f, 0f, 0f));
+        SceneBuilder scene = Play.Floor(new Vector3(1f, 0f, 0f), FloorSize);
         Tile block = scene.AddTile(new Vector3(3f, 1f, 0f), new Vector3(1f, 2f, 1f));
         PushBlock push = block.gameObject.AddComponent<PushBlock>();
         push.leftBorder = scene.AddTile(new Vector3(0f, 0.5f, 0f), Vector3.one);
@@ -54,7 +33,7 @@ public class WorldTests
         push.backBorder = scene.AddTile(new Vector3(4f, 0.5f, -3f), Vector3.one);
         push.frontBorder = scene.AddTile(new Vector3(4f, 0.5f, 3f), Vector3.one);
         push.stoppingTiles = new Tile[] { scene.AddTile(new Vector3(7f, 0.5f, 0f), Vector3.one) };
-        push.goalBlock = Zone("Goal", new Vector3(6f, 1f, 0f), Vector3.one);
+        push.goalBlock = Play.Box("Goal", new Vector3(6f, 1f, 0f), Vector3.one);
         StandIn.RunFrames(10);
 
         // Jumping against the block does not push it: the player must push on the ground.
@@ -94,8 +73,8 @@ public class WorldTests
         for (int i = 0; i < 16; i++)
             spawner.steps[i] = scene.AddTile(new Vector3(50f, -50f, 0f), new Vector3(2f, 1f, 2f)).gameObject;
         scene.AddTile(new Vector3(10f, -0.5f, 0f), new Vector3(11f, 1f, 10f));
-        Box("Wind", new Vector3(8f, 1f, 0f), new Vector3(2f, 2f, 4f)).AddComponent<PushAway>().pushVector = new Vector3(-0.1f, 0f, 0f);
-        Box("Edge", new Vector3(12f, 1f, 0f), new Vector3(2f, 2f, 6f)).AddComponent<PushAwayFromEdge>();
+        Play.CollisionBox("Wind", new Vector3(8f, 1f, 0f), new Vector3(2f, 2f, 4f)).AddComponent<PushAway>().pushVector = new Vector3(-0.1f, 0f, 0f);
+        Play.CollisionBox("Edge", new Vector3(12f, 1f, 0f), new Vector3(2f, 2f, 6f)).AddComponent<PushAwayFromEdge>();
         StandIn.RunFrames(10);
         Assert.Equal(new Vector3(1f, -0.5f, 0f), spawner.steps[4].transform.position);
         Assert.Equal(new Vector3(-1f, -0.5f, 0f), spawner.steps[14].transform.position);
@@ -174,7 +153,7 @@ public class WorldTests
     [Fact]
     public void J13_HazardsCostEnergySinkToTheSafePointAndDeathReturnsToTheCheckpoint()
     {
-        SceneBuilder scene = Floor(Vector3.zero);
+        SceneBuilder scene = Play.Floor(Vector3.zero, FloorSize);
         UserPlayer player = scene.player;
         AddCheckpoint(new Vector3(3f, 0f, 0f));
         AddCheckpoint(new Vector3(7f, 0f, 0f), true);
@@ -216,10 +195,10 @@ public class WorldTests
     public void J13_FireballPushbackAndCrushingCostEnergy()
     {
         // Facing -z, so the camera is on the +z side; forward is -z and right is -x.
-        SceneBuilder scene = Floor(new Vector3(0f, 0f, -5f));
+        SceneBuilder scene = Play.Floor(new Vector3(0f, 0f, -5f), FloorSize);
         UserPlayer player = scene.player;
         player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-        GameObject ball = Zone("Fireball", new Vector3(0f, 0.5f, -25f), new Vector3(0.6f, 0.6f, 0.6f));
+        GameObject ball = Play.Box("Fireball", new Vector3(0f, 0.5f, -25f), new Vector3(0.6f, 0.6f, 0.6f));
         ball.AddComponent<CollisionObject>().type = CollisionType.Sphere;
         ball.AddComponent<DamageInducer>().damageType = DamageType.hurt;
         ball.AddComponent<Fireball>().distanceToActivate = 19f;
@@ -268,7 +247,7 @@ public class WorldTests
     [Fact]
     public void CheckpointBoundsAreStrictAndReachOneUnitAboveTheZone()
     {
-        SceneBuilder scene = Floor(new Vector3(0f, -3f, 0f));
+        SceneBuilder scene = Play.Floor(new Vector3(0f, -3f, 0f), FloorSize);
         UserPlayer player = scene.player;
         AddCheckpoint(Vector3.zero);
         StandIn.RunFrames(10);
