@@ -129,8 +129,8 @@ public class Floppy : MonoBehaviour
 				collected = true;
 				if(this.synchronised){
 					synchroFloppy.collected = true;
-					if(this.shadow)
-						this.shadow.SetActive(false);
+					if(synchroFloppy.shadow)
+						synchroFloppy.shadow.SetActive(false);
 
 					foreach(MeshRenderer x in synchroFloppy.meshes){
 						x.enabled = false;

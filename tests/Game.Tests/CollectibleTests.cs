@@ -186,4 +186,54 @@ public class CollectibleTests
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
+
+    [Fact]
+    public void FloppyPairsShareTheirPickUpAndSquareShadowsAreLaidAndFetched()
+    {
+        SceneBuilder scene = Play.Floor(size: FloorSize);
+        AddShadowDrop();
+        // A floppy on the path and its partner in a part of the level that is switched off.
+        Floppy here = AddFloppy(new Vector3(3f, 0.8f, 0f), 4), there = AddFloppy(new Vector3(0f, 0.8f, -8f), 5);
+        here.synchronised = there.synchronised = true;
+        here.synchroFloppy = there;
+        there.synchroFloppy = here;
+        there.synchroObject = SceneBuilder.NewObject("OtherPart");
+        there.synchroObject.SetActive(false);
+        // A tile whose shadow is a square laid 3.9 below it; a falling thing that takes pool shadows.
+        Tile high = scene.AddTile(new Vector3(-6f, 4f, -4f), new Vector3(2f, 0.5f, 3f));
+        high.gameObject.AddComponent<StaticShadowAdder>().shadowDistance = 3.9f;
+        scene.gameManager.ShadowPool = new[] { SceneBuilder.NewObject("Pool0"), SceneBuilder.NewObject("Pool1") };
+        ShadowCatcherFromPool faller = SceneBuilder.NewObject("Faller").AddComponent<ShadowCatcherFromPool>();
+        faller.transform.position = new Vector3(5f, 6f, 5f);
+        faller.activationHeight = 4f;
+        faller.goalHeight = 0.05f;
+        StandIn.RunFrames(10);
+        Assert.False(there.meshes[0].enabled || there.shadow.activeSelf);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<MeshRenderer>(), r => r.name == "SquareShadow(Clone)"
+            && r.transform.position == new Vector3(-6f, 0.1f, -4f) && r.transform.localScale == new Vector3(2f, 3f, 0.1f));
+        Assert.Equal(Vector3.zero, scene.gameManager.ShadowPool[1].transform.position);
+
+        // The partner shows once its part is on; picking up one floppy takes the other along, unsaved.
+        there.synchroObject.SetActive(true);
+        StandIn.RunFrame();
+        Assert.True(there.meshes[0].enabled && there.shadow.activeSelf);
+        Play.Axis("sx", 1f, 9);
+        Assert.True(here.collected && there.collected);
+        Assert.False(there.meshes[0].enabled || there.shadow.activeSelf);
+        Assert.True(GameManager.savedata[0, 4]);
+        Assert.False(GameManager.savedata[0, 5]);
+
+        // Sinking below 4 takes the next pool shadow to the ground beneath, once per descent.
+        faller.transform.position = new Vector3(5f, 3f, 5f);
+        StandIn.RunFrame();
+        faller.transform.position = new Vector3(7f, 2f, 5f);
+        StandIn.RunFrame();
+        Assert.Equal(new Vector3(5f, 0.05f, 5f), scene.gameManager.ShadowPool[1].transform.position);
+        faller.transform.position = new Vector3(7f, 5f, 5f);
+        StandIn.RunFrame();
+        faller.transform.position = new Vector3(7f, 2f, 5f);
+        StandIn.RunFrame();
+        Assert.Equal(new Vector3(7f, 0.05f, 5f), scene.gameManager.ShadowPool[0].transform.position);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
 }

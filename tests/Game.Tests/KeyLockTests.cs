@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -27,11 +28,22 @@ public class KeyLockTests
     /// <summary>A flat key box on the path at x (the player walks through it).</summary>
     internal static Key AddKey(Lock door, float x, KeyActivationMethod method = KeyActivationMethod.touch, int index = 0)
     {
-        Key key = Play.CollisionBox("Key", new Vector3(x, 0.2f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<Key>();
+        return AddKey<Key>(door, x, method, index);
+    }
+
+    static T AddKey<T>(Lock door, float x, KeyActivationMethod method = KeyActivationMethod.touch, int index = 0) where T : Key
+    {
+        T key = FlatBox("Key", x).AddComponent<T>();
         key.locking = door;
         key.activationMethod = method;
         key.index = index;
         return key;
+    }
+
+    /// <summary>A flat box on the path at x (not solid), with a box CollisionObject.</summary>
+    static GameObject FlatBox(string name, float x)
+    {
+        return Play.CollisionBox(name, new Vector3(x, 0.2f, 0f), new Vector3(1f, 0.4f, 1f));
     }
 
     /// <summary>The sign of required floppies or nonos: two external digits and both symbols.</summary>
@@ -150,7 +162,7 @@ public class KeyLockTests
     }
 
     [Fact]
-    public void LockBehavioursAppearMoveUpAndTurnActive()
+    public void LockBehavioursAppearMoveUpTurnActiveInactiveAndForTime()
     {
         Lock appear = Open(Lock.UnlockBehaviour.Appear, l => l.GetComponent<CollisionObject>().isActive = false,
             l => Assert.False(l.GetComponent<Renderer>().enabled));
@@ -161,6 +173,31 @@ public class KeyLockTests
         Lock active = Open(Lock.UnlockBehaviour.TurnActive, l => l.GetComponent<Tile>().active = false,
             l => Assert.False(l.GetComponent<Tile>().active));
         Assert.True(active.GetComponent<Tile>().active);
+        Lock inactive = Open(Lock.UnlockBehaviour.TurnInactive, l => { }, l => Assert.True(l.GetComponent<Tile>().active));
+        Assert.False(inactive.GetComponent<Tile>().active);
+        // Active for the key's 30 frames (the key was used some 18 frames ago), then off again.
+        Lock forTime = Open(Lock.UnlockBehaviour.turnActiveForTime, l => { l.activeframes = 30; l.GetComponent<Tile>().active = false; },
+            l => Assert.False(l.GetComponent<Tile>().active));
+        Assert.True(forTime.GetComponent<Tile>().active);
+        StandIn.RunFrames(15);
+        Assert.False(forTime.GetComponent<Tile>().active);
+    }
+
+    [Fact]
+    public void LockMovedToItsResetPositionClosesAtOnceAndReArmsItsKey()
+    {
+        SceneBuilder scene = FloorWithTimeBar();
+        Lock door = AddLock(scene, 0f, Lock.UnlockBehaviour.MoveToResetPosition);
+        door.resetPosition = new Vector3(-3f, 1f, 9f);
+        Key key = AddKey(door, 2f);
+        StandIn.RunFrames(10);
+        Play.Axis("sx", 1f, 14);
+        StandIn.RunFrames(5);
+        Assert.Equal(door.resetPosition, door.transform.position);
+        Assert.Equal(door.resetPosition, door.GetComponent<Tile>().rotationMidPoint);
+        Assert.False(door.activated);
+        Assert.True(key.active);
+        Assert.Equal(0, StandIn.ExceptionCount);
     }
 
     [Theory]
@@ -216,6 +253,79 @@ public class KeyLockTests
         Assert.All(keys, k => Assert.True(k.locking.activated));
         Assert.False(plate.enabled);
         Assert.False(sensorTile.enabled);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    [Fact]
+    public void KeyHelpersShareChainSequenceReArmAndResetKeys()
+    {
+        SceneBuilder scene = FloorWithTimeBar();
+        // x 2: one key for two locks that blocks another key once used. A scene's Lock has its
+        // serialised (hidden) key list, empty.
+        Lock a = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish), b = AddLock(scene, 1f, Lock.UnlockBehaviour.Vanish);
+        a.myKeys = new List<Key>();
+        b.myKeys = new List<Key>();
+        KeyMultiLock multi = AddKey<KeyMultiLock>(a, 2f), blocked = AddKey<KeyMultiLock>(a, 40f);
+        multi.lockings = new[] { a, b };
+        blocked.lockings = new[] { a };
+        multi.keysToBlock = new[] { blocked };
+        // x 4 and 6: a chain of two keys for one lock; the marker shows where the next key is.
+        Lock chain = AddLock(scene, 2f, Lock.UnlockBehaviour.Vanish, 2);
+        KeyAdministrator marker = Play.Box("Marker", Vector3.zero, Vector3.one).AddComponent<KeyAdministrator>();
+        marker.keylist = new List<Key> { AddKey(chain, 4f), AddKey(chain, 6f) };
+        // x 8: a key whose lock starts a sequence that unlocks two far keys 10 frames apart.
+        Lock starter = AddLock(scene, 3f, Lock.UnlockBehaviour.SequencedKeyManager);
+        AddKey(starter, 8f);
+        SequencedKeyManager sequence = SceneBuilder.NewObject("Sequence").AddComponent<SequencedKeyManager>();
+        starter.sequencedKeyManager = sequence;
+        Lock first = AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish), second = AddLock(scene, 5f, Lock.UnlockBehaviour.Vanish);
+        sequence.keys = new[] { AddKey(first, 40f, KeyActivationMethod.kill), AddKey(second, 40f, KeyActivationMethod.kill) };
+        sequence.keys[1].keySequenceFrame = 10;
+        // x 10: a key that the button at x 12 re-arms.
+        Lock rearmed = AddLock(scene, 6f, Lock.UnlockBehaviour.Vanish);
+        KeyDeactivator button = FlatBox("Button", 12f).AddComponent<KeyDeactivator>();
+        button.key = AddKey(rearmed, 10f);
+        // x 14: a key whose lock at x 16 turns into a reset button for a stomp.
+        Lock reset = FlatBox("ResetButton", 16f).AddComponent<Lock>();
+        reset.unlockBehaviour = Lock.UnlockBehaviour.activateKeyReseter;
+        reset.requiredKeys = 1;
+        reset.gameObject.AddComponent<KeyReseter>();
+        Key resetKey = AddKey(reset, 14f);
+        StandIn.RunFrames(10);
+        scene.player.moveset.stomp = true;
+        Assert.False(marker.keylist[1].active);
+        Assert.Equal(marker.keylist[1].transform.position, marker.transform.position);
+        Assert.False(button.GetComponent<Renderer>().enabled || reset.GetComponent<Renderer>().enabled);
+
+        Play.Axis("sx", 1f, 10);
+        Assert.True(a.activated && b.activated);
+        Assert.False(blocked.enabled);
+        Play.Axis("sx", 1f, 10);
+        Assert.True(chain.activated);
+        Assert.False(marker.GetComponent<Renderer>().enabled);
+        Play.Axis("sx", 1f, 7);
+        Assert.True(first.activated);
+        Assert.False(second.activated);
+        StandIn.RunFrames(10);
+        Assert.True(second.activated);
+        Assert.False(sequence.enabled);
+
+        // The button, shown once its key is used, re-arms it after 60 frames; the key is away 60 frames.
+        Play.Axis("sx", 1f, 13);
+        Assert.True(rearmed.activated && button.GetComponent<Renderer>().enabled);
+        StandIn.RunFrames(60);
+        Assert.False(rearmed.activated);
+        Assert.True(button.key.active);
+        Assert.False(button.key.gameObject.activeSelf);
+        StandIn.RunFrames(60);
+        Assert.True(button.key.gameObject.activeSelf);
+
+        // The reset button shows once its key is used; a stomp on it closes its lock and re-arms the key.
+        Play.Axis("sx", 1f, 13);
+        Assert.True(reset.activated && reset.GetComponent<Renderer>().enabled && !resetKey.active);
+        JumpAndStomp();
+        Assert.False(reset.activated || reset.GetComponent<Renderer>().enabled);
+        Assert.True(resetKey.active);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 }
