@@ -23,7 +23,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J25_DoorSavesFadesAndLoadsItsLevelAtItsStartPoint()
+    public void J25_DoorSavesFadesAndLoadsItsLevelAtItsStartPointFlyingIn()
     {
         SceneBuilder scene = Play.Floor();
         string saves = Application.persistentDataPath;
@@ -37,9 +37,12 @@ public class LevelTests
         door.loadingScreen = loading;
         door.useNonStandardStartingPoint = true;
         door.nonStandardStartingPosition = new Vector3(5f, 0f, 5f);
+        door.emergeFlying = true;
+        door.initialSafePosition = new Vector3(1f, 0f, 2f);
         StandIn.RunFrames(10);
         Assert.False(loading.enabled);
         GameManager.instance.setFloppyInSave(0, 3, true);
+        GameManager.instance.setMoveInSave(2, true);
 
         Input.SetAxis("sx", 1f);
         for (int i = 0; i < 30 && scene.player.enabled; i++)
@@ -59,9 +62,16 @@ public class LevelTests
         Assert.Equal("Swamp (Level 1)", Scene());
         Assert.Equal(0, StandIn.ExceptionCount);
 
+        // emergeFlying: the next scene's flying pad starts a flight (fly is learnt in the save) and
+        // a death goes back to the door's initialSafePosition.
         SceneBuilder next = Play.Floor(saves: saves, nextScene: true);
+        SceneBuilder.NewObject("FlyingPad").AddComponent<FlyingPad>();
         StandIn.RunFrame();
         Assert.Equal(new Vector3(5f, 0f, 5f), next.player.transform.position);
+        StandIn.RunFrames(10);
+        Assert.True(next.player.flying);
+        Assert.True(next.player.transform.position.y > 2.5f);
+        Assert.Equal(new Vector3(1f, 0f, 2f), next.player.lastCheckpointPosition);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 
