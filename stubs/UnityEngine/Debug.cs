@@ -5,12 +5,8 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        // Stand-in switch (tests may silence the log).
-        public static bool quiet;
-
         private static void Write(string prefix, object message)
         {
-            if (quiet) return;
             Console.Error.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
         }
 

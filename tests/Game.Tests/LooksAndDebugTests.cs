@@ -119,10 +119,8 @@ public class LooksAndDebugTests
             GameManager.savedata[0, 110 + level] = true;
         SceneBuilder.NewObject("SaveModifier").AddComponent<DebugSaveStateModifier>();
         TextWriter log = System.Console.Error;
-        bool quiet = Debug.quiet;
         StringWriter captured = new StringWriter();
         System.Console.SetError(captured);
-        Debug.quiet = false;
         try
         {
             StandIn.RunFrames(121);
@@ -130,7 +128,6 @@ public class LooksAndDebugTests
         finally
         {
             System.Console.SetError(log);
-            Debug.quiet = quiet;
         }
         Assert.Equal(new[] { true, false, false, true },
             new[] { GameManager.savedata[0, 115], GameManager.savedata[0, 116], GameManager.savedata[0, 125], GameManager.savedata[0, 126] });
