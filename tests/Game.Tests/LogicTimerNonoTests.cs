@@ -195,12 +195,6 @@ public class LogicTimerNonoTests
         return board;
     }
 
-    static void Menu(string axis, float value)
-    {
-        Play.Axis(axis, value, 1);
-        StandIn.RunFrame();
-    }
-
     [Fact]
     public void J19_NonogramStartsWithEnoughNonosIsSolvedAndUnlocksTheLevelKey()
     {
@@ -255,14 +249,14 @@ public class LogicTimerNonoTests
 
         // Cells (0,0) to (1,1) are 189, 190, 209, 210: tick (0,0), wrongly (1,0), "y" unticks it.
         Play.Press("a");
-        Menu("sx", 1f);
+        Play.MenuStep("sx", 1f);
         Play.Press("a");
         Assert.True(board.cells[189].value && board.cells[190].value);
         Play.Press("y");
         Assert.False(board.cells[190].value);
         Play.Press("x");
         Assert.True(board.cells[190].rememberNotToTick);
-        Menu("sy", 1f);
+        Play.MenuStep("sy", 1f);
         Assert.Equal(board.cells[210].transform.position, board.marker.transform.position);
         Assert.True(levelkey.active);
         Play.Press("a");

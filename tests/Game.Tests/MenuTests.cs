@@ -39,19 +39,11 @@ public class MenuTests
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 
-    static void MenuStep(string axis, float value)
-    {
-        Play.Axis(axis, value, 1);
-        StandIn.RunFrame();
-    }
-
     [Fact]
     public void J24_PauseMenuTogglesInversionShowsStatsAndLeavesAfterConfirmation()
     {
         string dir = Play.FreshSaves();
-        byte[] bytes = new byte[250];
-        bytes[0] = 3;     // floppies 0 and 1 of level 0
-        bytes[1] = 0x1C;  // nonos 0 to 2 of level 0
+        byte[] bytes = StartAndSaveTests.TwoFloppiesThreeNonos();
         File.WriteAllBytes(StartAndSaveTests.Slot(dir, 1), bytes);
         SceneBuilder scene = Play.Floor(StartAndSaveTests.Start, StartAndSaveTests.Ground, dir);
         // A level past the ten save rows, as the final level is.
@@ -71,20 +63,20 @@ public class MenuTests
         Assert.True(scene.gameManager.getConfigFlagFromSave(1));
 
         // Page 1: level 0's floppies and nonos, though this level's index is 10.
-        MenuStep("sx", 1f);
+        Play.MenuStep("sx", 1f);
         Assert.True(menu.header[1].enabled && !menu.pointer.enabled);
         Assert.True(menu.pauseMenuFloppysCollected[9].enabled && menu.pauseMenuFloppysCollected[8].enabled);
         Assert.True(!menu.pauseMenuFloppysNotCollected[1].enabled && menu.pauseMenuFloppysNotCollected[2].enabled);
         Assert.Equal(scene.digits[3], menu.pauseMenuNonoDigits[0].material.mainTexture);
-        MenuStep("sx", -1f);
+        Play.MenuStep("sx", -1f);
         Assert.True(menu.header[0].enabled);
 
         // Entry 2 (safe point): asked, paging is blocked, "b" cancels, "y" confirms.
-        MenuStep("sy", 1f);
-        MenuStep("sy", 1f);
+        Play.MenuStep("sy", 1f);
+        Play.MenuStep("sy", 1f);
         Play.Press("a");
         Assert.True(menu.pauseMenuConfirm.enabled);
-        MenuStep("sx", 1f);
+        Play.MenuStep("sx", 1f);
         Assert.True(menu.header[0].enabled && menu.pauseMenuConfirm.enabled);
         Play.Press("b");
         Assert.False(menu.pauseMenuConfirm.enabled);
@@ -100,7 +92,7 @@ public class MenuTests
         Play.Press("start");
         for (int i = 0; i < 4; i++)
         {
-            MenuStep("sy", 1f);
+            Play.MenuStep("sy", 1f);
         }
         Play.Press("a");
         Assert.False(File.Exists(StartAndSaveTests.Slot(dir, 1)));

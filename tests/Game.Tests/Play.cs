@@ -68,6 +68,13 @@ static class Play
         StandIn.RunFrame();
     }
 
+    /// <summary>One menu step: the axis held for one frame, then one frame released.</summary>
+    public static void MenuStep(string axis, float value)
+    {
+        Axis(axis, value, 1);
+        StandIn.RunFrame();
+    }
+
     /// <summary>Holds an axis at a value for the given frames, then lets it go back to 0.</summary>
     public static void Axis(string axis, float value, int frames)
     {

@@ -16,6 +16,15 @@ public class StartAndSaveTests
     }
 
     /// <summary>The game writes its file on a worker thread: waits until all 250 bytes are there.</summary>
+    /// <summary>Save bytes holding floppies 0 and 1 and nonos 0 to 2 of level 0.</summary>
+    internal static byte[] TwoFloppiesThreeNonos()
+    {
+        byte[] bytes = new byte[250];
+        bytes[0] = 3;     // floppies 0 and 1 of level 0
+        bytes[1] = 0x1C;  // nonos 0 to 2 of level 0
+        return bytes;
+    }
+
     internal static byte[] WrittenSlot(string dir, int slot)
     {
         Stopwatch watch = Stopwatch.StartNew();
@@ -157,9 +166,7 @@ public class StartAndSaveTests
     public void J3_TitleScreenPadsLoadOrDeleteASlot()
     {
         string dir = Play.FreshSaves();
-        byte[] bytes = new byte[250];
-        bytes[0] = 3;     // floppies 0 and 1 of level 0
-        bytes[1] = 0x1C;  // nonos 0 to 2 of level 0
+        byte[] bytes = TwoFloppiesThreeNonos();
         File.WriteAllBytes(Slot(dir, 2), bytes);
         SceneBuilder scene = TitleScene(dir, out SavestateLoader pad, out overlay[] counts);
         Assert.Equal(scene.digits[2], counts[0].GetComponent<Renderer>().material.mainTexture);
