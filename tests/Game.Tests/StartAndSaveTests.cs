@@ -15,7 +15,6 @@ public class StartAndSaveTests
         return Path.Combine(dir, "ReginaAndMac" + slot + ".sav");
     }
 
-    /// <summary>The game writes its file on a worker thread: waits until all 250 bytes are there.</summary>
     /// <summary>Save bytes holding floppies 0 and 1 and nonos 0 to 2 of level 0.</summary>
     internal static byte[] TwoFloppiesThreeNonos()
     {
@@ -25,6 +24,7 @@ public class StartAndSaveTests
         return bytes;
     }
 
+    /// <summary>The game writes its file on a worker thread: waits until all 250 bytes are there.</summary>
     internal static byte[] WrittenSlot(string dir, int slot)
     {
         Stopwatch watch = Stopwatch.StartNew();
