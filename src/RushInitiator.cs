@@ -28,6 +28,8 @@ public class RushInitiator : MonoBehaviour {
 		// The provider may not exist yet; init is retried from Update until all three references
 		// are found.
 		if(CollisionProvider.instance != null)userCollision = CollisionProvider.instance.GetComponent<CollisionObject> ();
+		// A new player means a new scene: the rushes counted in the last one are over.
+		if (userPlayer != UserPlayer.instance) rushcount = 0;
 		userPlayer = UserPlayer.instance;
 		// An identity rotation keeps the camOrientation set in the Inspector.
 		if (transform.rotation != Quaternion.identity) {

@@ -39,12 +39,7 @@ public class UserAnimationStateMachine : MonoBehaviour
             // On landing, the rotation and the collision provider offset are reset straight away.
             if (!UserPlayer.instance.jumping && !UserPlayer.instance.falling)
             {
-                triplejumpcounter = 0;
-                UserPlayer.instance.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
-                CollisionProvider.instance.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
-                CollisionProvider.instance.transform.position = UserPlayer.instance.transform.position + new Vector3(0.0f, 0.57f, 0.0f);
-
-                triplejump = false;
+                endtriplejump();
                 return;
             }
             Vector3 temppos = UserPlayer.instance.transform.position;
@@ -56,13 +51,22 @@ public class UserAnimationStateMachine : MonoBehaviour
             CollisionProvider.instance.transform.position = UserPlayer.instance.transform.position + new Vector3(0.0f, 0.57f, 0.0f);
 
             triplejumpcounter += 15;
-            // After 25 calls the counter passes 360 and the flip ends.
+            // After 25 calls the counter passes 360 and the flip ends with the same reset.
             if (triplejumpcounter > 360)
             {
-                triplejumpcounter = 0;
-                triplejump = false;
+                endtriplejump();
             }
         }
+    }
+
+    void endtriplejump()
+    {
+        triplejumpcounter = 0;
+        UserPlayer.instance.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
+        CollisionProvider.instance.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
+        CollisionProvider.instance.transform.position = UserPlayer.instance.transform.position + new Vector3(0.0f, 0.57f, 0.0f);
+
+        triplejump = false;
     }
 
     // Update is called once per frame

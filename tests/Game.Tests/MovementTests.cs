@@ -154,6 +154,8 @@ public class MovementTests
             rises[i] = Jump(player);
         }
         Assert.Equal(new[] { 0.4f, 0.45f, 0.5f, 0.4f }, rises, (a, b) => Mathf.Abs(a - b) < 0.001f);
+        // The third jump's flip ends in the air and sets the probe upright again.
+        Assert.Equal(1f, scene.probe.transform.up.y, 4);
 
         // More than 20 frames on the ground break the chain.
         StandIn.RunFrames(25);

@@ -185,6 +185,20 @@ public class SpecialMoveTests
         }
         Assert.False(player.rushing);
         Assert.InRange(rushFrames, 20, 23);
+
+        // A scene left during a rush does not keep the next scene's rush going.
+        player.transform.position = new Vector3(0f, 0f, 3f);
+        StandIn.RunFrame();
+        Assert.True(player.rushing);
+        scene = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f));
+        Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>().rushtimer = 20;
+        StandIn.RunFrames(10);
+        scene.player.moveset.sidestep = true;
+        scene.player.transform.position = new Vector3(0f, 0f, 3f);
+        StandIn.RunFrame();
+        Assert.True(scene.player.rushing);
+        StandIn.RunFrames(25);
+        Assert.False(scene.player.rushing);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 }
