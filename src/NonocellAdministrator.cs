@@ -54,6 +54,8 @@ public class NonocellAdministrator : MonoBehaviour
 		referencecelly=griddimensionY/2;
 		referencepuzzlex=x/2;
 		referencepuzzley=y/2;
+		// Each puzzle starts with the marker on its first cell, as the first one does.
+		markerx=markery=0;
 		// Hide every cell first, then show only the puzzle's x by y area, with the presets ticked
 		// and locked.
 		for (int i=0;i<cells.Length;i++) {

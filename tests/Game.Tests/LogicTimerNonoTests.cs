@@ -269,6 +269,15 @@ public class LogicTimerNonoTests
         StandIn.RunFrames(10);
         Assert.True(door.activated);
         Assert.Equal(0, GameManager.instance.availableNonos);
+
+        // The next puzzle, 1 x 1, opens with the marker on its own only cell, 210, not at (1,1).
+        NonoPuzzleStarter small = SceneBuilder.NewObject("SmallStarter").AddComponent<NonoPuzzleStarter>();
+        small.puzzleDataStrings = small.presetsStrings = new[] { "1" };
+        small.levelkey = levelkey;
+        StandIn.RunFrame();
+        board.initPuzzle(small);
+        StandIn.RunFrames(2);
+        Assert.Equal(board.cells[210].transform.position, board.marker.transform.position);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 }
