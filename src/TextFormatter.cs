@@ -79,12 +79,12 @@ public class TextFormatter {
             } else
             {
                 string parts = string.Empty;
-                while(style.
+                while(lines[line].Length > 0 && style.
                     CalcSize(new GUIContent(parts + 
                     lines[line].Substring(0, indexofceil(lines[line].IndexOf(" "), lines[line].Length)))).x < width)
                 {
-                    parts = parts + lines[line].Substring(0, lines[line].IndexOf(" ") + 1);
-                    lines[line] = lines[line].Substring(lines[line].IndexOf(" "));
+                    parts = parts + lines[line].Substring(0, indexofceil(lines[line].IndexOf(" "), lines[line].Length - 1) + 1);
+                    lines[line] = lines[line].Substring(indexofceil(lines[line].IndexOf(" "), lines[line].Length));
                     lines[line] = lines[line].TrimStart(' ');
                 }
                 // A single word wider than the rect is cut letter by letter with a trailing

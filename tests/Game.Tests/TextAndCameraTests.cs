@@ -89,6 +89,9 @@ public class TextAndCameraTests
             TextFormatter.formatTextToRect(new Rect(0f, 0f, 200f, 20f), style, "Hi€newline €characterMac€"));
         // A line exactly as wide as the rect does not fit: the row must be narrower.
         Assert.Equal(new[] { "aaaa \nbbbbb" }, TextFormatter.formatTextToRect(rect, style, "aaaa bbbbb"));
+        // A line's last word is taken like the others, and a line that ends in spaces ends there.
+        Assert.Equal(new[] { "Hi there" }, TextFormatter.formatTextToRect(rect, style, "Hi      there"));
+        Assert.Equal(new[] { "Welcome! \nNext" }, TextFormatter.formatTextToRect(rect, style, "Welcome!  €newline Next"));
     }
 
     [Fact]
