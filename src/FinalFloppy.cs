@@ -58,9 +58,10 @@ public class FinalFloppy : MonoBehaviour {
 				initSequence();
 			}
 		} else {
-			// The transfer is called on every frame after the sound has stopped.
+			// The transfer starts once, when the sound has stopped.
 			if (!victorySound.isPlaying) {
 				levelLoader.initiateTransferUser ();
+				enabled = false;
 			}
 		}
 	}

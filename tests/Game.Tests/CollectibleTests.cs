@@ -154,6 +154,7 @@ public class CollectibleTests
         final.levelLoader.transform.position = new Vector3(0f, 0f, 40f);
         final.levelLoader.levelNumberToLoad = 13;
         final.levelLoader.loadingScreen = SceneBuilder.NewRenderer("LoadingScreen");
+        final.levelLoader.loadingScreen.gameObject.AddComponent<FadeOut>();
         AddShadowDrop();
         StandIn.RunFrames(10);
         Assert.False(GameManager.savedata[1, 199]);
@@ -178,11 +179,13 @@ public class CollectibleTests
         Assert.Equal(1 << 7, save[49]);
         Assert.Equal(1, save[0]);
 
-        // Once the victory sound has ended, the door's scene is asked for.
-        StandIn.RunFrames(58);
-        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
-        StandIn.RunFrames(3);
+        // Once the victory sound has ended, the loading screen fades in over 80 frames, and then
+        // the door's scene is asked for.
+        StandIn.RunFrames(60);
         Assert.True(final.levelLoader.loadingScreen.enabled);
+        StandIn.RunFrames(80);
+        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
+        StandIn.RunFrame();
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
