@@ -68,6 +68,16 @@ public class Lock : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		trans = transform;
+		// In ordered mode the slot count comes from keyOrder and overrides the inspector value.
+		// visualRepresentationOfKeyOrder needs at least as many entries as keyOrder.
+		if (unlockBehaviour == UnlockBehaviour.OrderedKeys) {
+			requiredKeys = keyOrder.Length;
+			visualRepresentationOfKeyOrdersPositions = new Vector3[requiredKeys];
+			for (int i = 0; i < requiredKeys; ++i) {
+				visualRepresentationOfKeyOrdersPositions[i] = visualRepresentationOfKeyOrder[i].transform.position;
+				visualRepresentationOfKeyOrder[i].SetActive(false);
+			}
+		}
 		// Slots fill from index 0 with no gaps, so the last slot being non-null means the lock is
 		// full.
 		activeKeys = new Key[requiredKeys];
@@ -86,16 +96,6 @@ public class Lock : MonoBehaviour {
 			DownPosition += transform.position;
 		}
 
-		// In ordered mode the slot count comes from keyOrder and overrides the inspector value.
-		// visualRepresentationOfKeyOrder needs at least as many entries as keyOrder.
-		if (unlockBehaviour == UnlockBehaviour.OrderedKeys) {
-			requiredKeys = keyOrder.Length;
-			visualRepresentationOfKeyOrdersPositions = new Vector3[requiredKeys];
-			for (int i = 0; i < requiredKeys; ++i) {
-				visualRepresentationOfKeyOrdersPositions[i] = visualRepresentationOfKeyOrder[i].transform.position;
-				visualRepresentationOfKeyOrder[i].SetActive(false);
-			}
-		}
 	}
 	
 	private bool checkKeyOrder() {
@@ -119,8 +119,8 @@ public class Lock : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns false when every slot is already taken. Even then the ordered and timed branches
-	/// below still run with i equal to requiredKeys.
+	/// Returns false when every slot is already taken. Even then the ordered branch below still
+	/// runs with i equal to requiredKeys, and the timed one adds its time to the full lock.
 	/// </summary>
 	public bool ActivateKey(Key key) {
 		int i = 0;
@@ -137,8 +137,10 @@ public class Lock : MonoBehaviour {
 		if (unlockBehaviour == UnlockBehaviour.turnActiveForTime && tile) {
 			tile.activeCounter += activeframes;
 			activated = false;
-			activeKeys[i] = activeKeys[requiredKeys - 1];
-			activeKeys[requiredKeys - 1] = key;
+			if (i < requiredKeys) {
+				activeKeys[i] = activeKeys[requiredKeys - 1];
+				activeKeys[requiredKeys - 1] = key;
+			}
 		}
 		return i < requiredKeys;
    }

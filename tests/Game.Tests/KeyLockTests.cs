@@ -175,11 +175,12 @@ public class KeyLockTests
         Assert.True(active.GetComponent<Tile>().active);
         Lock inactive = Open(Lock.UnlockBehaviour.TurnInactive, l => { }, l => Assert.True(l.GetComponent<Tile>().active));
         Assert.False(inactive.GetComponent<Tile>().active);
-        // Active for the key's 30 frames (the key was used some 18 frames ago), then off again.
-        Lock forTime = Open(Lock.UnlockBehaviour.turnActiveForTime, l => { l.activeframes = 30; l.GetComponent<Tile>().active = false; },
+        // Two keys on its one slot: active for their 2 x 30 frames (used some 18 frames ago), then off again.
+        Lock forTime = Open(Lock.UnlockBehaviour.turnActiveForTime, l => { l.activeframes = 30; l.GetComponent<Tile>().active = false; AddKey(l, 2f); },
             l => Assert.False(l.GetComponent<Tile>().active));
+        StandIn.RunFrames(40);
         Assert.True(forTime.GetComponent<Tile>().active);
-        StandIn.RunFrames(15);
+        StandIn.RunFrames(5);
         Assert.False(forTime.GetComponent<Tile>().active);
     }
 
@@ -208,7 +209,8 @@ public class KeyLockTests
         SceneBuilder scene = FloorWithTimeBar();
         Lock target = AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish);
         Key targetKey = AddKey(target, 40f, KeyActivationMethod.kill);
-        Lock ordered = AddLock(scene, 0f, Lock.UnlockBehaviour.OrderedKeys, 2);
+        // requiredKeys comes from keyOrder, whatever the inspector says.
+        Lock ordered = AddLock(scene, 0f, Lock.UnlockBehaviour.OrderedKeys, 0);
         Key a = AddKey(ordered, 2f), b = AddKey(ordered, 4f);
         ordered.keyOrder = rightOrder ? new[] { a, b } : new[] { b, a };
         ordered.keyToActivate = targetKey;
