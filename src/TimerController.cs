@@ -217,6 +217,7 @@ public class TimerController : MonoBehaviour
                             grindingObstacle.enabled = false;
                             renderer.enabled = false;
                             collisionObject.isActive = false;
+                            collisionObject.enabled = false;
                         }
                         modulocounter = (modulocounter + 1) % modulo;
                         if (modulocounter == moduloIndex)
@@ -224,6 +225,7 @@ public class TimerController : MonoBehaviour
                             grindingObstacle.enabled = true;
                             renderer.enabled = true;
                             collisionObject.isActive = true;
+                            collisionObject.enabled = true;
                         }
                         break;
 

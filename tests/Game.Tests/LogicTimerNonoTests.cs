@@ -88,8 +88,20 @@ public class LogicTimerNonoTests
             cycle[i].modulo = 3;
             cycle[i].moduloIndex = i;
         }
+        // Grinding obstacles (no Tile) take turns the same way, and hit a grinder across them in theirs.
+        GrindingObstacle[] obstacles = new GrindingObstacle[3];
+        for (int i = 0; i < 3; i++)
+        {
+            obstacles[i] = Play.CollisionBox("Obstacle" + i, new Vector3(2f + 2f * i, 1f, -6f), Vector3.one).AddComponent<GrindingObstacle>();
+            TimerController controller = obstacles[i].gameObject.AddComponent<TimerController>();
+            controller.timer = timer;
+            controller.reactionType = TimerReactionType.EnableModulo;
+            controller.modulo = 3;
+            controller.moduloIndex = i;
+        }
+        CollisionObject grinder = Play.CollisionBox("Grinder", new Vector3(4f, 1f, -6f), new Vector3(6f, 0.5f, 0.5f)).GetComponent<CollisionObject>();
         Tile tile = toggled.GetComponent<Tile>();
-        int[] on = new int[4];
+        int[] on = new int[4], hit = new int[4];
         for (int step = 0; step < 4; step++)
         {
             StandIn.RunFrames(step == 0 ? 1 : 3);
@@ -99,8 +111,10 @@ public class LogicTimerNonoTests
                 Assert.Same(step % 2 == 0 ? toggled.onMaterial : toggled.offMaterial, toggled.GetComponent<Renderer>().sharedMaterial);
             on[step] = System.Array.FindIndex(cycle, c => c.GetComponent<Tile>().enabled);
             Assert.Single(cycle, c => c.GetComponent<CollisionObject>().isActive);
+            hit[step] = System.Array.FindIndex(obstacles, o => o.enabled && o.GetComponent<CollisionObject>().collisionDetection(grinder));
         }
         Assert.Equal(new[] { 0, 1, 2, 0 }, on);
+        Assert.Equal(on, hit);
 
         Transform bar = TimeBar.instance.transform;
         TimeBar.instance.inform(30);
