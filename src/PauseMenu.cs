@@ -9,7 +9,6 @@ public class PauseMenu : MonoBehaviour {
 	public static PauseMenu instance;
 	private static string maintexstring = "_MainTex";
 	private int currentPage;
-	private int currentSelection;
 	private int maxPage = 11;
 	private int maxSelection = 3;
 	public Renderer[] guiElements;
@@ -62,7 +61,7 @@ public class PauseMenu : MonoBehaviour {
 
 	public void initPauseScreen() {
 		currentPage = 0;
-		currentSelection = 0;
+		pointerPosition = 0;
 		disableGUIElements();
 		for (int i = 0; i < pauseBackgroundElements.Length; i++) {
 			pauseBackgroundElements[i].enabled = true;
@@ -287,7 +286,7 @@ public class PauseMenu : MonoBehaviour {
 		currentPage--;
 		// Coming back to page 0 resets the selection.
 		if (currentPage == 0) {
-			currentSelection = 0;
+			pointerPosition = 0;
 		}
 		if (currentPage < 0) {
 			currentPage = maxPage;
@@ -299,7 +298,7 @@ public class PauseMenu : MonoBehaviour {
 		currentPage++;
 		if (currentPage > maxPage) {
 			currentPage = 0;
-			currentSelection = 0;
+			pointerPosition = 0;
 		}
 		updateScreen();
 	}

@@ -71,6 +71,13 @@ public class MenuTests
         Play.MenuStep("sx", -1f);
         Assert.True(menu.header[0].enabled);
 
+        // Closed on entry 1 and opened again, the menu points at its first entry.
+        Vector3 first = menu.pointer.transform.localPosition;
+        Play.MenuStep("sy", 1f);
+        Play.Press("start");
+        Play.Press("start");
+        Assert.Equal(first, menu.pointer.transform.localPosition);
+
         // Entry 2 (safe point): asked, paging is blocked, "b" cancels, "y" confirms.
         Play.MenuStep("sy", 1f);
         Play.MenuStep("sy", 1f);
