@@ -37,8 +37,10 @@ public class DamageInducer : MonoBehaviour {
 				break;
 			case DamageType.pushback:
 				UserPlayer.instance.hit (true, true);
-				// Pushes the player away from the hazard's centre, using a fixed length of 0.6.
-				UserPlayer.instance.pushByVector ((UserPlayer.instance.transform.position - transform.position).normalized * 0.6f, false, null);
+				// Pushes the player level away from the hazard's centre, using a fixed length of 0.6.
+				Vector3 away = UserPlayer.instance.transform.position - transform.position;
+				away.y = 0f;
+				UserPlayer.instance.pushByVector (away.normalized * 0.6f, false, null);
 				break;
 			case DamageType.sink:
 				UserPlayer.instance.toSafePoint ();

@@ -202,8 +202,8 @@ public class WorldTests
         ball.AddComponent<CollisionObject>().type = CollisionType.Sphere;
         ball.AddComponent<DamageInducer>().damageType = DamageType.hurt;
         ball.AddComponent<Fireball>().distanceToActivate = 19f;
-        // Spikes half sunk in the floor push straight back.
-        Hazard(DamageType.pushback, new Vector3(-3f, 0f, -8f), new Vector3(2f, 1f, 1f));
+        // Spikes standing on the floor push straight back, level.
+        Hazard(DamageType.pushback, new Vector3(-3f, 0.5f, -8f), new Vector3(2f, 1f, 1f));
         Tile press = scene.AddTile(new Vector3(-3f, 4f, -3f), new Vector3(2f, 1f, 2f));
         press.driving = true;
         press.drivingSpeed = 0.2f;
