@@ -20,6 +20,9 @@ public class GeometryCloner : ObjectDisablerForPerformance {
 		Vector3 offset = copyPointOfReference - originalPointOfReference;
 		foreach (GameObject obj in objectsToClone) {
 			GameObject copy = Instantiate (obj, obj.transform.position + offset, obj.transform.rotation);
+			// Only the distance at the copy's place hides the copy, so a copy of an original that its
+			// own disabler has already switched off starts active too, and its Tile awakes and registers.
+			copy.SetActive (true);
 			Tile tile = copy.GetComponent<Tile> ();
 			if (tile != null) {
 				// The original's init() has made these absolute, so they move with the copy.

@@ -10,6 +10,7 @@ public class ObjectDisablerForPerformance : MonoBehaviour
     private static bool newMute;
     public static bool mute;
     private static int objectCounter;
+    private static UserPlayer objectCounterPlayer;
     private bool first;
     public Vector3 invisibleReference;
     public bool useInvisibleReference;
@@ -20,7 +21,13 @@ public class ObjectDisablerForPerformance : MonoBehaviour
     void Start ()
     {
         // Only the first instance to start samples the shared mute switch each frame, so oldMute
-        // and newMute advance once per frame for all instances.
+        // and newMute advance once per frame for all instances. A new player means a new scene,
+        // whose first instance counts as the first again.
+        if (objectCounterPlayer != UserPlayer.instance)
+        {
+            objectCounter = 0;
+            objectCounterPlayer = UserPlayer.instance;
+        }
         if (objectCounter++ == 0)
             first = true;
         // Cached once, so moving this object later does not move the reference point.
