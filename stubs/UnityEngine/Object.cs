@@ -154,8 +154,16 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour)
                  && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
-                list.AddRange(t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly));
+                // A script's copy takes only its public fields, as a scene file holds them (no script marks a
+                // field SerializeField); its other fields keep their initial values. The stand-in's own
+                // components copy all of their state.
+                bool script = t.Assembly != typeof(Object).Assembly;
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance
+                    | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
+                    | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (!script || f.IsPublic) list.Add(f);
+                }
             }
             fields = list.ToArray();
             fieldCache[type] = fields;

@@ -47,13 +47,21 @@ public class SpaceLevelTests
         cloner.objectDisablerForPerformance = new List<ObjectDisablerForPerformance>();
         cloner.invisibleFromDistance = new Vector3(20f, 20f, 5f);
 
-        // Along the walk to +z: a group shown within 4 in z, an object switched off from 5 on,
+        // Along the walk to +z: a group shown within 6 in z, an object switched off from 5 on,
         // a zone from z -5 to 3 with its inside and outside sets, two meshes merged outside z 4.
+        // The group also holds a hidden tile; the cloner copies both it and the group's disabler
+        // (turned, so also within 6 in z), and the copied disabler holds the tile's copy.
         GameObject near = Play.Box("Near", new Vector3(50f, 0f, 9f), Vector3.one);
         ObjectDisablerForPerformance disabler = SceneBuilder.NewObject("Disabler").AddComponent<ObjectDisablerForPerformance>();
         disabler.transform.position = new Vector3(50f, 0f, 9f);
-        disabler.invisibleFromDistance = new Vector3(5f, 5f, 4f);
-        disabler.managedObjects = new List<GameObject> { near };
+        disabler.invisibleFromDistance = new Vector3(5f, 6f, 6f);
+        Tile far = scene.AddTile(new Vector3(0f, 5f, 0f), Vector3.one);
+        far.gameObject.SetActive(false);
+        far.objectDisablerIndices = new List<int>();
+        wall.objectDisablerIndices = new List<int>();
+        cloner.objectsToClone.Add(far.gameObject);
+        cloner.objectDisablerForPerformance.Add(disabler);
+        disabler.managedObjects = new List<GameObject> { near, far.gameObject };
         GameObject behind = Play.Box("Behind", new Vector3(50f, 0f, -3f), Vector3.one);
         RadicalDisablerForPerformance radical = behind.AddComponent<RadicalDisablerForPerformance>();
         radical.toDisableRadically = behind;
@@ -99,8 +107,17 @@ public class SpaceLevelTests
         Assert.True(merged.GetComponent<Renderer>().enabled);
         Assert.False(parts[1].GetComponent<Renderer>().enabled);
 
-        // The walk goes over the copy onto the plain floor beyond it.
-        Play.Axis("sy", -1f, 20);
+        // The walk goes over the copy onto the plain floor beyond it. Leaving the zone ends the mute;
+        // the frame after, both disablers show their groups, the copied one no sooner.
+        GameObject farCopy = cloner.managedObjects[2];
+        Input.SetAxis("sy", -1f);
+        int frames = 0;
+        for (; ObjectDisablerForPerformance.mute; frames++)
+            StandIn.RunFrame();
+        Assert.False(near.activeSelf || farCopy.activeSelf);
+        StandIn.RunFrame();
+        Assert.True(near.activeSelf && farCopy.activeSelf);
+        Play.Axis("sy", -1f, 19 - frames);
         StandIn.RunFrame();
         Assert.Equal(0f, scene.player.transform.position.y, 0.1f);
         Assert.Equal(6f, scene.player.transform.position.z, 0.5f);
