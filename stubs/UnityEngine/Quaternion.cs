@@ -1,19 +1,18 @@
 // Plain stand-in for the Unity engine: Quaternion, a rotation (left-handed, degrees, Euler order Z then X then Y).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     public struct Quaternion : IEquatable<Quaternion>
     {
-        public const float kEpsilon = 0.000001f;
+        private const float radiansPerDegree = (float)(Math.PI / 180.0);
 
         public float x;
         public float y;
         public float z;
         public float w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
@@ -43,11 +42,11 @@ namespace UnityEngine
                     ez = 0.0;
                 }
                 const double toDeg = 180.0 / Math.PI;
-                return new Vector3(MakePositive((float)(ex * toDeg)), MakePositive((float)(ey * toDeg)), MakePositive((float)(ez * toDeg)));
+                return new Vector3(WrapDegrees((float)(ex * toDeg)), WrapDegrees((float)(ey * toDeg)), WrapDegrees((float)(ez * toDeg)));
             }
         }
 
-        static float MakePositive(float degrees)
+        static float WrapDegrees(float degrees)
         {
             degrees %= 360f;
             if (degrees < -0.0001f) degrees += 360f;
@@ -64,23 +63,23 @@ namespace UnityEngine
 
         public static Quaternion Euler(float x, float y, float z)
         {
-            return AngleAxisRad(y * Mathf.Deg2Rad, Vector3.up)
-                 * AngleAxisRad(x * Mathf.Deg2Rad, Vector3.right)
-                 * AngleAxisRad(z * Mathf.Deg2Rad, Vector3.forward);
+            return AngleAxisRad(y * radiansPerDegree, Vector3.up)
+                 * AngleAxisRad(x * radiansPerDegree, Vector3.right)
+                 * AngleAxisRad(z * radiansPerDegree, Vector3.forward);
         }
 
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;
             if (n.sqrMagnitude == 0f) return identity;
-            return AngleAxisRad(angle * Mathf.Deg2Rad, n);
+            return AngleAxisRad(angle * radiansPerDegree, n);
         }
 
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
             if (f.sqrMagnitude == 0f) return identity;
@@ -140,16 +139,16 @@ namespace UnityEngine
             return AngleAxisRad((float)Math.Acos(d), axis.normalized);
         }
 
-        public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+        private static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
-        public Quaternion normalized { get { return Normalize(this); } }
+        private Quaternion normalized { get { return Normalize(this); } }
 
-        public static Quaternion Normalize(Quaternion q)
+        internal static Quaternion Normalize(Quaternion q)
         {
             float mag = (float)Math.Sqrt(Dot(q, q));
-            if (mag < Mathf.Epsilon) return identity;
+            if (mag == 0f) return identity;
             return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
 
@@ -157,13 +156,13 @@ namespace UnityEngine
         public static float Angle(Quaternion a, Quaternion b)
         {
             float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
+            return (float)(Math.Acos(dot) * 2.0 * 180.0 / Math.PI);
         }
 
         // Normalized linear blend along the shorter way; t is clamped to 0..1.
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
-            t = Mathf.Clamp01(t);
+            t = Mathf.Clamp(t, 0f, 1f);
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
@@ -171,7 +170,7 @@ namespace UnityEngine
         // Spherical blend along the shorter way; t is clamped to 0..1.
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
-            t = Mathf.Clamp01(t);
+            t = Mathf.Clamp(t, 0f, 1f);
             a = Normalize(a);
             b = Normalize(b);
             float cos = Dot(a, b);
@@ -209,17 +208,13 @@ namespace UnityEngine
                 (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
         }
 
-        // Unity's rule: the same rotation when the dot product is nearly 1.
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - kEpsilon; }
+        // The same rotation when the two are less than a tenth of a degree apart (q and -q are the same
+        // rotation): the dot product is the cosine of half the angle between them.
+        public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(Dot(a, b)) > 0.9999996f; }
         public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
         public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
         public override bool Equals(object other) { return other is Quaternion q && Equals(q); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
-        }
     }
 }

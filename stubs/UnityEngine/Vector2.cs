@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+            return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x, y);
         }
     }
 }

@@ -6,8 +6,8 @@ namespace UnityEngine
 {
     public struct Vector3 : IEquatable<Vector3>
     {
-        public const float kEpsilon = 0.00001f;
-        public const float kEpsilonNormalSqrt = 1e-15f;
+        // Shorter than this counts as no length at all (for == and Normalize).
+        private const float tooShort = 0.00001f;
 
         public float x;
         public float y;
@@ -15,18 +15,10 @@ namespace UnityEngine
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
+        // 0 is x, 1 is y, 2 is z.
         public float this[int index]
         {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
+            get { return index == 0 ? x : index == 1 ? y : z; }
         }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
@@ -44,10 +36,10 @@ namespace UnityEngine
 
         public void Normalize() { this = Normalize(this); }
 
-        public static Vector3 Normalize(Vector3 value)
+        private static Vector3 Normalize(Vector3 value)
         {
             float mag = value.magnitude;
-            return mag > kEpsilon ? value / mag : zero;
+            return mag > tooShort ? value / mag : zero;
         }
 
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
@@ -57,7 +49,7 @@ namespace UnityEngine
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
@@ -65,21 +57,21 @@ namespace UnityEngine
         public static float Angle(Vector3 from, Vector3 to)
         {
             float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt) return 0f;
+            if (denominator == 0f) return 0f;
             float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+            return (float)(Math.Acos(dot) * 180.0 / Math.PI);
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
-            t = Mathf.Clamp01(t);
+            t = Mathf.Clamp(t, 0f, 1f);
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
         {
             float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
+            if (sqrMag == 0f) return zero;
             return onNormal * (Dot(vector, onNormal) / sqrMag);
         }
 
@@ -95,8 +87,8 @@ namespace UnityEngine
         public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
-        // Unity's approximate equality.
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < kEpsilon * kEpsilon; }
+        // Equal when they differ by less than tooShort.
+        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < tooShort * tooShort; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
         public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
@@ -105,7 +97,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", x, y, z);
         }
     }
 }
