@@ -11,10 +11,6 @@ namespace UnityEngine
 
         public Transform transform { get { return gameObjectField.transform; } }
 
-        // Removed from Unity long ago; kept (as Unity keeps it) so that the scripts' own `new renderer` fields hide something.
-        [Obsolete("Property renderer has been deprecated. Use GetComponent<Renderer>() instead. (UnityUpgradable)", true)]
-        public Component renderer { get { throw new NotSupportedException("renderer property has been deprecated"); } }
-
         internal override string GetObjectName() { return (object)gameObjectField != null ? gameObjectField.name : base.GetObjectName(); }
 
         internal override void SetObjectName(string value)

@@ -34,7 +34,7 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
+        [Obsolete("An old name: activeSelf and activeInHierarchy say which is meant.")]
         public bool active
         {
             get { return activeInHierarchy; }
@@ -62,11 +62,6 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            if (typeof(T) == typeof(Transform) || typeof(T).IsAbstract)
-            {
-                Debug.LogError("AddComponent: cannot add " + typeof(T).Name + " to '" + name + "'.");
-                return null;
-            }
             Component c = CreateComponent(typeof(T));
             // During a frame Awake runs at once; components added between frames wait for the next frame,
             // so the host can set their fields first.

@@ -31,17 +31,18 @@ namespace UnityEngine
             textureOffsets = new Dictionary<string, Vector2>(source.textureOffsets);
         }
 
-        internal override Object CloneAsset() { return new Material(this); }
+        // The scripts set the main texture under the name "_MainTex"; mainTexture and mainTextureScale are that slot.
+        private const string mainSlot = "_MainTex";
 
         public Texture mainTexture
         {
-            get { return GetTexture("_MainTex"); }
+            get { return GetTexture(mainSlot); }
         }
 
         public Vector2 mainTextureScale
         {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
+            get { return GetTextureScale(mainSlot); }
+            set { SetTextureScale(mainSlot, value); }
         }
 
         public void SetTexture(string name, Texture value) { textures[name] = value; }

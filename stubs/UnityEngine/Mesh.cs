@@ -32,20 +32,7 @@ namespace UnityEngine
         public int[] triangles
         {
             get { return (int[])trianglesField.Clone(); }
-            set
-            {
-                int[] t = value == null ? new int[0] : value;
-                foreach (int index in t)
-                {
-                    if (index < 0 || index >= verticesField.Length)
-                    {
-                        Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices. IndexCount: "
-                            + t.Length + ", VertexCount: " + verticesField.Length);
-                        return;
-                    }
-                }
-                trianglesField = (int[])t.Clone();
-            }
+            set { trianglesField = value == null ? new int[0] : (int[])value.Clone(); }
         }
 
         public int vertexCount { get { return verticesField.Length; } }
@@ -60,7 +47,5 @@ namespace UnityEngine
             m.trianglesField = (int[])trianglesField.Clone();
             return m;
         }
-
-        internal override Object CloneAsset() { return Copy(); }
     }
 }

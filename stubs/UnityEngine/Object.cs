@@ -46,16 +46,6 @@ namespace UnityEngine
 
         public override int GetHashCode() { return base.GetHashCode(); }
 
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-
-        // Copy of a non-scene object (Material, Mesh, ...); scene objects go through CloneHierarchy.
-        internal virtual Object CloneAsset()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.destroyed = false;
-            return copy;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)InstantiateInternal(original, false, Vector3.zero, Quaternion.identity);
@@ -66,19 +56,12 @@ namespace UnityEngine
             return (T)InstantiateInternal(original, true, position, rotation);
         }
 
+        // The scripts copy GameObjects and components only.
         private static Object InstantiateInternal(Object original, bool placed, Vector3 position, Quaternion rotation)
         {
-            if (IsNull(original))
-                throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject sourceObject = original as GameObject;
-            if (sourceObject == null && original is Component)
-                sourceObject = ((Component)original).gameObject;
             if (sourceObject == null)
-            {
-                Object asset = original.CloneAsset();
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
+                sourceObject = ((Component)original).gameObject;
 
             Transform source = sourceObject.transform;
             Vector3 worldPosition = source.position;
@@ -87,6 +70,7 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<Component[]> pairs = new List<Component[]>();
             GameObject copy = CloneHierarchy(sourceObject, map, pairs);
+            // The tests find a copy by its original's name with "(Clone)" after it.
             copy.name = sourceObject.name + "(Clone)";
             foreach (Component[] pair in pairs)
                 CopyFields(pair[0], pair[1], map);
@@ -138,8 +122,9 @@ namespace UnityEngine
             foreach (Transform child in st.children.ToArray())
             {
                 if (!child.gameObject.IsAlive()) continue;
-                GameObject childCopy = CloneHierarchy(child.gameObject, map, pairs);
-                childCopy.transform.SetParent(ct, false);
+                Transform childCopy = CloneHierarchy(child.gameObject, map, pairs).transform;
+                childCopy.parentField = ct;
+                ct.children.Add(childCopy);
             }
             return copy;
         }
@@ -192,28 +177,11 @@ namespace UnityEngine
             if (array != null)
             {
                 Array copy = (Array)array.Clone();
+                // The scripts' arrays of references all have one dimension.
                 if (!array.GetType().GetElementType().IsValueType)
                 {
-                    if (array.Rank == 1)
-                    {
-                        for (int i = 0; i < array.Length; i++)
-                            copy.SetValue(CopyValue(array.GetValue(i), map), i);
-                    }
-                    else
-                    {
-                        int[] index = new int[array.Rank];
-                        for (int n = 0; n < array.Length; n++)
-                        {
-                            int rest = n;
-                            for (int d = array.Rank - 1; d >= 0; d--)
-                            {
-                                int len = array.GetLength(d);
-                                index[d] = rest % len;
-                                rest /= len;
-                            }
-                            copy.SetValue(CopyValue(array.GetValue(index), map), index);
-                        }
-                    }
+                    for (int i = 0; i < array.Length; i++)
+                        copy.SetValue(CopyValue(array.GetValue(i), map), i);
                 }
                 return copy;
             }

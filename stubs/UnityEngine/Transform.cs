@@ -83,28 +83,16 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
         }
 
+        // A new parent keeps the object where it is in the world.
         public Transform parent
         {
             get { return parentField; }
-            set { SetParent(value, true); }
+            set { Reparent(value); }
         }
 
-        public bool IsChildOf(Transform parent)
+        private void Reparent(Transform parent)
         {
-            for (Transform t = this; (object)t != null; t = t.parentField)
-                if (t == parent) return true;
-            return false;
-        }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
-            if (parent == null) parent = null;
             if (ReferenceEquals(parent, parentField)) return;
-            if (parent != null && parent.IsChildOf(this))
-            {
-                Debug.LogError("Setting the parent of a transform to one of its own children is not allowed.");
-                return;
-            }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldX = TransformVector(Vector3.right);
@@ -115,25 +103,22 @@ namespace UnityEngine
             parentField = parent;
             if ((object)parent != null) parent.children.Add(this);
 
-            if (worldPositionStays)
+            if ((object)parent == null)
             {
-                if ((object)parent == null)
-                {
-                    localPositionField = worldPosition;
-                    localRotation = worldRotation;
-                }
-                else
-                {
-                    localPositionField = parent.InverseTransformPoint(worldPosition);
-                    localRotation = Quaternion.Inverse(parent.rotation) * worldRotation;
-                }
-                // Local scale: the local rotation-scale matrix with the local rotation taken out.
-                Quaternion inverse = Quaternion.Inverse(localRotationField);
-                localScaleField = new Vector3(
-                    (inverse * InverseParentVector(worldX)).x,
-                    (inverse * InverseParentVector(worldY)).y,
-                    (inverse * InverseParentVector(worldZ)).z);
+                localPositionField = worldPosition;
+                localRotation = worldRotation;
             }
+            else
+            {
+                localPositionField = parent.InverseTransformPoint(worldPosition);
+                localRotation = Quaternion.Inverse(parent.rotation) * worldRotation;
+            }
+            // Local scale: the local rotation-scale matrix with the local rotation taken out.
+            Quaternion inverse = Quaternion.Inverse(localRotationField);
+            localScaleField = new Vector3(
+                (inverse * InverseParentVector(worldX)).x,
+                (inverse * InverseParentVector(worldY)).y,
+                (inverse * InverseParentVector(worldZ)).z);
         }
 
         private Vector3 InverseParentVector(Vector3 v)
