@@ -15,11 +15,6 @@ namespace UnityEngine
 
         public void Play()
         {
-            if (!enabled || !gameObject.activeInHierarchy)
-            {
-                Debug.LogWarning("Can not play a disabled audio source");
-                return;
-            }
             playing = true;
             framesPlayed = 0;
         }

@@ -4,21 +4,12 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         private const float fieldOfView = 60f;
-        private float[] cullDistances = new float[32];
 
         // The first enabled Camera on an active object of the scene.
         public static Camera main { get { return StandIn.MainCamera(); } }
 
-        public float[] layerCullDistances
-        {
-            get { return (float[])cullDistances.Clone(); }
-            set
-            {
-                float[] d = new float[32];
-                if (value != null) System.Array.Copy(value, d, System.Math.Min(32, value.Length));
-                cullDistances = d;
-            }
-        }
+        // Kept only: nothing is drawn, so nothing is culled.
+        public float[] layerCullDistances { get; set; }
 
         // Pixels from the bottom left of the screen; z is the distance in front of the camera.
         public Vector3 WorldToScreenPoint(Vector3 position)

@@ -13,7 +13,6 @@ namespace UnityEngine
                 if (sharedMeshField == null || !ReferenceEquals(sharedMeshField.owner, this))
                 {
                     Mesh copy = sharedMeshField != null ? sharedMeshField.Copy() : new Mesh();
-                    if (sharedMeshField != null) copy.name = sharedMeshField.name + " Instance";
                     copy.owner = this;
                     sharedMeshField = copy;
                 }

@@ -31,7 +31,6 @@ namespace UnityEngine
                 {
                     // A renderer without a material gets a blank one instead of null.
                     Material copy = sharedMaterialField != null ? new Material(sharedMaterialField) : new Material((Shader)null);
-                    copy.name = (sharedMaterialField != null ? sharedMaterialField.name : "Default-Material") + " (Instance)";
                     copy.owner = this;
                     sharedMaterialField = copy;
                 }

@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
+        internal static int width { get; private set; } = 1280;
+        internal static int height { get; private set; } = 720;
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {

@@ -3,7 +3,7 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode
     {
-        Off = 0,
-        On = 1
+        Off,
+        On
     }
 }
