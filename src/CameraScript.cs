@@ -216,8 +216,8 @@ public class CameraScript : MonoBehaviour {
             transform.position = positionGoal = UserPlayer.instance.transform.position + UserPlayer.instance.getLastGrindForward() * -7f + UserPlayer.instance.transform.up * 2f;
             if (grindingCounter < maxGrindingCounter)
                 ++grindingCounter;
-            // With grind controls locked, the rotation eases 1/7 of the way to the player's
-            // rotation per call. Otherwise it snaps.
+            // With grind controls locked, the rotation eases grindingCounter/7 of the way to the
+            // player's rotation per call (1/7, then 2/7, ...). At 7, or unlocked, it snaps.
             transform.rotation = grindingCounter < maxGrindingCounter && UserPlayer.instance.lockGrindControls > 0 ? savedRotation = Quaternion.Slerp(savedRotation, goalRotation, grindingCounter / maxGrindingCounter) : savedRotation = goalRotation;
         }
         // Do the camera jumps after a grind

@@ -1,4 +1,4 @@
 /// <summary>
-/// Tile shapes, which match CollisionType.
+/// Tile shapes. All but Cube share their names with CollisionType; a Cube's collider is a CollisionType.Box.
 /// </summary>
 public enum TileType{Cube,Sphere,Halfcube,Cylinder,Capsule}
