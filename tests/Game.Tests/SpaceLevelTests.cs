@@ -28,12 +28,23 @@ public class SpaceLevelTests
     [Fact]
     public void J28_ClonerBuildsARotatedCopyToStandOnAndDisablersSwitchByDistance()
     {
-        // The player starts on the copy point, where the copy of a wall becomes the floor.
+        // An earlier scene had its own disabler; this scene's first disabler samples mute again.
+        ObjectDisablerForPerformance.mute = false;
+        SceneBuilder.Level(Vector3.zero);
+        SceneBuilder.NewObject("EarlierDisabler").AddComponent<ObjectDisablerForPerformance>().managedObjects = new List<GameObject>();
+        StandIn.RunFrame();
+
+        // The player starts on the copy point, where the copy of a wall becomes the floor. The
+        // wall's own disabler, measuring from the wall, switches it off before the cloner copies
+        // both; the copied one measures from the copy point.
         SceneBuilder scene = SceneBuilder.Level(new Vector3(50f, 0f, 0f));
         Play.FreshSaves();
-        ObjectDisablerForPerformance.mute = false;
         Tile wall = scene.AddTile(new Vector3(0f, 0f, -0.5f), new Vector3(6f, 6f, 1f));
         wall.staticTile = true;
+        ObjectDisablerForPerformance wallDisabler = SceneBuilder.NewObject("WallDisabler").AddComponent<ObjectDisablerForPerformance>();
+        wallDisabler.invisibleFromDistance = new Vector3(5f, 5f, 5f);
+        wallDisabler.useInvisibleReference = true;
+        wallDisabler.managedObjects = new List<GameObject> { wall.gameObject };
         GameObject cube = Play.Box("Cube", new Vector3(0f, 10f, 0f), Vector3.one);
         cube.AddComponent<MeshFilter>().mesh = CubeMesh();
         cube.AddComponent<DelayedCubeSideDeletion>().killFrontsideOfCube = true;
@@ -44,17 +55,17 @@ public class SpaceLevelTests
         cloner.copyPointOfReference = new Vector3(50f, 0f, 0f);
         cloner.objectsToClone = new List<GameObject> { wall.gameObject, cube };
         cloner.managedObjects = new List<GameObject>();
-        cloner.objectDisablerForPerformance = new List<ObjectDisablerForPerformance>();
+        cloner.objectDisablerForPerformance = new List<ObjectDisablerForPerformance> { wallDisabler };
         cloner.invisibleFromDistance = new Vector3(20f, 20f, 5f);
 
-        // Along the walk to +z: a group shown within 6 in z, an object switched off from 5 on,
+        // Along the walk to +z: a group shown within 7 in z, an object switched off from 5 on,
         // a zone from z -5 to 3 with its inside and outside sets, two meshes merged outside z 4.
         // The group also holds a hidden tile; the cloner copies both it and the group's disabler
-        // (turned, so also within 6 in z), and the copied disabler holds the tile's copy.
+        // (turned, so within 6 in z), and the copied disabler holds the tile's copy.
         GameObject near = Play.Box("Near", new Vector3(50f, 0f, 9f), Vector3.one);
         ObjectDisablerForPerformance disabler = SceneBuilder.NewObject("Disabler").AddComponent<ObjectDisablerForPerformance>();
         disabler.transform.position = new Vector3(50f, 0f, 9f);
-        disabler.invisibleFromDistance = new Vector3(5f, 6f, 6f);
+        disabler.invisibleFromDistance = new Vector3(5f, 6f, 7f);
         Tile far = scene.AddTile(new Vector3(0f, 5f, 0f), Vector3.one);
         far.gameObject.SetActive(false);
         far.objectDisablerIndices = new List<int>();
@@ -85,7 +96,12 @@ public class SpaceLevelTests
         combiner.position1 = new Vector3(45f, -5f, 4f);
         combiner.position2 = new Vector3(55f, 5f, 20f);
 
-        StandIn.RunFrames(10);
+        // The zone comes in frame 3, once the copied disabler has switched its group off by distance.
+        zone.gameObject.SetActive(false);
+        StandIn.RunFrames(2);
+        zone.gameObject.SetActive(true);
+        StandIn.RunFrames(8);
+        Assert.False(wall.gameObject.activeSelf);
         Tile copy = cloner.managedObjects[0].GetComponent<Tile>();
         Assert.Equal(new Vector3(50f, -0.5f, 0f), copy.transform.position);
         Assert.Equal(new Vector3(6f, 1f, 6f), copy.transform.localScale);
