@@ -70,8 +70,6 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<Component[]> pairs = new List<Component[]>();
             GameObject copy = CloneHierarchy(sourceObject, map, pairs);
-            // The tests find a copy by its original's name with "(Clone)" after it.
-            copy.name = sourceObject.name + "(Clone)";
             foreach (Component[] pair in pairs)
                 CopyFields(pair[0], pair[1], map);
 

@@ -16,7 +16,7 @@ namespace UnityEngine
 
         internal static int sceneId = 1;
         internal static bool inFrame;
-        internal static string activeSceneName = "SampleScene";
+        internal static string activeSceneName = "DemoLevel";
         private static string pendingScene;
 
         // Exceptions that scripts' messages threw.
@@ -31,7 +31,7 @@ namespace UnityEngine
             ExceptionCount = 0;
             inFrame = false;
             pendingScene = null;
-            activeSceneName = "SampleScene";
+            activeSceneName = "DemoLevel";
             Input.ReleaseAll();
             Input.AdvanceFrame();
             Screen.ResetState();

@@ -184,7 +184,7 @@ public class CollectibleTests
         StandIn.RunFrames(60);
         Assert.True(final.levelLoader.loadingScreen.enabled);
         StandIn.RunFrames(80);
-        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
         StandIn.RunFrame();
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
         Assert.Equal(0, StandIn.ExceptionCount);
@@ -212,7 +212,7 @@ public class CollectibleTests
         faller.goalHeight = 0.05f;
         StandIn.RunFrames(10);
         Assert.False(there.meshes[0].enabled || there.shadow.activeSelf);
-        Assert.Contains(UnityEngine.Object.FindObjectsOfType<MeshRenderer>(), r => r.name == "SquareShadow(Clone)"
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<MeshRenderer>(), r => r.name == "SquareShadow"
             && r.transform.position == new Vector3(-6f, 0.1f, -4f) && r.transform.localScale == new Vector3(2f, 3f, 0.1f));
         Assert.Equal(Vector3.zero, scene.gameManager.ShadowPool[1].transform.position);
 

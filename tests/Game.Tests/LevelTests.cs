@@ -57,7 +57,7 @@ public class LevelTests
         Assert.Equal(8, SavedBytes(saves)[0]);
         StandIn.RunFrames(40);
         Assert.InRange(loading.material.color.a, 0.45f, 0.55f);
-        Assert.Equal("SampleScene", Scene());
+        Assert.Equal("DemoLevel", Scene());
         StandIn.RunFrames(42);
         Assert.Equal("Swamp (Level 1)", Scene());
         Assert.Equal(0, StandIn.ExceptionCount);
@@ -146,7 +146,7 @@ public class LevelTests
         StandIn.RunFrames(79);
         Assert.Equal(47.9f, scene.player.transform.position.y, 2);
         Assert.Equal(47f, rocket.fatherTile.transform.position.y, 2);
-        Assert.Equal("SampleScene", Scene());
+        Assert.Equal("DemoLevel", Scene());
         StandIn.RunFrame();
         Assert.True(rocket.loadingScreen.enabled);
         Assert.Equal("Space (Level 9)", Scene());
@@ -156,7 +156,7 @@ public class LevelTests
         screenLevelentranceScript screen = Entrance<screenLevelentranceScript>("Electrocity (Level 7)");
         StandIn.RunFrames(20);
         Assert.True((scene.player.transform.position - new Vector3(0f, 0.5f, 0f)).magnitude < 0.001f);
-        Assert.Equal("SampleScene", Scene());
+        Assert.Equal("DemoLevel", Scene());
         StandIn.RunFrame();
         Assert.True(screen.loadingScreen.enabled);
         Assert.Equal("Electrocity (Level 7)", Scene());
@@ -308,7 +308,7 @@ public class LevelTests
         }
         Assert.False(credits.overlayRenderer.enabled);
         StandIn.RunFrames(30);
-        Assert.Equal("SampleScene", Scene());
+        Assert.Equal("DemoLevel", Scene());
         Play.Press("a");
         Assert.Equal("TitleScene", Scene());
         Assert.Equal(0, StandIn.ExceptionCount);

@@ -28,7 +28,7 @@ public class MenuTests
         Play.Axis("cy", -1f, 8);
         StandIn.RunFrames(130);
         Play.Axis("cy", 1f, 6);
-        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
         StandIn.RunFrames(120);
 
         Assert.Equal("Lab (Overworld)", SceneManager.GetActiveScene().name);

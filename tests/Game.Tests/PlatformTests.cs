@@ -165,7 +165,7 @@ public class PlatformTests
         Assert.Equal(0.3f, player.position.x, 3);
 
         // One rail, centred on the path, as long as it, turned along x.
-        GameObject laid = System.Array.Find(Object.FindObjectsOfType<GameObject>(), go => go.name == "Rail(Clone)");
+        GameObject laid = System.Array.Find(Object.FindObjectsOfType<GameObject>(), go => go.name == "Rail");
         Near(new Vector3(1.5f, 0f, 0f), laid.transform.position);
         Assert.Equal(3f, laid.transform.localScale.z, 3);
         Assert.Equal(90f, laid.transform.rotation.eulerAngles.y, 1);

@@ -186,7 +186,7 @@ public class StartAndSaveTests
         Play.Press("y");
         Assert.False(File.Exists(Slot(dir, 2)));
         Assert.Equal(scene.digits[0], counts[0].GetComponent<Renderer>().material.mainTexture);
-        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
         Assert.Equal(0, StandIn.ExceptionCount);
 
         // Slot 2 with config flag 0 goes on to the overworld, without it to the control config.
