@@ -1,5 +1,3 @@
-using System.IO;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -41,15 +39,6 @@ public class CollectibleTests
         GameObject shadow = SceneBuilder.NewRenderer("SquareShadow").gameObject;
         StandIn.MakePrefab(shadow);
         SceneBuilder.NewObject("ShadowDrop").AddComponent<SquareStaticShadowDrop>().SquareShadow = shadow;
-    }
-
-    static byte[] WaitForSave(string dir)
-    {
-        string path = Path.Combine(dir, "ReginaAndMac1.sav");
-        for (int i = 0; i < 200 && (!File.Exists(path) || new FileInfo(path).Length < 250); i++)
-            Thread.Sleep(10);
-        Thread.Sleep(20);
-        return File.ReadAllBytes(path);
     }
 
     [Fact]
@@ -114,7 +103,7 @@ public class CollectibleTests
 
         // The save is written 120 frames after the last pick-up; the HUD has gone up again.
         StandIn.RunFrames(120);
-        byte[] save = WaitForSave(dir);
+        byte[] save = Play.WrittenSlot(dir, 1);
         Assert.Equal(1 << 2, save[0]);
         Assert.Equal(1 << 5, save[1]);
         Assert.False(scene.hud.enabled);
@@ -174,7 +163,7 @@ public class CollectibleTests
         Assert.True(final.victorySound.isPlaying);
         Assert.True(GameManager.savedata[1, 199]);
         Assert.True(Credits.perfectEnding);
-        byte[] save = WaitForSave(dir);
+        byte[] save = Play.WrittenSlot(dir, 1);
         Assert.Equal(1 << 7, save[49]);
         Assert.Equal(1, save[0]);
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -134,8 +132,7 @@ public class KeyLockTests
 
         // The switch is written 120 frames later; a new scene replays the key as unlocked.
         StandIn.RunFrames(125);
-        string file = Path.Combine(saves, "ReginaAndMac1.sav");
-        for (int i = 0; i < 100 && !(File.Exists(file) && new FileInfo(file).Length == 250); i++) Thread.Sleep(20);
+        Play.WrittenSlot(saves, 1);
         scene = FloorWithTimeBar(saves);
         door = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish);
         saved = AddKey(door, 20f, KeyActivationMethod.touch, 7);

@@ -1,22 +1,9 @@
-using System.IO;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class LevelTests
 {
-    /// <summary>The slot-1 save file once the game's save thread has written it.</summary>
-    static byte[] SavedBytes(string saves)
-    {
-        string path = Path.Combine(saves, "ReginaAndMac1.sav");
-        for (int i = 0; i < 200 && !(File.Exists(path) && new FileInfo(path).Length == 250); i++)
-        {
-            Thread.Sleep(10);
-        }
-        return File.ReadAllBytes(path);
-    }
-
     static string Scene()
     {
         return SceneManager.GetActiveScene().name;
@@ -54,7 +41,7 @@ public class LevelTests
         Assert.True(loading.enabled);
         Assert.Equal(1, GameManager.instance.levelIndex);
         // Saved at once, not after the 120-frame countdown: floppy 3 of level 0 is bit 3 of byte 0.
-        Assert.Equal(8, SavedBytes(saves)[0]);
+        Assert.Equal(8, Play.WrittenSlot(saves, 1)[0]);
         StandIn.RunFrames(40);
         Assert.InRange(loading.material.color.a, 0.45f, 0.55f);
         Assert.Equal("SampleScene", Scene());
@@ -316,7 +303,7 @@ public class LevelTests
         // With the U64 floppy in the save, the last image is the perfect ending.
         GameManager.instance.setU64FloppyInSave(true);
         string saves = Application.persistentDataPath;
-        SavedBytes(saves);
+        Play.WrittenSlot(saves, 1);
         credits = RollCredits(saves);
         StandIn.RunFrames(30);
         Assert.Same(credits.perfectEndingTexture, Shown(credits.GetComponent<Renderer>()));

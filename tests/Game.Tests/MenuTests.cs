@@ -35,7 +35,7 @@ public class MenuTests
         Assert.False(scene.camera.yInverted);
         Assert.True(config.blackscreen.enabled);
         // Config flags 0 (configured) and 1 (x inverted) set, 2 (y inverted) not: byte 23, bits 5 and 4.
-        Assert.Equal(0x30, StartAndSaveTests.WrittenSlot(dir, 1)[23]);
+        Assert.Equal(0x30, Play.WrittenSlot(dir, 1)[23]);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 
@@ -44,13 +44,13 @@ public class MenuTests
     {
         string dir = Play.FreshSaves();
         byte[] bytes = StartAndSaveTests.TwoFloppiesThreeNonos();
-        File.WriteAllBytes(StartAndSaveTests.Slot(dir, 1), bytes);
+        File.WriteAllBytes(Play.Slot(dir, 1), bytes);
         SceneBuilder scene = Play.Floor(StartAndSaveTests.Start, StartAndSaveTests.Ground, dir);
         // A level past the ten save rows, as the final level is.
         scene.gameManager.levelIndex = 10;
         PauseMenu menu = scene.pauseMenu;
         StandIn.RunFrames(10);
-        File.Delete(StartAndSaveTests.Slot(dir, 1));
+        File.Delete(Play.Slot(dir, 1));
         Play.Axis("sx", 1f, 10);
         Vector3 walked = scene.player.transform.position;
 
@@ -95,11 +95,11 @@ public class MenuTests
             Play.MenuStep("sy", 1f);
         }
         Play.Press("a");
-        Assert.False(File.Exists(StartAndSaveTests.Slot(dir, 1)));
+        Assert.False(File.Exists(Play.Slot(dir, 1)));
         Play.Press("y");
         Assert.Equal("TitleScene", SceneManager.GetActiveScene().name);
         bytes[23] = 0x10; // config flag 1
-        Assert.Equal(bytes, StartAndSaveTests.WrittenSlot(dir, 1));
+        Assert.Equal(bytes, Play.WrittenSlot(dir, 1));
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>Scenes, input and save-folder steps the tests share.</summary>
@@ -57,6 +59,23 @@ static class Play
         Directory.CreateDirectory(dir);
         Application.persistentDataPath = dir;
         return dir;
+    }
+
+    /// <summary>The save file of a slot in a save folder.</summary>
+    public static string Slot(string dir, int slot)
+    {
+        return Path.Combine(dir, "ReginaAndMac" + slot + ".sav");
+    }
+
+    /// <summary>The game writes its file on a worker thread: waits until all 250 bytes are there.</summary>
+    public static byte[] WrittenSlot(string dir, int slot)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!(File.Exists(Slot(dir, slot)) && new FileInfo(Slot(dir, slot)).Length == 250) && watch.ElapsedMilliseconds < 5000)
+        {
+            Thread.Sleep(5);
+        }
+        return File.ReadAllBytes(Slot(dir, slot));
     }
 
     /// <summary>Holds a button for the given frames, then releases it for one frame.</summary>

@@ -1,6 +1,4 @@
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,11 +8,6 @@ public class StartAndSaveTests
     /// <summary>The start and the floor tile (2 high, top at y 1) of the scenes reading slot 1 in their first frame.</summary>
     internal static readonly Vector3 Start = new Vector3(0f, 1f, 0f), Ground = new Vector3(40f, 2f, 40f);
 
-    internal static string Slot(string dir, int slot)
-    {
-        return Path.Combine(dir, "ReginaAndMac" + slot + ".sav");
-    }
-
     /// <summary>Save bytes holding floppies 0 and 1 and nonos 0 to 2 of level 0.</summary>
     internal static byte[] TwoFloppiesThreeNonos()
     {
@@ -22,17 +15,6 @@ public class StartAndSaveTests
         bytes[0] = 3;     // floppies 0 and 1 of level 0
         bytes[1] = 0x1C;  // nonos 0 to 2 of level 0
         return bytes;
-    }
-
-    /// <summary>The game writes its file on a worker thread: waits until all 250 bytes are there.</summary>
-    internal static byte[] WrittenSlot(string dir, int slot)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!(File.Exists(Slot(dir, slot)) && new FileInfo(Slot(dir, slot)).Length == 250) && watch.ElapsedMilliseconds < 5000)
-        {
-            Thread.Sleep(5);
-        }
-        return File.ReadAllBytes(Slot(dir, slot));
     }
 
     [Fact]
@@ -83,19 +65,19 @@ public class StartAndSaveTests
         gm.setFloppyInSave(3, 4, true);
         gm.setMoveInSave(2, true);
         StandIn.RunFrames(119);
-        Assert.False(File.Exists(Slot(dir, 1)));
+        Assert.False(File.Exists(Play.Slot(dir, 1)));
         StandIn.RunFrame();
         byte[] expected = new byte[250];
         expected[75] = 16;
         expected[24] = 32;
-        Assert.Equal(expected, WrittenSlot(dir, 1));
+        Assert.Equal(expected, Play.WrittenSlot(dir, 1));
 
         // Slot 2 at once: the same data and a nono.
         GameManager.saveFileNumber = 2;
         gm.setNonoInSave(0, 5, true);
         gm.saveGameImmediately();
         expected[1] = 128;
-        Assert.Equal(expected, WrittenSlot(dir, 2));
+        Assert.Equal(expected, Play.WrittenSlot(dir, 2));
 
         scene = Play.Floor(Start, Ground, dir);
         StandIn.RunFrames(2);
@@ -106,12 +88,12 @@ public class StartAndSaveTests
         Assert.Equal(1, gm.totalFloppy);
         Assert.Equal(new[] { 1, 0, 1, 1, 0, 0 }, gm.retreiveSaveStateInfo());
         gm.deleteFile(2);
-        Assert.False(File.Exists(Slot(dir, 2)));
-        Assert.True(File.Exists(Slot(dir, 1)));
+        Assert.False(File.Exists(Play.Slot(dir, 2)));
+        Assert.True(File.Exists(Play.Slot(dir, 1)));
 
         // retreiveSaveStateInfo leaves no slot loaded; a short file then falls back to blank data.
         Assert.Null(GameManager.savedata);
-        File.WriteAllBytes(Slot(dir, 1), new byte[100]);
+        File.WriteAllBytes(Play.Slot(dir, 1), new byte[100]);
         scene = Play.Floor(Start, Ground, dir);
         StandIn.RunFrames(2);
         Assert.False(scene.gameManager.getFloppyFromSave(3, 4));
@@ -167,7 +149,7 @@ public class StartAndSaveTests
     {
         string dir = Play.FreshSaves();
         byte[] bytes = TwoFloppiesThreeNonos();
-        File.WriteAllBytes(Slot(dir, 2), bytes);
+        File.WriteAllBytes(Play.Slot(dir, 2), bytes);
         SceneBuilder scene = TitleScene(dir, out SavestateLoader pad, out overlay[] counts);
         Assert.Equal(scene.digits[2], counts[0].GetComponent<Renderer>().material.mainTexture);
         Assert.Equal(scene.digits[3], counts[1].GetComponent<Renderer>().material.mainTexture);
@@ -179,12 +161,12 @@ public class StartAndSaveTests
         Play.Press("b");
         Assert.False(pad.deleteText.enabled);
         Assert.True(scene.player.enabled);
-        Assert.True(File.Exists(Slot(dir, 2)));
+        Assert.True(File.Exists(Play.Slot(dir, 2)));
         Play.Axis("sx", -1f, 10);
         ArmDeleteAndStepOnSlot2();
         Assert.True(pad.deleteText.enabled);
         Play.Press("y");
-        Assert.False(File.Exists(Slot(dir, 2)));
+        Assert.False(File.Exists(Play.Slot(dir, 2)));
         Assert.Equal(scene.digits[0], counts[0].GetComponent<Renderer>().material.mainTexture);
         Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
         Assert.Equal(0, StandIn.ExceptionCount);
@@ -193,7 +175,7 @@ public class StartAndSaveTests
         foreach (bool configured in new[] { true, false })
         {
             bytes[23] = (byte)(configured ? 0x20 : 0);
-            File.WriteAllBytes(Slot(dir, 2), bytes);
+            File.WriteAllBytes(Play.Slot(dir, 2), bytes);
             scene = TitleScene(dir, out pad, out counts);
             Play.Axis("sx", 1f, 10);
             StandIn.RunFrames(3);
@@ -214,7 +196,7 @@ public class StartAndSaveTests
         bytes[23] = 0x30;  // cells [0,188] and [0,189]: config flags 1 (x inverted) and 0
         bytes[49] = 0x80;  // cell [1,199]: the U64 floppy
         bytes[249] = 0x80; // cell [9,199]: the last one
-        File.WriteAllBytes(Slot(dir, 1), bytes);
+        File.WriteAllBytes(Play.Slot(dir, 1), bytes);
         SceneBuilder scene = Play.Floor(Start, Ground, dir);
         StandIn.RunFrame();
         GameManager gm = scene.gameManager;
@@ -235,10 +217,10 @@ public class StartAndSaveTests
         Assert.False(scene.camera.yInverted);
         Assert.Equal(2, gm.totalFloppy);
 
-        File.Delete(Slot(dir, 1));
+        File.Delete(Play.Slot(dir, 1));
         gm.saveGame();
         gm.saveGameImmediately();
-        Assert.Equal(bytes, WrittenSlot(dir, 1));
+        Assert.Equal(bytes, Play.WrittenSlot(dir, 1));
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 }
