@@ -41,11 +41,6 @@ public class GrindingTests
         return go.AddComponent<GrindingObstacle>();
     }
 
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True((expected - actual).magnitude < 0.001f, "expected " + expected + ", was " + actual);
-    }
-
     /// <summary>Runs frames until the player grinds (it falls onto the rail below); at most 30.</summary>
     static void FallOntoRail(UserPlayer player)
     {
@@ -76,7 +71,7 @@ public class GrindingTests
         int energy = player.energy;
         FallOntoRail(player);
         // The grind starts at the nearer end, first.start, and has made its first step.
-        Near(new Vector3(0f, 1f, 0.3f), player.transform.position);
+        Play.Near(new Vector3(0f, 1f, 0.3f), player.transform.position);
         float stalkerSeenAt = -1f;
         int energyPastDisabled = -1, cameraMax = 0, frames = 0;
         while (player.grinding && frames++ < 60)
@@ -89,7 +84,7 @@ public class GrindingTests
             if (!stalkerWasShown && stalkerLook.enabled)
             {
                 stalkerSeenAt = z;
-                Near(first.start, stalker.transform.position);
+                Play.Near(first.start, stalker.transform.position);
             }
             if (z < 6.3f && player.transform.position.z >= 6.3f)
             {
@@ -99,11 +94,11 @@ public class GrindingTests
             if (player.grinding)
             {
                 // 0.3 per frame along the rails, feet on their top, across the joint at 4.5.
-                Near(new Vector3(0f, 1f, z + 0.3f), player.transform.position);
+                Play.Near(new Vector3(0f, 1f, z + 0.3f), player.transform.position);
             }
         }
         // It left the last rail's end upward with that rail's propelling speed.
-        Near(second.end, player.transform.position);
+        Play.Near(second.end, player.transform.position);
         Assert.True(player.falling);
         Assert.Equal(0.5f, player.speedz);
         Assert.False(model.enabled);
@@ -149,10 +144,10 @@ public class GrindingTests
         StandIn.RunFrames(12);
         Assert.True(player.grinding);
         // On the right rail (x > 0), run from its end toward its start, and off there.
-        Near(new Vector3(0.6f, 1f, 3f), player.transform.position);
+        Play.Near(new Vector3(0.6f, 1f, 3f), player.transform.position);
         StandIn.RunFrames(9);
         Assert.False(player.grinding);
-        Near(new Vector3(3f, 1f, 3f), player.transform.position);
+        Play.Near(new Vector3(3f, 1f, 3f), player.transform.position);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 }

@@ -4,11 +4,6 @@ using Xunit;
 /// <summary>J10 on/off tiles and plates, J11 platforms and the tile rules they rest on.</summary>
 public class PlatformTests
 {
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True((expected - actual).magnitude < 0.001f, "expected " + expected + ", was " + actual);
-    }
-
     // The look GameManager.onoffmaterial gives a switched-off tile (a copy of it once a script reads renderer.material).
     static bool ShowsOff(Tile tile)
     {
@@ -113,7 +108,7 @@ public class PlatformTests
         // Stepping back onto it kills: the player is back at the start, every plate reset.
         Play.Axis("sx", -1f, 1);
         StandIn.RunFrame();
-        Near(new Vector3(0f, 1f, 0f), player.position);
+        Play.Near(new Vector3(0f, 1f, 0f), player.position);
         Assert.False(plates[0].on || plates[1].on || plates[0].currentlyDangerous);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
@@ -146,11 +141,11 @@ public class PlatformTests
         StandIn.RunFrames(5);
         Play.Axis("sy", -1f, 3);
         StandIn.RunFrames(13);
-        Near(new Vector3(3f, 0f, 0f), lift.transform.position);
+        Play.Near(new Vector3(3f, 0f, 0f), lift.transform.position);
         Assert.Equal(2.1f, player.position.x, 3);
         Assert.Equal(0.9f, player.position.z, 3);
         Assert.InRange(player.position.y, 0.5f, 0.6f);
-        Near(new Vector3(4f, 2f, 0f), lamp.transform.position);
+        Play.Near(new Vector3(4f, 2f, 0f), lamp.transform.position);
         Assert.Equal(62f, lamp.transform.rotation.eulerAngles.y, 1);
         // A jump while it waits at the end (stopAtEndFrames) lands back on it ...
         StandIn.RunFrames(4);
@@ -166,7 +161,7 @@ public class PlatformTests
 
         // One rail, centred on the path, as long as it, turned along x.
         GameObject laid = System.Array.Find(Object.FindObjectsOfType<GameObject>(), go => go.name == "Rail(Clone)");
-        Near(new Vector3(1.5f, 0f, 0f), laid.transform.position);
+        Play.Near(new Vector3(1.5f, 0f, 0f), laid.transform.position);
         Assert.Equal(3f, laid.transform.localScale.z, 3);
         Assert.Equal(90f, laid.transform.rotation.eulerAngles.y, 1);
         Assert.Equal(0, StandIn.ExceptionCount);
@@ -221,7 +216,7 @@ public class PlatformTests
         foreach (int frames in new int[] { 32, 13 })
         {
             StandIn.RunFrames(frames);
-            Near(end, tile.transform.position);
+            Play.Near(end, tile.transform.position);
             Assert.Equal(1.1f, player.position.x - end.x, 2);
             Assert.InRange(player.position.y - end.y, 0.5f, 0.6f);
             end.x = -end.x;

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Scenes, input and save-folder steps the tests share.</summary>
 static class Play
@@ -50,6 +51,12 @@ static class Play
         GameObject box = Box(name, position, scale);
         box.AddComponent<CollisionObject>().type = CollisionType.Box;
         return box;
+    }
+
+    /// <summary>Asserts that two positions are within a thousandth of a unit.</summary>
+    public static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True((expected - actual).magnitude < 0.001f, "expected " + expected + ", was " + actual);
     }
 
     /// <summary>A fresh, empty save folder for this test.</summary>
