@@ -40,10 +40,13 @@ public class LogicTimerNonoTests
         return controller;
     }
 
-    static Timer AddTimer(int frames)
+    /// <summary>The floor with the time bar and a timer that toggles every 3 frames, or on each jump.</summary>
+    static Timer TimerScene(out SceneBuilder scene, bool activatedByJump = false)
     {
+        scene = KeyLockTests.FloorWithTimeBar();
         Timer timer = SceneBuilder.NewObject("Timer").AddComponent<Timer>();
-        timer.frames = frames;
+        timer.frames = 3;
+        timer.activatedByJump = activatedByJump;
         return timer;
     }
 
@@ -78,8 +81,7 @@ public class LogicTimerNonoTests
     [Fact]
     public void J18_TimersToggleAndCycleTilesAndTheTimeBarRunsDown()
     {
-        SceneBuilder scene = KeyLockTests.FloorWithTimeBar();
-        Timer timer = AddTimer(3);
+        Timer timer = TimerScene(out SceneBuilder scene);
         TimerController toggled = AddTimed(scene, 0f, timer, TimerReactionType.EnableDisable);
         TimerController[] cycle = new TimerController[3];
         for (int i = 0; i < 3; i++)
@@ -109,6 +111,21 @@ public class LogicTimerNonoTests
         Assert.True(bar.GetComponent<Renderer>().enabled);
         StandIn.RunFrames(15);
         Assert.False(bar.GetComponent<Renderer>().enabled || TimeBar.instance.enabled);
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    [Fact]
+    public void TimerOnJumpTogglesOnceAtEachJumpStart()
+    {
+        Timer timer = TimerScene(out _, true);
+        StandIn.RunFrames(10);
+        Assert.False(timer.tictoc);
+        // "a" held for the two rising frames of the jump: one toggle; the next jump toggles back.
+        Play.Press("a", 2);
+        Assert.True(timer.tictoc);
+        StandIn.RunFrames(30);
+        Play.Press("a");
+        Assert.False(timer.tictoc);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 
@@ -145,8 +162,7 @@ public class LogicTimerNonoTests
     [Fact]
     public void TimerControllerModesForTimeSwapAndTurnActiveTurnInactive()
     {
-        SceneBuilder scene = KeyLockTests.FloorWithTimeBar();
-        Timer timer = AddTimer(3);
+        Timer timer = TimerScene(out SceneBuilder scene);
         TimerController activeForTime = AddTimed(scene, 0f, timer, TimerReactionType.TurnActiveForTime);
         TimerController enableForTime = AddTimed(scene, 2f, timer, TimerReactionType.EnableForTime);
         TimerController swap = AddTimed(scene, 4f, timer, TimerReactionType.SwapStartAndEnd);
