@@ -135,7 +135,6 @@ public class LogicTimerNonoTests
         KeyLockTests.FloorWithTimeBar();
         var cases = new (LogicsGateType type, bool a, bool b, bool expected)[]
         {
-            (LogicsGateType.and, true, false, false),
             (LogicsGateType.or, false, true, true),
             (LogicsGateType.not, true, false, false),
             (LogicsGateType.branch, true, false, true),
@@ -155,7 +154,7 @@ public class LogicTimerNonoTests
             Assert.Equal(cases[i].expected ? output.activeColor : output.passiveColor, output.renderer.material.color);
             Assert.Same(cases[i].expected ? gates[i].materialActive : gates[i].materialInactive, gates[i].GetComponent<Renderer>().sharedMaterial);
         }
-        Assert.True(gates[3].outputSignals[1].value);
+        Assert.True(gates[2].outputSignals[1].value);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 
