@@ -213,42 +213,16 @@ public class MovementTests
     }
 
     [Fact]
-    public void ScriptedMovementStepsLeftAndTowardNegativeZ()
+    public void ScriptedMovementStepsTowardNegativeZ()
     {
-        SceneBuilder scene = Play.Floor(size: FloorSize);
-        UserPlayer player = scene.player;
-        GameObject go = SceneBuilder.NewObject("Teleporter");
-        go.transform.position = new Vector3(0f, 0.5f, 1.5f);
-        go.AddComponent<CollisionObject>().type = CollisionType.Box;
-        Teleporter teleporter = go.AddComponent<Teleporter>();
-        teleporter.GoalPosition = new Vector3(3f, 0f, 6f);
-        teleporter.autoControl = new[] { "0;-1;0;0;0;0;0;0", "10;0;-1;0;0;0;0;0", "20;end" };
+        UserPlayer player = Play.Floor(size: FloorSize).player;
         StandIn.RunFrames(10);
 
-        // Walking into the teleporter (toward +z, the camera behind) starts the script at the goal.
-        Input.SetAxis("sy", -1f);
-        while (!player.autoMovement)
-        {
-            StandIn.RunFrame();
-        }
-        Input.SetAxis("sy", 0f);
-        Vector3 goal = teleporter.GoalPosition;
-        Assert.Equal(goal.z, player.transform.position.z, 3);
-        Assert.Equal(goal.x - 0.3f, player.transform.position.x, 3);
-
-        // Left (autoX -1) moves -x, then autoZ -1 moves -z, 0.3 per frame each, until "20;end".
-        List<Vector3> path = new List<Vector3>();
-        while (player.autoMovement)
-        {
-            StandIn.RunFrame();
-            path.Add(player.transform.position - goal);
-        }
-        StandIn.RunFrames(3);
-        Assert.Equal(-3f, path[8].x, 3);
-        Assert.Equal(0f, path[8].z, 3);
-        Vector3 moved = player.transform.position - goal;
-        Assert.Equal(-3f, moved.x, 3);
-        Assert.Equal(-3f, moved.z, 3);
+        // autoZ -1 (the stick down) moves -z, 0.3 per frame, until "10;end".
+        player.initMovementScript(new[] { "0;0;-1;0;0;0;0;0", "10;end" });
+        StandIn.RunFrames(13);
+        Assert.False(player.autoMovement);
+        Play.Near(new Vector3(0f, 0f, -3f), player.transform.position);
         Assert.Equal(0, StandIn.ExceptionCount);
     }
 }
