@@ -4,6 +4,17 @@ using Xunit;
 /// <summary>Issue 3: the collision core (CollisionObject, CollisionProvider) under the player's movement.</summary>
 public class CollisionTests
 {
+    /// <summary>After the given frames the player stands within 0.1 above top, and stays there 10 frames more.</summary>
+    static float Landed(Transform player, int frames, float top)
+    {
+        StandIn.RunFrames(frames);
+        float landed = player.position.y;
+        Assert.InRange(landed, top, top + 0.1f);
+        StandIn.RunFrames(10);
+        Assert.Equal(landed, player.position.y);
+        return landed;
+    }
+
     [Fact]
     public void PlayerLandsOnAFloorTileWalksAlongItAndIsStoppedByAWall()
     {
@@ -14,11 +25,7 @@ public class CollisionTests
         scene.AddTile(new Vector3(5f, 1.5f, 0f), new Vector3(1f, 2f, 20f));
         Transform player = scene.player.transform;
 
-        StandIn.RunFrames(25);
-        float landed = player.position.y;
-        Assert.InRange(landed, 0.5f, 0.6f);
-        StandIn.RunFrames(10);
-        Assert.Equal(landed, player.position.y);
+        float landed = Landed(player, 25, 0.5f);
 
         Input.SetAxis("sx", 1f);
         StandIn.RunFrames(5);
@@ -40,11 +47,7 @@ public class CollisionTests
         Tile ramp = scene.AddTile(new Vector3(0f, 0f, 0f), new Vector3(10f, 1f, 10f), Quaternion.Euler(340f, 0f, 0f));
         Transform player = scene.player.transform;
 
-        StandIn.RunFrames(30);
-        float landed = player.position.y;
-        Assert.InRange(landed, 0.532f, 0.632f);
-        StandIn.RunFrames(10);
-        Assert.Equal(landed, player.position.y);
+        float landed = Landed(player, 30, 0.532f);
         Assert.Equal(0f, player.position.z, 3);
         Assert.Equal(340f, ramp.collisionObject.GetLocalRotation(player.position).eulerAngles.x, 1);
 

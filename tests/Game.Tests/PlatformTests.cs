@@ -10,12 +10,20 @@ public class PlatformTests
         return tile.GetComponent<Renderer>().sharedMaterial.name.StartsWith("OnOff");
     }
 
+    SceneBuilder scene;
+
+    // A fresh scene with the player at start and a tile of the given scale at the origin (top face at 0.5).
+    Tile Platform(Vector3 scale, Vector3 start)
+    {
+        scene = SceneBuilder.Level(start);
+        Play.FreshSaves();
+        return scene.AddTile(new Vector3(0f, 0f, 0f), scale);
+    }
+
     [Fact]
     public void J10_OnOffButtonSwitchesEveryOnOffTileOnceLearnt()
     {
-        SceneBuilder scene = SceneBuilder.Level(new Vector3(0f, 1f, 0f));
-        Play.FreshSaves();
-        Tile upper = scene.AddTile(new Vector3(0f, 0f, 0f), new Vector3(4f, 1f, 4f));
+        Tile upper = Platform(new Vector3(4f, 1f, 4f), new Vector3(0f, 1f, 0f));
         upper.onOffMove = true;
         // Begins off: tile and volume disabled in the scene, TileInitCaller initialises it.
         Tile lower = scene.AddTile(new Vector3(0f, -3f, 0f), new Vector3(4f, 1f, 4f));
@@ -67,9 +75,7 @@ public class PlatformTests
     [Fact]
     public void J10_OnOffPlatesToggleUnderfootEndangerTheLastPlateAndReset()
     {
-        SceneBuilder scene = SceneBuilder.Level(new Vector3(0f, 1f, 0f));
-        Play.FreshSaves();
-        scene.AddTile(new Vector3(0f, 0f, 0f), new Vector3(20f, 1f, 4f));
+        Platform(new Vector3(20f, 1f, 4f), new Vector3(0f, 1f, 0f));
         // Two plates on the floor, x 2..4 (noBackForth) and 4..6.
         OnOffPlate[] plates = new OnOffPlate[2];
         for (int i = 0; i < 2; i++)
@@ -116,9 +122,7 @@ public class PlatformTests
     [Fact]
     public void J11_DrivingPlatformCarriesThePlayerAlongItsRail()
     {
-        SceneBuilder scene = SceneBuilder.Level(new Vector3(0f, 1.5f, 0f));
-        Play.FreshSaves();
-        Tile lift = scene.AddTile(new Vector3(0f, 0f, 0f), new Vector3(4f, 1f, 4f));
+        Tile lift = Platform(new Vector3(4f, 1f, 4f), new Vector3(0f, 1.5f, 0f));
         lift.driving = true;
         lift.drivingEnd = new Vector3(3f, 0f, 0f);
         lift.drivingSpeed = 0.1f;
@@ -165,16 +169,6 @@ public class PlatformTests
         Assert.Equal(3f, laid.transform.localScale.z, 3);
         Assert.Equal(90f, laid.transform.rotation.eulerAngles.y, 1);
         Assert.Equal(0, StandIn.ExceptionCount);
-    }
-
-    SceneBuilder scene;
-
-    // A fresh scene with the player at start and a tile of the given scale at the origin (top face at 0.5).
-    Tile Platform(Vector3 scale, Vector3 start)
-    {
-        scene = SceneBuilder.Level(start);
-        Play.FreshSaves();
-        return scene.AddTile(new Vector3(0f, 0f, 0f), scale);
     }
 
     [Fact]

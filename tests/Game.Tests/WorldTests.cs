@@ -61,8 +61,8 @@ public class WorldTests
     [Fact]
     public void J12_MagicFloorCarriesThePlayerAndZonesPushIt()
     {
-        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
-        Play.FreshSaves();
+        // The floor beyond (x 4.5 to 15.5) holds the zones.
+        SceneBuilder scene = Play.Floor(size: new Vector3(11f, 1f, 10f), shift: new Vector3(10f, 0f, 0f));
         // The magic floor: 16 steps of 2x2 cells kept round the player, one unit above the
         // spawner (8 grid cells of 1 unit); the spawner itself is no floor.
         Tile magic = scene.AddTile(new Vector3(0f, -1.5f, 0f), new Vector3(8f, 1f, 8f));
@@ -72,7 +72,6 @@ public class WorldTests
         spawner.steps = new GameObject[16];
         for (int i = 0; i < 16; i++)
             spawner.steps[i] = scene.AddTile(new Vector3(50f, -50f, 0f), new Vector3(2f, 1f, 2f)).gameObject;
-        scene.AddTile(new Vector3(10f, -0.5f, 0f), new Vector3(11f, 1f, 10f));
         Play.CollisionBox("Wind", new Vector3(8f, 1f, 0f), new Vector3(2f, 2f, 4f)).AddComponent<PushAway>().pushVector = new Vector3(-0.1f, 0f, 0f);
         Play.CollisionBox("Edge", new Vector3(12f, 1f, 0f), new Vector3(2f, 2f, 6f)).AddComponent<PushAwayFromEdge>();
         StandIn.RunFrames(10);
@@ -104,8 +103,8 @@ public class WorldTests
     [Fact]
     public void J12_TouchedTilesFadeOrVanishAndFadedOnesComeBackOnDeath()
     {
-        SceneBuilder scene = SceneBuilder.Level(Vector3.zero);
-        Play.FreshSaves();
+        // Three tiles in a row: the floor at x 5, before it one that fades and a one-time one.
+        SceneBuilder scene = Play.Floor(size: new Vector3(2f, 1f, 2f), shift: new Vector3(5f, 0f, 0f));
         Tile fading = scene.AddTile(new Vector3(0f, -0.5f, 0f), new Vector3(2f, 1f, 2f));
         OpacityManager opacity = fading.gameObject.AddComponent<OpacityManager>();
         opacity.maxVanishingTime = 60;
@@ -113,7 +112,6 @@ public class WorldTests
         Tile once = scene.AddTile(new Vector3(2.5f, -0.5f, 0f), new Vector3(2f, 1f, 2f));
         OneTimeTouchSensor sensor = once.gameObject.AddComponent<OneTimeTouchSensor>();
         sensor.ticksound = once.gameObject.AddComponent<AudioSource>();
-        scene.AddTile(new Vector3(5f, -0.5f, 0f), new Vector3(2f, 1f, 2f));
         Hazard(DamageType.kill, new Vector3(0f, -6f, 0f), new Vector3(20f, 1f, 20f));
         StandIn.RunFrames(10);
         Assert.Equal(1, OneTimeTouchSensor.counter);
