@@ -108,7 +108,7 @@ public class CollectibleTests
         Assert.Equal(1 << 5, save[1]);
         Assert.False(scene.hud.enabled);
         Assert.Equal(0.2f, scene.hud.transform.localPosition.y, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // In the level again, both start collected and hidden, and the HUD counts them.
         scene = Play.Floor(size: FloorSize, saves: dir);
@@ -124,7 +124,7 @@ public class CollectibleTests
         Assert.Equal(1, NonoBlock.collectedNonos);
         Assert.Same(scene.digits[1], scene.hudDigits[0].GetComponent<Renderer>().material.mainTexture);
         Assert.False(scene.soundManager.floppySound.isPlaying);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -176,7 +176,7 @@ public class CollectibleTests
         Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
         StandIn.RunFrame();
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -226,6 +226,6 @@ public class CollectibleTests
         faller.transform.position = new Vector3(7f, 2f, 5f);
         StandIn.RunFrame();
         Assert.Equal(new Vector3(7f, 0.05f, 5f), scene.gameManager.ShadowPool[0].transform.position);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -35,7 +35,7 @@ public class CollisionTests
         // Stopped with the probe's radius of 0.3 before the wall.
         Assert.Equal(4.2f, player.position.x, 3);
         Assert.Equal(landed, player.position.y);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class CollisionTests
         StandIn.RunFrames(5);
         Assert.InRange(player.position.z, 1.3f, 1.5f);
         Assert.Equal(landed + player.position.z * Mathf.Tan(20f * Mathf.PI / 180f), player.position.y, 2);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -106,6 +106,6 @@ public class CollisionTests
         sphere.isActive = false;
         Assert.False(capsule.collisionDetection(sphere));
         Assert.False(sphere.collisionDetection(capsule));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -126,7 +126,7 @@ public class GrindingTests
         Assert.False(stalkerLook.enabled);
         Assert.True(top > 2f);
         Assert.True(player.transform.position.y < 0.5f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -148,6 +148,6 @@ public class GrindingTests
         StandIn.RunFrames(9);
         Assert.False(player.grinding);
         Play.Near(new Vector3(3f, 1f, 3f), player.transform.position);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

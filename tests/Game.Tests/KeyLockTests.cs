@@ -128,7 +128,7 @@ public class KeyLockTests
         Assert.True(floppyKey.active && Closed(floppyDoor));
         Assert.True(sign.enabled && sign.floppySymbol.enabled && !sign.nonoSymbol.enabled);
         Assert.Same(scene.digits[3], sign.digits[0].GetComponent<Renderer>().material.mainTexture);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // The switch is written 120 frames later; a new scene replays the key as unlocked.
         StandIn.RunFrames(125);
@@ -139,7 +139,7 @@ public class KeyLockTests
         StandIn.RunFrames(5);
         Assert.False(saved.active);
         Assert.False(Closed(door));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     /// <summary>A lock at the origin's side with a touch key at x 2: before, after the walk through the key.</summary>
@@ -154,7 +154,7 @@ public class KeyLockTests
         Play.Axis("sx", 1f, 8);
         StandIn.RunFrames(15);
         Assert.True(door.activated);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
         return door;
     }
 
@@ -195,7 +195,7 @@ public class KeyLockTests
         Assert.Equal(door.resetPosition, door.GetComponent<Tile>().rotationMidPoint);
         Assert.False(door.activated);
         Assert.True(key.active);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Theory]
@@ -220,7 +220,7 @@ public class KeyLockTests
         // Right: the markers go out; wrong: the keys are re-armed for another try.
         Assert.False(ordered.visualRepresentationOfKeyOrder[1].activeSelf);
         Assert.Equal(!rightOrder, a.active && b.active);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -252,7 +252,7 @@ public class KeyLockTests
         Assert.All(keys, k => Assert.True(k.locking.activated));
         Assert.False(plate.enabled);
         Assert.False(sensorTile.enabled);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -325,6 +325,6 @@ public class KeyLockTests
         JumpAndStomp();
         Assert.False(reset.activated || reset.GetComponent<Renderer>().enabled);
         Assert.True(resetKey.active);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

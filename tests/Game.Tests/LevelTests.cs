@@ -47,7 +47,7 @@ public class LevelTests
         Assert.Equal("DemoLevel", Scene());
         StandIn.RunFrames(42);
         Assert.Equal("Swamp (Level 1)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // emergeFlying: the next scene's flying pad starts a flight (fly is learnt in the save) and
         // a death goes back to the door's initialSafePosition.
@@ -59,7 +59,7 @@ public class LevelTests
         Assert.True(next.player.flying);
         Assert.True(next.player.transform.position.y > 2.5f);
         Assert.Equal(new Vector3(1f, 0f, 2f), next.player.lastCheckpointPosition);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -104,7 +104,7 @@ public class LevelTests
         Vector3 step = scene.player.transform.position - arrival;
         Assert.True(step.magnitude > 2f);
         Assert.True(Vector3.Dot(step.normalized, -scene.camera.transform.right) > 0.99f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     /// <summary>An entrance box of scale 2 round (0, 0.5, 0), where the player starts, with its loading screen.</summary>
@@ -137,7 +137,7 @@ public class LevelTests
         StandIn.RunFrame();
         Assert.True(rocket.loadingScreen.enabled);
         Assert.Equal("Space (Level 9)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         scene = Play.Floor();
         screenLevelentranceScript screen = Entrance<screenLevelentranceScript>("Electrocity (Level 7)");
@@ -147,7 +147,7 @@ public class LevelTests
         StandIn.RunFrame();
         Assert.True(screen.loadingScreen.enabled);
         Assert.Equal("Electrocity (Level 7)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -182,7 +182,7 @@ public class LevelTests
         Assert.True((scene.player.transform.position - (copy + new Vector3(0f, -0.57f, 0f))).magnitude < 0.001f);
         Play.Press("a");
         Assert.True(scene.player.enabled);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -217,7 +217,7 @@ public class LevelTests
         Assert.True(GameManager.instance.getBlueInSave());
         Assert.False(toggle.toEasyModeText.enabled);
         Assert.Equal("Lab (Overworld)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // The next level loads the saved flags.
         scene = Play.Floor(saves: saves, nextScene: true);
@@ -247,7 +247,7 @@ public class LevelTests
         Assert.True(easyOnly.enabled);
         Play.Axis("sx", 1f, 15);
         Assert.InRange(scene.player.lastCheckpointPosition.x, 2.5f, 3.5f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     static Checkpoint EasyCheckpoint()
@@ -298,7 +298,7 @@ public class LevelTests
         Assert.Equal("DemoLevel", Scene());
         Play.Press("a");
         Assert.Equal("TitleScene", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // With the U64 floppy in the save, the last image is the perfect ending.
         GameManager.instance.setU64FloppyInSave(true);
@@ -307,6 +307,6 @@ public class LevelTests
         credits = RollCredits(saves);
         StandIn.RunFrames(30);
         Assert.Same(credits.perfectEndingTexture, Shown(credits.GetComponent<Renderer>()));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

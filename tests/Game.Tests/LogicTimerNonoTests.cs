@@ -75,7 +75,7 @@ public class LogicTimerNonoTests
         Assert.True(b.value && output.value);
         Assert.True(platform.activeSelf);
         Assert.Same(gate.materialActive, gate.GetComponent<Renderer>().sharedMaterial);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -125,7 +125,7 @@ public class LogicTimerNonoTests
         Assert.True(bar.GetComponent<Renderer>().enabled);
         StandIn.RunFrames(15);
         Assert.False(bar.GetComponent<Renderer>().enabled || TimeBar.instance.enabled);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -140,7 +140,7 @@ public class LogicTimerNonoTests
         StandIn.RunFrames(30);
         Play.Press("a");
         Assert.False(timer.tictoc);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -169,7 +169,7 @@ public class LogicTimerNonoTests
             Assert.Same(cases[i].expected ? gates[i].materialActive : gates[i].materialInactive, gates[i].GetComponent<Renderer>().sharedMaterial);
         }
         Assert.True(gates[2].outputSignals[1].value);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -198,7 +198,7 @@ public class LogicTimerNonoTests
         StandIn.RunFrames(2);
         Assert.False(activeForTime.GetComponent<Tile>().active);
         Assert.False(enableForTime.GetComponent<Tile>().enabled);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     /// <summary>The 20x20 board with its materials, marker, sounds, checkmark and camera shot.</summary>
@@ -307,6 +307,6 @@ public class LogicTimerNonoTests
         board.initPuzzle(small);
         StandIn.RunFrames(2);
         Assert.Equal(board.cells[210].transform.position, board.marker.transform.position);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

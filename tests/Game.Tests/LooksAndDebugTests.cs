@@ -89,7 +89,7 @@ public class LooksAndDebugTests
         Assert.False(mirror.renderer.enabled);
         // Off the LED tile the LEDs stay lit.
         Assert.Equal(6, LitFrames(leds.GetComponent<Renderer>(), 6));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -132,6 +132,6 @@ public class LooksAndDebugTests
         Assert.Equal(new[] { true, false, false, true },
             new[] { GameManager.savedata[0, 115], GameManager.savedata[0, 116], GameManager.savedata[0, 125], GameManager.savedata[0, 126] });
         Assert.Equal(2, Regex.Matches(captured.ToString(), "Framerate: 61").Count);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

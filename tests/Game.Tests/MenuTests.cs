@@ -36,7 +36,7 @@ public class MenuTests
         Assert.True(config.blackscreen.enabled);
         // Config flags 0 (configured) and 1 (x inverted) set, 2 (y inverted) not: byte 23, bits 5 and 4.
         Assert.Equal(0x30, Play.WrittenSlot(dir, 1)[23]);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -107,6 +107,6 @@ public class MenuTests
         Assert.Equal("TitleScene", SceneManager.GetActiveScene().name);
         bytes[23] = 0x10; // config flag 1
         Assert.Equal(bytes, Play.WrittenSlot(dir, 1));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -136,7 +136,7 @@ public class MovementTests
         StandIn.RunFrames(5);
         Assert.Equal(rest, player.transform.position.y, 3);
         Assert.InRange(rest, player.absoluteZero - 1.2f, player.absoluteZero);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -166,7 +166,7 @@ public class MovementTests
         Jump(player);
         Input.SetAxis("sx", 1f);
         Assert.Equal(0.4f, Jump(player), 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -211,7 +211,7 @@ public class MovementTests
         float x = player.transform.position.x;
         Play.Axis("sx", 1f, 3);
         Assert.Equal(x + 1.8f, player.transform.position.x, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -225,6 +225,6 @@ public class MovementTests
         StandIn.RunFrames(13);
         Assert.False(player.autoMovement);
         Play.Near(new Vector3(0f, 0f, -3f), player.transform.position);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -69,7 +69,7 @@ public class PlatformTests
         Assert.False(ShowsOff(upper));
         Assert.False(lower.collisionObject.enabled);
         Assert.True(ShowsOff(lower));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -116,7 +116,7 @@ public class PlatformTests
         StandIn.RunFrame();
         Play.Near(new Vector3(0f, 1f, 0f), player.position);
         Assert.False(plates[0].on || plates[1].on || plates[0].currentlyDangerous);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -168,7 +168,7 @@ public class PlatformTests
         Play.Near(new Vector3(1.5f, 0f, 0f), laid.transform.position);
         Assert.Equal(3f, laid.transform.localScale.z, 3);
         Assert.Equal(90f, laid.transform.rotation.eulerAngles.y, 1);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -185,7 +185,7 @@ public class PlatformTests
         // A quarter turn since it landed (at 51 degrees).
         Assert.Equal(0f, player.position.x, 2);
         Assert.Equal(-0.5f, player.position.z, 2);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Seesaw about x: the player's weight at z = 2 tilts that end down, and the player with it.
         tile = Platform(new Vector3(2f, 1f, 6f), new Vector3(0f, 3f, 2f));
@@ -194,7 +194,7 @@ public class PlatformTests
         StandIn.RunFrames(50);
         Assert.InRange(tile.transform.rotation.eulerAngles.x, 15f, 25f);
         Assert.True(player.position.y < 0f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Swinging about z (swingaxisdirection) from a pivot 3 above, 0.05 a frame between -0.3 and
         // 0.3 (swing() takes cos and sin of the value: radians): the player who landed on it
@@ -230,7 +230,7 @@ public class PlatformTests
         StandIn.RunFrames(13);
         Assert.Equal(2.48f, tile.transform.position.x, 2);
         Assert.Equal(-1.48f, player.position.x, 2);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Falling: shakes from the landing, harder from half of timeBeforeDrop, then drops 0.6 a
         // frame with the player on it, and is back at its start after resetTimer frames.
@@ -252,7 +252,7 @@ public class PlatformTests
         Assert.InRange(player.position.y - tile.transform.position.y, 0.5f, 0.6f);
         StandIn.RunFrames(30);
         Assert.Equal(0f, tile.transform.position.y);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Bouncing: standing on it launches the player up again.
         tile = Platform(new Vector3(4f, 1f, 4f), above);
@@ -264,7 +264,7 @@ public class PlatformTests
         StandIn.RunFrames(10);
         Assert.True(player.position.y > 2.2f);
         Assert.True(scene.soundManager.jump2Sound.isPlaying);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Conveyor belt: pushes the player along its forward (+z) 0.1 a frame from the landing on.
         tile = Platform(new Vector3(4f, 1f, 8f), above);
@@ -272,7 +272,7 @@ public class PlatformTests
         player = scene.player.transform;
         StandIn.RunFrames(30);
         Assert.Equal(1.3f, player.position.z, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Touch-activated: still until touched, drives while the player is on it, stops when he
         // walks off and is back at its start resetTimer (20) frames later.
@@ -291,7 +291,7 @@ public class PlatformTests
         Assert.Equal(1.9f, tile.transform.position.x, 3);
         StandIn.RunFrames(10);
         Assert.Equal(0f, tile.transform.position.x);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // ForwardDrivingManager: waits (tile off) until stepped on, drives forward to the end and
         // stays, and goes back to its start, off again, once the player is 3 or more away.
@@ -309,7 +309,7 @@ public class PlatformTests
         Play.Axis("sx", -1f, 13);
         Assert.False(tile.enabled);
         Assert.Equal(0f, tile.transform.position.x, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     // The ground effect under the player, looked up as UserPlayer.checkGround does (probe 0.3 lower).
@@ -335,7 +335,7 @@ public class PlatformTests
             StandIn.RunFrames(40);
             float floor = pass ? 2.6f : 0.5f;
             Assert.InRange(scene.player.transform.position.y, floor, floor + 0.1f);
-            Assert.Equal(0, StandIn.ExceptionCount);
+            Play.NothingThrew();
         }
 
         // A press with crushKill kills instead of costing energy: the player is back at his start
@@ -358,7 +358,7 @@ public class PlatformTests
         Assert.Equal(1f, scene.player.transform.position.y, 3);
         Assert.Equal(3f, press.transform.position.y, 3);
         Assert.Equal(6, scene.player.energy);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Ground effects (issue 7, slip 4): a runnable uneven surface is runnable and neither
         // rotating nor far-camera; an increasedDistance tile moves the camera out, not rotating.
@@ -377,6 +377,6 @@ public class PlatformTests
         Assert.True(effect.increasedDistance);
         Assert.False(effect.rotating || effect.runnableUnevenSurface);
         Assert.True(scene.camera.doubleDistance);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

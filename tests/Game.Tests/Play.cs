@@ -53,6 +53,12 @@ static class Play
         return box;
     }
 
+    /// <summary>Asserts that no script has thrown since the scene was built.</summary>
+    public static void NothingThrew()
+    {
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
     /// <summary>Asserts that two positions are within a thousandth of a unit.</summary>
     public static void Near(Vector3 expected, Vector3 actual)
     {

@@ -145,7 +145,7 @@ public class SpaceLevelTests
         Assert.False(ObjectDisablerForPerformance.mute);
         Assert.False(merged.GetComponent<Renderer>().enabled);
         Assert.True(parts[1].GetComponent<Renderer>().enabled);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -198,6 +198,6 @@ public class SpaceLevelTests
                 Assert.Equal(image.x + image.y + image.z, copy.rotationspeed);
             }
         }
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -75,7 +75,7 @@ public class SpecialMoveTests
         float distance = (player.transform.position - pad.transform.position).magnitude;
         Assert.InRange(distance, 20f, 20.5f);
         Assert.True(player.transform.position.x > 3f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -133,7 +133,7 @@ public class SpecialMoveTests
         Assert.Equal(WalljumpState.idle, walljump.state);
         Assert.True(player.transform.position.x < 3f);
         Assert.InRange(player.transform.position.y, 0f, 0.1f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -199,6 +199,6 @@ public class SpecialMoveTests
         Assert.True(scene.player.rushing);
         StandIn.RunFrames(25);
         Assert.False(scene.player.rushing);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -51,7 +51,7 @@ public class StartAndSaveTests
         Assert.Contains(" paused 0 ", Program.Step("start", player));
         Program.Step("sx=1 10", player);
         Assert.Equal(before.x + 3f, player.transform.position.x, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -98,7 +98,7 @@ public class StartAndSaveTests
         StandIn.RunFrames(2);
         Assert.False(scene.gameManager.getFloppyFromSave(3, 4));
         Assert.Equal(0, scene.gameManager.totalFloppy);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     /// <summary>
@@ -169,7 +169,7 @@ public class StartAndSaveTests
         Assert.False(File.Exists(Play.Slot(dir, 2)));
         Assert.Equal(scene.digits[0], counts[0].GetComponent<Renderer>().material.mainTexture);
         Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // Slot 2 with config flag 0 goes on to the overworld, without it to the control config.
         foreach (bool configured in new[] { true, false })
@@ -182,7 +182,7 @@ public class StartAndSaveTests
             Assert.Equal(configured ? "Lab (Overworld)" : "ControlConfig", SceneManager.GetActiveScene().name);
             Assert.Equal(2, GameManager.saveFileNumber);
             Assert.True(scene.gameManager.getFloppyFromSave(0, 1));
-            Assert.Equal(0, StandIn.ExceptionCount);
+            Play.NothingThrew();
         }
     }
 
@@ -221,6 +221,6 @@ public class StartAndSaveTests
         gm.saveGame();
         gm.saveGameImmediately();
         Assert.Equal(bytes, Play.WrittenSlot(dir, 1));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

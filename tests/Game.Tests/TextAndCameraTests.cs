@@ -61,7 +61,7 @@ public class TextAndCameraTests
         Assert.True(key.locking.activated);
         Assert.True(scene.player.transform.position.x > 5f);
         Input.SetAxis("sx", 0f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -156,7 +156,7 @@ public class TextAndCameraTests
         Assert.True(scene.player.enabled);
         Assert.True(cam.enabled);
         Assert.True((cam.transform.position - before).magnitude < 0.01f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -179,6 +179,6 @@ public class TextAndCameraTests
         Assert.False(scene.player.autoMovement);
         Assert.Equal(-0.7f, cam.alpha, 3);
         Assert.Equal(3f, cam.distance, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -55,7 +55,7 @@ public class WorldTests
         Assert.False(push.goalBlock.activeSelf);
         Assert.False(block.GetComponent<Renderer>().enabled);
         Assert.False(block.GetComponent<CollisionObject>().enabled);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -97,7 +97,7 @@ public class WorldTests
         Assert.InRange(scene.player.transform.position.x, 10.6f, 11f);
         Assert.Equal(0f, scene.player.transform.position.z, 2);
         Assert.False(scene.player.falling);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -145,7 +145,7 @@ public class WorldTests
         Assert.False(once.GetComponent<CollisionObject>().enabled);
         StandIn.RunFrames(5);
         Assert.Equal(0f, scene.player.transform.position.y, 1);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -186,7 +186,7 @@ public class WorldTests
         Assert.Equal(player.lastCheckpointPosition, player.transform.position);
         Assert.Equal(6, player.energy);
         Assert.Equal(3.9f, player.transform.position.x, 2);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -239,7 +239,7 @@ public class WorldTests
         Assert.InRange(crushed.z, -4f, -2f);
         Play.Axis("sx", 1f, 20);
         Assert.Equal(crushed, player.transform.position);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -267,6 +267,6 @@ public class WorldTests
             Assert.Equal(position, player.lastCheckpointPosition);
             Assert.Equal(position, player.lastSafePosition);
         }
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }
