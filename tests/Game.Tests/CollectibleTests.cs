@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>J14 collectibles and J15 the perfect ending.</summary>
@@ -156,10 +155,10 @@ public class CollectibleTests
         Assert.False(scene.camera.enabled);
         Assert.Equal(5f, scene.player.transform.position.y, 1);
         Vector3 hand = scene.player.transform.TransformPoint(new Vector3(0.3f, 1.1f, 0f));
-        Assert.True((hand - final.rightHand.transform.position).magnitude < 0.001f);
+        Play.Near(hand, final.rightHand.transform.position);
         Transform player = scene.player.transform;
         Vector3 shot = player.position + player.forward * 4.5f + player.right * 2f + Vector3.up * 2.5f;
-        Assert.True((shot - scene.camera.transform.position).magnitude < 0.001f);
+        Play.Near(shot, scene.camera.transform.position);
         Assert.False(scene.gameManager.music.isPlaying);
         Assert.True(final.victorySound.isPlaying);
         Assert.True(GameManager.savedata[1, 199]);
@@ -173,9 +172,9 @@ public class CollectibleTests
         StandIn.RunFrames(60);
         Assert.True(final.levelLoader.loadingScreen.enabled);
         StandIn.RunFrames(80);
-        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrame();
-        Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+        Assert.Equal("Credits", Play.Scene());
         Play.NothingThrew();
     }
 

@@ -1,14 +1,8 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class LevelTests
 {
-    static string Scene()
-    {
-        return SceneManager.GetActiveScene().name;
-    }
-
     [Fact]
     public void J25_DoorSavesFadesAndLoadsItsLevelAtItsStartPointFlyingIn()
     {
@@ -44,9 +38,9 @@ public class LevelTests
         Assert.Equal(8, Play.WrittenSlot(saves, 1)[0]);
         StandIn.RunFrames(40);
         Assert.InRange(loading.material.color.a, 0.45f, 0.55f);
-        Assert.Equal("DemoLevel", Scene());
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrames(42);
-        Assert.Equal("Swamp (Level 1)", Scene());
+        Assert.Equal("Swamp (Level 1)", Play.Scene());
         Play.NothingThrew();
 
         // emergeFlying: the next scene's flying pad starts a flight (fly is learnt in the save) and
@@ -128,25 +122,25 @@ public class LevelTests
         rocket.door = scene.AddTile(new Vector3(0f, 1f, 1f), new Vector3(2f, 2f, 0.2f));
         StandIn.RunFrames(20);
         Assert.False(scene.player.enabled);
-        Assert.True((scene.player.transform.position - new Vector3(0f, 0.5f, 0f)).magnitude < 0.001f);
+        Play.Near(new Vector3(0f, 0.5f, 0f), scene.player.transform.position);
         Assert.Equal(7f, rocket.door.transform.position.y, 3);
         StandIn.RunFrames(79);
         Assert.Equal(47.9f, scene.player.transform.position.y, 2);
         Assert.Equal(47f, rocket.fatherTile.transform.position.y, 2);
-        Assert.Equal("DemoLevel", Scene());
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrame();
         Assert.True(rocket.loadingScreen.enabled);
-        Assert.Equal("Space (Level 9)", Scene());
+        Assert.Equal("Space (Level 9)", Play.Scene());
         Play.NothingThrew();
 
         scene = Play.Floor();
         screenLevelentranceScript screen = Entrance<screenLevelentranceScript>("Electrocity (Level 7)");
         StandIn.RunFrames(20);
-        Assert.True((scene.player.transform.position - new Vector3(0f, 0.5f, 0f)).magnitude < 0.001f);
-        Assert.Equal("DemoLevel", Scene());
+        Play.Near(new Vector3(0f, 0.5f, 0f), scene.player.transform.position);
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrame();
         Assert.True(screen.loadingScreen.enabled);
-        Assert.Equal("Electrocity (Level 7)", Scene());
+        Assert.Equal("Electrocity (Level 7)", Play.Scene());
         Play.NothingThrew();
     }
 
@@ -179,7 +173,7 @@ public class LevelTests
         {
             StandIn.RunFrame();
         }
-        Assert.True((scene.player.transform.position - (copy + new Vector3(0f, -0.57f, 0f))).magnitude < 0.001f);
+        Play.Near(copy + new Vector3(0f, -0.57f, 0f), scene.player.transform.position);
         Play.Press("a");
         Assert.True(scene.player.enabled);
         Play.NothingThrew();
@@ -216,7 +210,7 @@ public class LevelTests
         Assert.True(GameManager.instance.getEasyInSave());
         Assert.True(GameManager.instance.getBlueInSave());
         Assert.False(toggle.toEasyModeText.enabled);
-        Assert.Equal("Lab (Overworld)", Scene());
+        Assert.Equal("Lab (Overworld)", Play.Scene());
         Play.NothingThrew();
 
         // The next level loads the saved flags.
@@ -295,9 +289,9 @@ public class LevelTests
         }
         Assert.False(credits.overlayRenderer.enabled);
         StandIn.RunFrames(30);
-        Assert.Equal("DemoLevel", Scene());
+        Assert.Equal("DemoLevel", Play.Scene());
         Play.Press("a");
-        Assert.Equal("TitleScene", Scene());
+        Assert.Equal("TitleScene", Play.Scene());
         Play.NothingThrew();
 
         // With the U64 floppy in the save, the last image is the perfect ending.

@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests
@@ -28,10 +27,10 @@ public class MenuTests
         Play.Axis("cy", -1f, 8);
         StandIn.RunFrames(130);
         Play.Axis("cy", 1f, 6);
-        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrames(120);
 
-        Assert.Equal("Lab (Overworld)", SceneManager.GetActiveScene().name);
+        Assert.Equal("Lab (Overworld)", Play.Scene());
         Assert.False(scene.camera.yInverted);
         Assert.True(config.blackscreen.enabled);
         // Config flags 0 (configured) and 1 (x inverted) set, 2 (y inverted) not: byte 23, bits 5 and 4.
@@ -104,7 +103,7 @@ public class MenuTests
         Play.Press("a");
         Assert.False(File.Exists(Play.Slot(dir, 1)));
         Play.Press("y");
-        Assert.Equal("TitleScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("TitleScene", Play.Scene());
         bytes[23] = 0x10; // config flag 1
         Assert.Equal(bytes, Play.WrittenSlot(dir, 1));
         Play.NothingThrew();

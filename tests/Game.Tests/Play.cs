@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Scenes, input and save-folder steps the tests share.</summary>
@@ -57,6 +58,12 @@ static class Play
     public static void NothingThrew()
     {
         Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    /// <summary>The active scene's name: the one the game last asked for.</summary>
+    public static string Scene()
+    {
+        return SceneManager.GetActiveScene().name;
     }
 
     /// <summary>Asserts that two positions are within a thousandth of a unit.</summary>

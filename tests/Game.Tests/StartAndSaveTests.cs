@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartAndSaveTests
@@ -168,7 +167,7 @@ public class StartAndSaveTests
         Play.Press("y");
         Assert.False(File.Exists(Play.Slot(dir, 2)));
         Assert.Equal(scene.digits[0], counts[0].GetComponent<Renderer>().material.mainTexture);
-        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", Play.Scene());
         Play.NothingThrew();
 
         // Slot 2 with config flag 0 goes on to the overworld, without it to the control config.
@@ -179,7 +178,7 @@ public class StartAndSaveTests
             scene = TitleScene(dir, out pad, out counts);
             Play.Axis("sx", 1f, 10);
             StandIn.RunFrames(3);
-            Assert.Equal(configured ? "Lab (Overworld)" : "ControlConfig", SceneManager.GetActiveScene().name);
+            Assert.Equal(configured ? "Lab (Overworld)" : "ControlConfig", Play.Scene());
             Assert.Equal(2, GameManager.saveFileNumber);
             Assert.True(scene.gameManager.getFloppyFromSave(0, 1));
             Play.NothingThrew();
