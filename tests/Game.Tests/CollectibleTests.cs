@@ -138,8 +138,7 @@ public class CollectibleTests
         final.victorySound = floppy.gameObject.AddComponent<AudioSource>();
         final.rightHand = SceneBuilder.NewObject("Hand", scene.player.transform).AddComponent<handscript>();
         final.rightHand.restingPosition = new Vector3(0.3f, 0.6f, 0f);
-        final.levelLoader = SceneBuilder.NewObject("Door").AddComponent<LevelLoader>();
-        final.levelLoader.transform.position = new Vector3(0f, 0f, 40f);
+        final.levelLoader = Play.Box("Door", new Vector3(0f, 0f, 40f), Vector3.one).AddComponent<LevelLoader>();
         final.levelLoader.levelNumberToLoad = 13;
         final.levelLoader.loadingScreen = SceneBuilder.NewRenderer("LoadingScreen");
         final.levelLoader.loadingScreen.gameObject.AddComponent<FadeOut>();

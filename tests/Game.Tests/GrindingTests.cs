@@ -24,21 +24,14 @@ public class GrindingTests
     static GrindingRail Rail(float x0, float z0, float x1, float z1)
     {
         Vector3 start = new Vector3(x0, 1f, z0), end = new Vector3(x1, 1f, z1);
-        GameObject go = SceneBuilder.NewObject("Rail");
-        go.transform.position = (start + end) / 2f - new Vector3(0f, 0.05f, 0f);
+        GameObject go = Play.CollisionBox("Rail", (start + end) / 2f - new Vector3(0f, 0.05f, 0f), new Vector3(0.1f, 0.1f, (end - start).magnitude));
         go.transform.rotation = Quaternion.LookRotation(start - end);
-        go.transform.localScale = new Vector3(0.1f, 0.1f, (end - start).magnitude);
-        go.AddComponent<CollisionObject>().type = CollisionType.Box;
         return go.AddComponent<GrindingRail>();
     }
 
     static GrindingObstacle Obstacle(float z)
     {
-        GameObject go = SceneBuilder.NewObject("Obstacle");
-        go.transform.position = new Vector3(0f, 1.5f, z);
-        go.transform.localScale = new Vector3(1f, 1f, 0.3f);
-        go.AddComponent<CollisionObject>().type = CollisionType.Box;
-        return go.AddComponent<GrindingObstacle>();
+        return Play.CollisionBox("Obstacle", new Vector3(0f, 1.5f, z), new Vector3(1f, 1f, 0.3f)).AddComponent<GrindingObstacle>();
     }
 
     /// <summary>Runs frames until the player grinds (it falls onto the rail below); at most 30.</summary>

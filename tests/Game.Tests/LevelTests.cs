@@ -10,10 +10,7 @@ public class LevelTests
         string saves = Application.persistentDataPath;
         MeshRenderer loading = SceneBuilder.NewRenderer("LoadingScreen");
         loading.gameObject.AddComponent<FadeOut>();
-        GameObject gate = SceneBuilder.NewObject("Gate");
-        gate.transform.position = new Vector3(4f, 0.5f, 0f);
-        gate.transform.localScale = new Vector3(2f, 2f, 2f);
-        LevelLoader door = gate.AddComponent<LevelLoader>();
+        LevelLoader door = Play.Box("Gate", new Vector3(4f, 0.5f, 0f), new Vector3(2f, 2f, 2f)).AddComponent<LevelLoader>();
         door.levelNumberToLoad = 1;
         door.loadingScreen = loading;
         door.useNonStandardStartingPoint = true;
@@ -64,9 +61,7 @@ public class LevelTests
         lift.driving = true;
         lift.drivingEnd = new Vector3(-10f, 3f, 0f);
         lift.drivingSpeed = 0.2f;
-        GameObject pad = SceneBuilder.NewObject("Teleporter");
-        pad.transform.position = new Vector3(3f, 0.5f, 0f);
-        pad.AddComponent<CollisionObject>().type = CollisionType.Box;
+        GameObject pad = Play.CollisionBox("Teleporter", new Vector3(3f, 0.5f, 0f), Vector3.one);
         Reseter reseter = pad.AddComponent<Reseter>();
         reseter.tilesToReset = new[] { lift };
         reseter.keysToReset = new Key[0];
@@ -104,10 +99,7 @@ public class LevelTests
     /// <summary>An entrance box of scale 2 round (0, 0.5, 0), where the player starts, with its loading screen.</summary>
     static T Entrance<T>(string sceneToLoad) where T : SpecialLevelTeleporter
     {
-        GameObject go = SceneBuilder.NewObject("Entrance");
-        go.transform.position = new Vector3(0f, 0.5f, 0f);
-        go.transform.localScale = new Vector3(2f, 2f, 2f);
-        T entrance = go.AddComponent<T>();
+        T entrance = Play.Box("Entrance", new Vector3(0f, 0.5f, 0f), new Vector3(2f, 2f, 2f)).AddComponent<T>();
         entrance.sceneToLoad = sceneToLoad;
         entrance.loadingScreen = SceneBuilder.NewRenderer("LoadingScreen");
         return entrance;
@@ -152,9 +144,7 @@ public class LevelTests
         cloner.enabled = false;
         cloner.rotationNumber = 2;
         cloner.copyPointOfReference = new Vector3(20f, 10f, 0f);
-        GameObject ring = SceneBuilder.NewObject("Ring");
-        ring.transform.position = new Vector3(3f, 1f, 0f);
-        ring.transform.localScale = new Vector3(2f, 2f, 2f);
+        GameObject ring = Play.Box("Ring", new Vector3(3f, 1f, 0f), new Vector3(2f, 2f, 2f));
         RotationCloneTeleporter original = ring.AddComponent<RotationCloneTeleporter>();
         original.original = true;
         original.clonerParent = cloner.gameObject;
@@ -184,8 +174,7 @@ public class LevelTests
     {
         SceneBuilder scene = Play.Floor();
         string saves = Application.persistentDataPath;
-        GameObject spot = SceneBuilder.NewObject("EasyModeToggle");
-        spot.transform.position = new Vector3(0f, 0.5f, 0f);
+        GameObject spot = Play.Box("EasyModeToggle", new Vector3(0f, 0.5f, 0f), Vector3.one);
         EasyModeToggle toggle = spot.AddComponent<EasyModeToggle>();
         toggle.activationDistance = new Vector3(1f, 1f, 1f);
         toggle.explanationText = SceneBuilder.NewTextures(1);

@@ -174,8 +174,7 @@ public class MovementTests
     {
         SceneBuilder scene = Play.Floor(size: FloorSize);
         UserPlayer player = scene.player;
-        MoveTeacher teacher = SceneBuilder.NewObject("Teacher").AddComponent<MoveTeacher>();
-        teacher.transform.position = new Vector3(5f, 0f, 0f);
+        MoveTeacher teacher = Play.Box("Teacher", new Vector3(5f, 0f, 0f), Vector3.one).AddComponent<MoveTeacher>();
         teacher.move = ToughtMove.run;
         teacher.learningtext = SceneBuilder.NewTextures(1);
         teacher.alreadylearnttext = SceneBuilder.NewTextures(1);
