@@ -14,8 +14,8 @@ public class KeyLockTests
         return scene;
     }
 
-    /// <summary>A door tile beside the path (z 6) with a Lock.</summary>
-    static Lock AddLock(SceneBuilder scene, float x, Lock.UnlockBehaviour behaviour, int requiredKeys = 1)
+    /// <summary>A door tile beside the path (z 6) with a Lock, by default one that vanishes.</summary>
+    static Lock AddLock(SceneBuilder scene, float x, Lock.UnlockBehaviour behaviour = Lock.UnlockBehaviour.Vanish, int requiredKeys = 1)
     {
         Lock door = scene.AddTile(new Vector3(x, 1f, 6f), new Vector3(1f, 2f, 1f)).gameObject.AddComponent<Lock>();
         door.unlockBehaviour = behaviour;
@@ -80,18 +80,18 @@ public class KeyLockTests
     public void J16_KeysOpenLocksByTouchStompAndTimeAndReplayFromTheSave()
     {
         SceneBuilder scene = FloorWithTimeBar();
-        Lock door = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish);
+        Lock door = AddLock(scene, 0f);
         Key saved = AddKey(door, 2f, KeyActivationMethod.touch, 7);
         GameObject dune = SceneBuilder.NewObject("Dune");
         dune.AddComponent<KillByKey>().index = 7;
-        Lock twoKeys = AddLock(scene, 3f, Lock.UnlockBehaviour.Vanish, 2);
+        Lock twoKeys = AddLock(scene, 3f, requiredKeys: 2);
         Key first = AddKey(twoKeys, 5f);
         Key stomp = AddKey(twoKeys, 8f, KeyActivationMethod.stomp);
-        Lock timed = AddLock(scene, 6f, Lock.UnlockBehaviour.Vanish);
+        Lock timed = AddLock(scene, 6f);
         timed.timed = true;
         timed.timerLimit = 30;
         Key timedKey = AddKey(timed, 11f);
-        Lock floppyDoor = AddLock(scene, 9f, Lock.UnlockBehaviour.Vanish);
+        Lock floppyDoor = AddLock(scene, 9f);
         Key floppyKey = AddKey(floppyDoor, 16f);
         floppyKey.requiredFloppies = 3;
         Billboard sign = AddBillboard(scene);
@@ -134,7 +134,7 @@ public class KeyLockTests
         StandIn.RunFrames(125);
         Play.WrittenSlot(saves, 1);
         scene = FloorWithTimeBar(saves);
-        door = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish);
+        door = AddLock(scene, 0f);
         saved = AddKey(door, 20f, KeyActivationMethod.touch, 7);
         StandIn.RunFrames(5);
         Assert.False(saved.active);
@@ -204,7 +204,7 @@ public class KeyLockTests
     public void OrderedKeysUnlockTheirTargetOnlyInTheRightOrder(bool rightOrder)
     {
         SceneBuilder scene = FloorWithTimeBar();
-        Lock target = AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish);
+        Lock target = AddLock(scene, 4f);
         Key targetKey = AddKey(target, 40f, KeyActivationMethod.kill);
         // requiredKeys comes from keyOrder, whatever the inspector says.
         Lock ordered = AddLock(scene, 0f, Lock.UnlockBehaviour.OrderedKeys, 0);
@@ -228,19 +228,19 @@ public class KeyLockTests
     {
         SceneBuilder scene = FloorWithTimeBar();
         // Keys off the path unless they are touched: a synchro key follows the touch key at x 2.
-        Lock pair = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish, 2);
+        Lock pair = AddLock(scene, 0f, requiredKeys: 2);
         Key touched = AddKey(pair, 2f);
         Key synchro = AddKey(pair, 40f, KeyActivationMethod.synchro);
         synchro.synchroKey = touched;
         OnOffPlate plate = Play.Box("Plate", new Vector3(4f, 0.05f, 0f), new Vector3(1f, 0.1f, 1f)).AddComponent<OnOffPlate>();
         plate.ticksound = plate.gameObject.AddComponent<AudioSource>();
-        Key plates = AddKey(AddLock(scene, 2f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.onoffplates);
+        Key plates = AddKey(AddLock(scene, 2f), 40f, KeyActivationMethod.onoffplates);
         plates.onOffPlates = new[] { plate };
         Tile sensorTile = scene.AddTile(new Vector3(6f, -0.5f, 0f), new Vector3(1f, 1f, 2f));
         sensorTile.gameObject.AddComponent<OneTimeTouchSensor>().ticksound = plate.ticksound;
-        Key sensors = AddKey(AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.onetimetouchsensors);
-        Key anyInput = AddKey(AddLock(scene, 6f, Lock.UnlockBehaviour.Vanish), 40f, KeyActivationMethod.anyinput);
-        Key floppies = AddKey(AddLock(scene, 8f, Lock.UnlockBehaviour.Vanish), 8f);
+        Key sensors = AddKey(AddLock(scene, 4f), 40f, KeyActivationMethod.onetimetouchsensors);
+        Key anyInput = AddKey(AddLock(scene, 6f), 40f, KeyActivationMethod.anyinput);
+        Key floppies = AddKey(AddLock(scene, 8f), 8f);
         floppies.requiredFloppies = 1;
         StandIn.RunFrames(10);
         GameManager.instance.setFloppyInSave(0, 0, true);
@@ -261,7 +261,7 @@ public class KeyLockTests
         SceneBuilder scene = FloorWithTimeBar();
         // x 2: one key for two locks that blocks another key once used. A scene's Lock has its
         // serialised (hidden) key list, empty.
-        Lock a = AddLock(scene, 0f, Lock.UnlockBehaviour.Vanish), b = AddLock(scene, 1f, Lock.UnlockBehaviour.Vanish);
+        Lock a = AddLock(scene, 0f), b = AddLock(scene, 1f);
         a.myKeys = new List<Key>();
         b.myKeys = new List<Key>();
         KeyMultiLock multi = AddKey<KeyMultiLock>(a, 2f), blocked = AddKey<KeyMultiLock>(a, 40f);
@@ -269,7 +269,7 @@ public class KeyLockTests
         blocked.lockings = new[] { a };
         multi.keysToBlock = new[] { blocked };
         // x 4 and 6: a chain of two keys for one lock; the marker shows where the next key is.
-        Lock chain = AddLock(scene, 2f, Lock.UnlockBehaviour.Vanish, 2);
+        Lock chain = AddLock(scene, 2f, requiredKeys: 2);
         KeyAdministrator marker = Play.Box("Marker", Vector3.zero, Vector3.one).AddComponent<KeyAdministrator>();
         marker.keylist = new List<Key> { AddKey(chain, 4f), AddKey(chain, 6f) };
         // x 8: a key whose lock starts a sequence that unlocks two far keys 10 frames apart.
@@ -277,11 +277,11 @@ public class KeyLockTests
         AddKey(starter, 8f);
         SequencedKeyManager sequence = SceneBuilder.NewObject("Sequence").AddComponent<SequencedKeyManager>();
         starter.sequencedKeyManager = sequence;
-        Lock first = AddLock(scene, 4f, Lock.UnlockBehaviour.Vanish), second = AddLock(scene, 5f, Lock.UnlockBehaviour.Vanish);
+        Lock first = AddLock(scene, 4f), second = AddLock(scene, 5f);
         sequence.keys = new[] { AddKey(first, 40f, KeyActivationMethod.kill), AddKey(second, 40f, KeyActivationMethod.kill) };
         sequence.keys[1].keySequenceFrame = 10;
         // x 10: a key that the button at x 12 re-arms.
-        Lock rearmed = AddLock(scene, 6f, Lock.UnlockBehaviour.Vanish);
+        Lock rearmed = AddLock(scene, 6f);
         KeyDeactivator button = FlatBox("Button", 12f).AddComponent<KeyDeactivator>();
         button.key = AddKey(rearmed, 10f);
         // x 14: a key whose lock at x 16 turns into a reset button for a stomp.
