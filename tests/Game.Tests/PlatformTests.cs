@@ -11,11 +11,13 @@ public class PlatformTests
     }
 
     SceneBuilder scene;
+    Transform player;
 
-    // A fresh scene with the player at start and a tile of the given scale at the origin (top face at 0.5).
+    // A fresh scene with the player (player: its transform) at start and a tile of the given scale at the origin (top face at 0.5).
     Tile Platform(Vector3 scale, Vector3 start)
     {
         scene = SceneBuilder.Level(start);
+        player = scene.player.transform;
         Play.FreshSaves();
         return scene.AddTile(new Vector3(0f, 0f, 0f), scale);
     }
@@ -32,7 +34,6 @@ public class PlatformTests
         lower.GetComponent<CollisionObject>().enabled = false;
         lower.gameObject.AddComponent<TileInitCaller>();
         scene.gameManager.onoffmaterial.name = "OnOff";
-        Transform player = scene.player.transform;
         StandIn.RunFrames(12);
         Assert.True(lower.initiated);
         Assert.True(ShowsOff(lower));
@@ -87,7 +88,6 @@ public class PlatformTests
         }
         plates[0].noBackForth = true;
         plates[0].ticksound = plates[0].gameObject.AddComponent<AudioSource>();
-        Transform player = scene.player.transform;
         StandIn.RunFrames(10);
 
         // Stepping on the first plate switches it on.
@@ -135,7 +135,6 @@ public class PlatformTests
         lamp.transform.position = new Vector3(1f, 2f, 0f);
         lamp.AddComponent<MoveSynchronisator>().referenceTile = lift;
         lamp.AddComponent<Rotator>().ignoreRenderer = true;
-        Transform player = scene.player.transform;
 
         // Still falling: the platform drives on without the player.
         StandIn.RunFrames(10);
@@ -179,7 +178,6 @@ public class PlatformTests
         Tile tile = Platform(new Vector3(4f, 1f, 4f), above);
         tile.rotatingAroundY = true;
         tile.rotationspeed = 3f;
-        Transform player = scene.player.transform;
         StandIn.RunFrames(47);
         Assert.Equal(141f, tile.transform.rotation.eulerAngles.y, 1);
         // A quarter turn since it landed (at 51 degrees).
@@ -190,7 +188,6 @@ public class PlatformTests
         // Seesaw about x: the player's weight at z = 2 tilts that end down, and the player with it.
         tile = Platform(new Vector3(2f, 1f, 6f), new Vector3(0f, 3f, 2f));
         tile.seesawingAroundX = tile.rotatingAroundX = true;
-        player = scene.player.transform;
         StandIn.RunFrames(50);
         Assert.InRange(tile.transform.rotation.eulerAngles.x, 15f, 25f);
         Assert.True(player.position.y < 0f);
@@ -205,7 +202,6 @@ public class PlatformTests
         tile.minswingdegree = -0.3f;
         tile.maxswingdegree = 0.3f;
         tile.swingspeed = 0.05f;
-        player = scene.player.transform;
         Vector3 end = new Vector3(3f * Mathf.Sin(0.3f), 3f - 3f * Mathf.Cos(0.3f), 0f);
         foreach (int frames in new int[] { 32, 13 })
         {
@@ -239,7 +235,6 @@ public class PlatformTests
         tile.timeBeforeDrop = 20;
         tile.resetTimer = 30;
         tile.shaker = SceneBuilder.NewRenderer("Shaker", tile.transform).gameObject.AddComponent<Shaker>();
-        player = scene.player.transform;
         StandIn.RunFrames(20);
         Assert.True(tile.shaker.shaking);
         Assert.Equal(ShakingIntensity.Medium, tile.shaker.intensity);
@@ -258,7 +253,6 @@ public class PlatformTests
         tile = Platform(new Vector3(4f, 1f, 4f), above);
         tile.bouncing = true;
         tile.bouncestrength = 0.5f;
-        player = scene.player.transform;
         StandIn.RunFrames(18);
         Assert.InRange(player.position.y, 0.5f, 0.6f);
         StandIn.RunFrames(10);
@@ -269,7 +263,6 @@ public class PlatformTests
         // Conveyor belt: pushes the player along its forward (+z) 0.1 a frame from the landing on.
         tile = Platform(new Vector3(4f, 1f, 8f), above);
         tile.conveyerbeltspeed = 0.1f;
-        player = scene.player.transform;
         StandIn.RunFrames(30);
         Assert.Equal(1.3f, player.position.z, 3);
         Play.NothingThrew();
@@ -334,7 +327,7 @@ public class PlatformTests
             Play.Press("a", 3);
             StandIn.RunFrames(40);
             float floor = pass ? 2.6f : 0.5f;
-            Assert.InRange(scene.player.transform.position.y, floor, floor + 0.1f);
+            Assert.InRange(player.position.y, floor, floor + 0.1f);
             Play.NothingThrew();
         }
 
@@ -352,10 +345,10 @@ public class PlatformTests
         reseter.touchSensorsToReset = new OneTimeTouchSensor[0];
         scene.player.gameOverReseter = reseter;
         StandIn.RunFrames(9);
-        Assert.InRange(scene.player.transform.position.y, 0.5f, 0.6f);
+        Assert.InRange(player.position.y, 0.5f, 0.6f);
         Assert.Equal(2.2f, press.transform.position.y, 3);
         StandIn.RunFrame();
-        Assert.Equal(1f, scene.player.transform.position.y, 3);
+        Assert.Equal(1f, player.position.y, 3);
         Assert.Equal(3f, press.transform.position.y, 3);
         Assert.Equal(6, scene.player.energy);
         Play.NothingThrew();
@@ -372,7 +365,7 @@ public class PlatformTests
         Assert.False(scene.camera.doubleDistance);
         Play.Axis("sx", 1f, 12);
         StandIn.RunFrame();
-        Assert.InRange(scene.player.transform.position.x, 2.3f, 6f);
+        Assert.InRange(player.position.x, 2.3f, 6f);
         effect = Ground();
         Assert.True(effect.increasedDistance);
         Assert.False(effect.rotating || effect.runnableUnevenSurface);
