@@ -5,9 +5,10 @@ using Xunit;
 
 public class LooksAndDebugTests
 {
-    static T With<T>(string name, Vector3 position, Vector3 scale) where T : Component
+    /// <summary>A Box (at the origin and of unit size unless given) with a cube mesh and a T.</summary>
+    static T With<T>(string name, Vector3 position = default, Vector3? scale = null) where T : Component
     {
-        GameObject box = Play.Box(name, position, scale);
+        GameObject box = Play.Box(name, position, scale ?? Vector3.one);
         box.AddComponent<MeshFilter>().mesh = SpaceLevelTests.CubeMesh();
         return box.AddComponent<T>();
     }
@@ -30,30 +31,30 @@ public class LooksAndDebugTests
         Play.FreshSaves();
         Tile ledTile = scene.AddTile(new Vector3(0f, -0.5f, 0f), new Vector3(4f, 1f, 4f));
         scene.AddTile(new Vector3(6f, -0.5f, 0f), new Vector3(8f, 1f, 4f));
-        BlinkingLEDs2 leds = With<BlinkingLEDs2>("LEDs", new Vector3(0f, 0f, 2f), Vector3.one);
+        BlinkingLEDs2 leds = With<BlinkingLEDs2>("LEDs", new Vector3(0f, 0f, 2f));
         leds.tile = ledTile;
         leds.blinkFrames = 3;
-        tileoffsetchanger scroller = With<tileoffsetchanger>("Scroller", Vector3.zero, Vector3.one);
+        tileoffsetchanger scroller = With<tileoffsetchanger>("Scroller");
         scroller.movingSpeedX = 0.25f;
         scroller.movingSpeedZ = -0.25f;
-        TextureTilingFromObjectSize tiling = With<TextureTilingFromObjectSize>("Tiled", Vector3.zero, new Vector3(4f, 1f, 6f));
-        uvInfo projected = With<uvInfo>("Projected", Vector3.zero, Vector3.one);
-        CubeWithDifferentFaces atlas = With<CubeWithDifferentFaces>("Atlas", Vector3.zero, Vector3.one);
-        CubesideKillerForNonTiles cut = With<CubesideKillerForNonTiles>("Cut", Vector3.zero, Vector3.one);
+        TextureTilingFromObjectSize tiling = With<TextureTilingFromObjectSize>("Tiled", scale: new Vector3(4f, 1f, 6f));
+        uvInfo projected = With<uvInfo>("Projected");
+        CubeWithDifferentFaces atlas = With<CubeWithDifferentFaces>("Atlas");
+        CubesideKillerForNonTiles cut = With<CubesideKillerForNonTiles>("Cut");
         cut.killLeftsideOfCube = true;
-        DelayedCubeSideDeletion delayed = With<DelayedCubeSideDeletion>("Delayed", Vector3.zero, Vector3.one);
+        DelayedCubeSideDeletion delayed = With<DelayedCubeSideDeletion>("Delayed");
         delayed.killLeftsideOfCube = true;
-        MaterialBlinker blinker = With<MaterialBlinker>("Blinker", Vector3.zero, Vector3.one);
+        MaterialBlinker blinker = With<MaterialBlinker>("Blinker");
         blinker.swapingTime = 3;
         blinker.materials = new[] { SceneBuilder.NewMaterial(), SceneBuilder.NewMaterial() };
-        MirrorMan mirror = With<MirrorMan>("Mirror", Vector3.zero, Vector3.one);
+        MirrorMan mirror = With<MirrorMan>("Mirror");
         mirror.renderer = mirror.GetComponent<Renderer>();
         mirror.referencePointX = 10f;
         mirror.activeAreaLowerXYZ = new Vector3(-5f, -5f, -5f);
         mirror.activeAreaUpperXYZ = new Vector3(3f, 5f, 5f);
         Tile timed = scene.AddTile(new Vector3(0f, -10f, 30f), Vector3.one);
         timed.activeCounter = 5;
-        VisibleWhenListenedTileActive listener = With<VisibleWhenListenedTileActive>("Listener", Vector3.zero, Vector3.one);
+        VisibleWhenListenedTileActive listener = With<VisibleWhenListenedTileActive>("Listener");
         listener.listenedTile = timed;
 
         StandIn.RunFrames(10);
@@ -95,15 +96,13 @@ public class LooksAndDebugTests
     [Fact]
     public void J30_DebugToolsUnlockMovesClearLevelKeysTintOverlapsAndLogTheFramerate()
     {
-        SceneBuilder scene = SceneBuilder.Level(new Vector3(0f, 0f, 0f));
-        Play.FreshSaves();
-        scene.AddTile(new Vector3(0f, -0.5f, 0f), new Vector3(4f, 1f, 4f));
+        SceneBuilder scene = Play.Floor(size: new Vector3(4f, 1f, 4f));
         DebugMoveInitialiser.mute = false;
         DebugMoveInitialiser moves = SceneBuilder.NewObject("Moves").AddComponent<DebugMoveInitialiser>();
         moves.stomp = moves.run = true;
-        DebugCollisionTester touching = With<DebugCollisionTester>("Touching", new Vector3(0f, 1f, 0f), Vector3.one);
+        DebugCollisionTester touching = With<DebugCollisionTester>("Touching", new Vector3(0f, 1f, 0f));
         touching.gameObject.AddComponent<CollisionObject>().type = CollisionType.Box;
-        DebugCollisionTester apart = With<DebugCollisionTester>("Apart", new Vector3(5f, 1f, 0f), Vector3.one);
+        DebugCollisionTester apart = With<DebugCollisionTester>("Apart", new Vector3(5f, 1f, 0f));
         apart.gameObject.AddComponent<CollisionObject>().type = CollisionType.Capsule;
         SceneBuilder.NewObject("FPS").AddComponent<FPSDebugger>();
 
