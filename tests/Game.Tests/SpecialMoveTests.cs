@@ -136,14 +136,19 @@ public class SpecialMoveTests
         Play.NothingThrew();
     }
 
+    /// <summary>A long floor toward +z with a rush zone (rushtimer 20) across the path at z 3, after 10 frames.</summary>
+    static UserPlayer RushScene()
+    {
+        UserPlayer player = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f)).player;
+        Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>().rushtimer = 20;
+        StandIn.RunFrames(10);
+        return player;
+    }
+
     [Fact]
     public void J9_RushInitiatorForcesARushThatStopsRushtimerFramesAfterTheZone()
     {
-        SceneBuilder scene = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f));
-        UserPlayer player = scene.player;
-        RushInitiator zone = Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>();
-        zone.rushtimer = 20;
-        StandIn.RunFrames(10);
+        UserPlayer player = RushScene();
 
         // Harmless mistake: walking through the zone before sidestep (the rush move) is learnt: no rush.
         Play.Axis("sy", -1f, 15);
@@ -190,15 +195,13 @@ public class SpecialMoveTests
         player.transform.position = new Vector3(0f, 0f, 3f);
         StandIn.RunFrame();
         Assert.True(player.rushing);
-        scene = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f));
-        Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>().rushtimer = 20;
-        StandIn.RunFrames(10);
-        scene.player.moveset.sidestep = true;
-        scene.player.transform.position = new Vector3(0f, 0f, 3f);
+        player = RushScene();
+        player.moveset.sidestep = true;
+        player.transform.position = new Vector3(0f, 0f, 3f);
         StandIn.RunFrame();
-        Assert.True(scene.player.rushing);
+        Assert.True(player.rushing);
         StandIn.RunFrames(25);
-        Assert.False(scene.player.rushing);
+        Assert.False(player.rushing);
         Play.NothingThrew();
     }
 }
