@@ -5,8 +5,8 @@ public class GrindingTests
 {
     /// <summary>
     /// A level with the player above (0,1,0.5), the grind model (capsule as the player's probe,
-    /// one renderer) and rails built from their paths; the grind move is set after the first frame,
-    /// as the player's Start reloads the moveset from the save.
+    /// one renderer) and rails built from their paths; FallOntoRail sets the grind move after the
+    /// first frame, as the player's Start reloads the moveset from the save.
     /// </summary>
     static SceneBuilder Build(out Renderer model)
     {
@@ -34,13 +34,12 @@ public class GrindingTests
         return Play.CollisionBox("Obstacle", new Vector3(0f, 1.5f, z), new Vector3(1f, 1f, 0.3f)).AddComponent<GrindingObstacle>();
     }
 
-    /// <summary>Runs frames until the player grinds (it falls onto the rail below); at most 30.</summary>
+    /// <summary>Runs the first frame, gives the player the grind move, then runs frames until it grinds (it falls onto the rail below); at most 30.</summary>
     static void FallOntoRail(UserPlayer player)
     {
-        for (int i = 0; i < 30 && !player.grinding; i++)
-        {
-            StandIn.RunFrame();
-        }
+        StandIn.RunFrame();
+        player.moveset.grind = true;
+        Play.RunUntil(() => player.grinding, 30);
         Assert.True(player.grinding);
     }
 
@@ -59,10 +58,8 @@ public class GrindingTests
         RailStalker stalker = stalkerLook.gameObject.AddComponent<RailStalker>();
         stalker.startingRail = first;
 
-        StandIn.RunFrame();
-        player.moveset.grind = true;
-        int energy = player.energy;
         FallOntoRail(player);
+        int energy = player.energy;
         // The grind starts at the nearer end, first.start, and has made its first step.
         Play.Near(new Vector3(0f, 1f, 0.3f), player.transform.position);
         float stalkerSeenAt = -1f;
@@ -130,8 +127,6 @@ public class GrindingTests
         first.leftSuccessor = Rail(0f, 3f, -3f, 3f);
         first.rightSuccessor = Rail(3f, 3f, 0f, 3f);
 
-        StandIn.RunFrame();
-        player.moveset.grind = true;
         FallOntoRail(player);
         Input.SetAxis("sx", 1f);
         StandIn.RunFrames(12);

@@ -23,10 +23,7 @@ public class LevelTests
         GameManager.instance.setMoveInSave(2, true);
 
         Input.SetAxis("sx", 1f);
-        for (int i = 0; i < 30 && scene.player.enabled; i++)
-        {
-            StandIn.RunFrame();
-        }
+        Play.RunUntil(() => !scene.player.enabled, 30);
         Input.SetAxis("sx", 0f);
         Assert.InRange(scene.player.transform.position.x, 3f, 3.4f);
         Assert.True(loading.enabled);
@@ -76,10 +73,7 @@ public class LevelTests
         StandIn.RunFrames(10);
 
         Input.SetAxis("sx", 1f);
-        for (int i = 0; i < 30 && !scene.player.autoMovement; i++)
-        {
-            StandIn.RunFrame();
-        }
+        Play.RunUntil(() => scene.player.autoMovement, 30);
         Input.SetAxis("sx", 0f);
         Vector3 arrival = scene.player.transform.position;
         Assert.True((arrival - teleporter.GoalPosition).magnitude < 0.31f);
@@ -159,10 +153,7 @@ public class LevelTests
         // Walking into the ring pulls the player in; 120 frames later it leaves at the copy.
         Play.Axis("sx", 1f, 10);
         Assert.False(scene.player.enabled);
-        for (int i = 0; i < 200 && scene.player.transform.position.x < 10f; i++)
-        {
-            StandIn.RunFrame();
-        }
+        Play.RunUntil(() => scene.player.transform.position.x >= 10f, 200);
         Play.Near(copy + new Vector3(0f, -0.57f, 0f), scene.player.transform.position);
         Play.Press("a");
         Assert.True(scene.player.enabled);

@@ -98,6 +98,15 @@ static class Play
         return File.ReadAllBytes(Slot(dir, slot));
     }
 
+    /// <summary>Runs frames until done holds, at most the given number.</summary>
+    public static void RunUntil(Func<bool> done, int most)
+    {
+        for (int i = 0; i < most && !done(); i++)
+        {
+            StandIn.RunFrame();
+        }
+    }
+
     /// <summary>Holds a button for the given frames, then releases it for one frame.</summary>
     public static void Press(string button, int frames = 1)
     {

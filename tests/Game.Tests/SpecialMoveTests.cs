@@ -67,11 +67,7 @@ public class SpecialMoveTests
         Assert.True(player.flying);
         Play.Axis("sx", 1f, 10);
         Assert.Equal(20f, player.transform.eulerAngles.y, 1);
-        int frames = 0;
-        while (player.flying && frames++ < 100)
-        {
-            StandIn.RunFrame();
-        }
+        Play.RunUntil(() => !player.flying, 100);
         float distance = (player.transform.position - pad.transform.position).magnitude;
         Assert.InRange(distance, 20f, 20.5f);
         Assert.True(player.transform.position.x > 3f);

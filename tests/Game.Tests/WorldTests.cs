@@ -134,8 +134,7 @@ public class WorldTests
         // Back where the one-time tile was, the player falls into the pit and dies: the faded
         // platform is back, opaque, and holds the player at the checkpoint; the used tile stays gone.
         Input.SetAxis("sx", -1f);
-        for (int frames = 0; scene.player.transform.position != Vector3.zero && frames < 40; frames++)
-            StandIn.RunFrame();
+        Play.RunUntil(() => scene.player.transform.position == Vector3.zero, 40);
         Input.SetAxis("sx", 0f);
         Assert.Equal(Vector3.zero, scene.player.transform.position);
         Assert.Equal(6, scene.player.energy);
