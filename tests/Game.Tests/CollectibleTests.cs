@@ -73,7 +73,7 @@ public class CollectibleTests
         Assert.False(floppy.shadow.activeSelf);
         Assert.True(scene.soundManager.floppySound.isPlaying);
         StandIn.RunFrame();
-        Assert.Same(scene.digits[1], scene.hudDigits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[1], Play.Shown(scene.hudDigits[0]));
         float orbit = (floppy.transform.position - scene.player.transform.position - Vector3.up * 1.5f).magnitude;
         Assert.Equal(1.5f, orbit, 2);
 
@@ -83,7 +83,7 @@ public class CollectibleTests
         Assert.False(nono.enabled);
         Assert.True(GameManager.savedata[0, 13]);
         Assert.Equal(1, NonoBlock.collectedNonos);
-        Assert.Same(scene.digits[1], scene.hudDigits[2].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[1], Play.Shown(scene.hudDigits[2]));
         // The changed digits bring the HUD down into view.
         Assert.True(scene.hud.enabled);
         Assert.Equal(0.1f, scene.hud.transform.localPosition.y, 3);
@@ -121,7 +121,7 @@ public class CollectibleTests
         Assert.False(nono.GetComponent<Renderer>().enabled);
         Assert.Equal(1, Floppy.collectedFloppies);
         Assert.Equal(1, NonoBlock.collectedNonos);
-        Assert.Same(scene.digits[1], scene.hudDigits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[1], Play.Shown(scene.hudDigits[0]));
         Assert.False(scene.soundManager.floppySound.isPlaying);
         Play.NothingThrew();
     }

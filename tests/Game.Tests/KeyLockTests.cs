@@ -127,7 +127,7 @@ public class KeyLockTests
         StandIn.RunFrame();
         Assert.True(floppyKey.active && Closed(floppyDoor));
         Assert.True(sign.enabled && sign.floppySymbol.enabled && !sign.nonoSymbol.enabled);
-        Assert.Same(scene.digits[3], sign.digits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[3], Play.Shown(sign.digits[0]));
         Play.NothingThrew();
 
         // The switch is written 120 frames later; a new scene replays the key as unlocked.

@@ -247,25 +247,19 @@ public class LevelTests
         return credits;
     }
 
-    static Texture Shown(Renderer renderer)
-    {
-        return renderer.material.GetTexture("_MainTex");
-    }
-
     [Fact]
     public void J27_CreditsShowEachImageAndCaptionThenTheTitle()
     {
         Credits.perfectEnding = false;
         Credits credits = RollCredits();
-        Renderer image = credits.GetComponent<Renderer>();
         for (int i = 0; i < 3; i++)
         {
             StandIn.RunFrames(i == 0 ? 1 : 10);
-            Assert.Same(credits.creditImages[i], Shown(image));
+            Assert.Same(credits.creditImages[i], Play.Shown(credits));
             Assert.False(credits.textRenderer.enabled);
             StandIn.RunFrames(i == 0 ? 4 : 5);
             Assert.True(credits.textRenderer.enabled);
-            Assert.Same(credits.creditImagesText[i], Shown(credits.textRenderer));
+            Assert.Same(credits.creditImagesText[i], Play.Shown(credits.textRenderer));
         }
         Assert.False(credits.overlayRenderer.enabled);
         StandIn.RunFrames(30);
@@ -280,7 +274,7 @@ public class LevelTests
         Play.WrittenSlot(saves, 1);
         credits = RollCredits(saves);
         StandIn.RunFrames(30);
-        Assert.Same(credits.perfectEndingTexture, Shown(credits.GetComponent<Renderer>()));
+        Assert.Same(credits.perfectEndingTexture, Play.Shown(credits));
         Play.NothingThrew();
     }
 }

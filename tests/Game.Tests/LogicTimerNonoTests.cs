@@ -257,7 +257,7 @@ public class LogicTimerNonoTests
         Play.Axis("sx", 1f, 20);
         Assert.True(panel.enabled);
         Assert.True(sign.nonoSymbol.enabled && !sign.floppySymbol.enabled);
-        Assert.Same(scene.digits[2], sign.digits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[2], Play.Shown(sign.digits[0]));
         Play.Press("x");
         Assert.Same(starter.notEnoughNonosText[0], textbox.mainTexture);
         Play.Press("a");
@@ -268,7 +268,7 @@ public class LogicTimerNonoTests
         GameManager.instance.setNonoInSave(0, 0, true);
         GameManager.instance.setNonoInSave(0, 1, true);
         StandIn.RunFrame();
-        Assert.Same(scene.digits[2], available.GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[2], Play.Shown(available));
         Play.Press("x");
         Assert.Same(starter.introtext[0], textbox.mainTexture);
         Assert.False(board.enabled);
@@ -294,7 +294,7 @@ public class LogicTimerNonoTests
         Assert.False(board.enabled || board.cells[189].visible);
         Assert.False(levelkey.active);
         Assert.True(GameManager.savedata[0, 119]);
-        Assert.Same(screen.onTexture, screen.GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(screen.onTexture, Play.Shown(screen));
         StandIn.RunFrames(10);
         Assert.True(door.activated);
         Assert.Equal(0, GameManager.instance.availableNonos);

@@ -66,6 +66,12 @@ static class Play
         return SceneManager.GetActiveScene().name;
     }
 
+    /// <summary>The main texture that an object's renderer shows.</summary>
+    public static Texture Shown(Component holder)
+    {
+        return holder.GetComponent<Renderer>().material.mainTexture;
+    }
+
     /// <summary>Asserts that two positions are within a thousandth of a unit.</summary>
     public static void Near(Vector3 expected, Vector3 actual)
     {

@@ -150,8 +150,8 @@ public class StartAndSaveTests
         byte[] bytes = TwoFloppiesThreeNonos();
         File.WriteAllBytes(Play.Slot(dir, 2), bytes);
         SceneBuilder scene = TitleScene(dir, out SavestateLoader pad, out overlay[] counts);
-        Assert.Equal(scene.digits[2], counts[0].GetComponent<Renderer>().material.mainTexture);
-        Assert.Equal(scene.digits[3], counts[1].GetComponent<Renderer>().material.mainTexture);
+        Assert.Equal(scene.digits[2], Play.Shown(counts[0]));
+        Assert.Equal(scene.digits[3], Play.Shown(counts[1]));
 
         ArmDeleteAndStepOnSlot2();
         Assert.True(pad.deleteText.enabled);
@@ -166,7 +166,7 @@ public class StartAndSaveTests
         Assert.True(pad.deleteText.enabled);
         Play.Press("y");
         Assert.False(File.Exists(Play.Slot(dir, 2)));
-        Assert.Equal(scene.digits[0], counts[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Equal(scene.digits[0], Play.Shown(counts[0]));
         Assert.Equal("DemoLevel", Play.Scene());
         Play.NothingThrew();
 
