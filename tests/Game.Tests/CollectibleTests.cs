@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>J14 collectibles and J15 the perfect ending.</summary>
@@ -74,7 +73,7 @@ public class CollectibleTests
         Assert.False(floppy.shadow.activeSelf);
         Assert.True(scene.soundManager.floppySound.isPlaying);
         StandIn.RunFrame();
-        Assert.Same(scene.digits[1], scene.hudDigits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[1], Play.Shown(scene.hudDigits[0]));
         float orbit = (floppy.transform.position - scene.player.transform.position - Vector3.up * 1.5f).magnitude;
         Assert.Equal(1.5f, orbit, 2);
 
@@ -84,7 +83,7 @@ public class CollectibleTests
         Assert.False(nono.enabled);
         Assert.True(GameManager.savedata[0, 13]);
         Assert.Equal(1, NonoBlock.collectedNonos);
-        Assert.Same(scene.digits[1], scene.hudDigits[2].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[1], Play.Shown(scene.hudDigits[2]));
         // The changed digits bring the HUD down into view.
         Assert.True(scene.hud.enabled);
         Assert.Equal(0.1f, scene.hud.transform.localPosition.y, 3);
@@ -108,7 +107,7 @@ public class CollectibleTests
         Assert.Equal(1 << 5, save[1]);
         Assert.False(scene.hud.enabled);
         Assert.Equal(0.2f, scene.hud.transform.localPosition.y, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
 
         // In the level again, both start collected and hidden, and the HUD counts them.
         scene = Play.Floor(size: FloorSize, saves: dir);
@@ -122,9 +121,9 @@ public class CollectibleTests
         Assert.False(nono.GetComponent<Renderer>().enabled);
         Assert.Equal(1, Floppy.collectedFloppies);
         Assert.Equal(1, NonoBlock.collectedNonos);
-        Assert.Same(scene.digits[1], scene.hudDigits[0].GetComponent<Renderer>().material.mainTexture);
+        Assert.Same(scene.digits[1], Play.Shown(scene.hudDigits[0]));
         Assert.False(scene.soundManager.floppySound.isPlaying);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -139,8 +138,7 @@ public class CollectibleTests
         final.victorySound = floppy.gameObject.AddComponent<AudioSource>();
         final.rightHand = SceneBuilder.NewObject("Hand", scene.player.transform).AddComponent<handscript>();
         final.rightHand.restingPosition = new Vector3(0.3f, 0.6f, 0f);
-        final.levelLoader = SceneBuilder.NewObject("Door").AddComponent<LevelLoader>();
-        final.levelLoader.transform.position = new Vector3(0f, 0f, 40f);
+        final.levelLoader = Play.Box("Door", new Vector3(0f, 0f, 40f), Vector3.one).AddComponent<LevelLoader>();
         final.levelLoader.levelNumberToLoad = 13;
         final.levelLoader.loadingScreen = SceneBuilder.NewRenderer("LoadingScreen");
         final.levelLoader.loadingScreen.gameObject.AddComponent<FadeOut>();
@@ -156,10 +154,10 @@ public class CollectibleTests
         Assert.False(scene.camera.enabled);
         Assert.Equal(5f, scene.player.transform.position.y, 1);
         Vector3 hand = scene.player.transform.TransformPoint(new Vector3(0.3f, 1.1f, 0f));
-        Assert.True((hand - final.rightHand.transform.position).magnitude < 0.001f);
+        Play.Near(hand, final.rightHand.transform.position);
         Transform player = scene.player.transform;
         Vector3 shot = player.position + player.forward * 4.5f + player.right * 2f + Vector3.up * 2.5f;
-        Assert.True((shot - scene.camera.transform.position).magnitude < 0.001f);
+        Play.Near(shot, scene.camera.transform.position);
         Assert.False(scene.gameManager.music.isPlaying);
         Assert.True(final.victorySound.isPlaying);
         Assert.True(GameManager.savedata[1, 199]);
@@ -173,10 +171,10 @@ public class CollectibleTests
         StandIn.RunFrames(60);
         Assert.True(final.levelLoader.loadingScreen.enabled);
         StandIn.RunFrames(80);
-        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrame();
-        Assert.Equal("Credits", SceneManager.GetActiveScene().name);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Equal("Credits", Play.Scene());
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -226,6 +224,6 @@ public class CollectibleTests
         faller.transform.position = new Vector3(7f, 2f, 5f);
         StandIn.RunFrame();
         Assert.Equal(new Vector3(7f, 0.05f, 5f), scene.gameManager.ShadowPool[0].transform.position);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

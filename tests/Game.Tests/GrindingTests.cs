@@ -5,8 +5,8 @@ public class GrindingTests
 {
     /// <summary>
     /// A level with the player above (0,1,0.5), the grind model (capsule as the player's probe,
-    /// one renderer) and rails built from their paths; the grind move is set after the first frame,
-    /// as the player's Start reloads the moveset from the save.
+    /// one renderer) and rails built from their paths; FallOntoRail sets the grind move after the
+    /// first frame, as the player's Start reloads the moveset from the save.
     /// </summary>
     static SceneBuilder Build(out Renderer model)
     {
@@ -24,30 +24,22 @@ public class GrindingTests
     static GrindingRail Rail(float x0, float z0, float x1, float z1)
     {
         Vector3 start = new Vector3(x0, 1f, z0), end = new Vector3(x1, 1f, z1);
-        GameObject go = SceneBuilder.NewObject("Rail");
-        go.transform.position = (start + end) / 2f - new Vector3(0f, 0.05f, 0f);
+        GameObject go = Play.CollisionBox("Rail", (start + end) / 2f - new Vector3(0f, 0.05f, 0f), new Vector3(0.1f, 0.1f, (end - start).magnitude));
         go.transform.rotation = Quaternion.LookRotation(start - end);
-        go.transform.localScale = new Vector3(0.1f, 0.1f, (end - start).magnitude);
-        go.AddComponent<CollisionObject>().type = CollisionType.Box;
         return go.AddComponent<GrindingRail>();
     }
 
     static GrindingObstacle Obstacle(float z)
     {
-        GameObject go = SceneBuilder.NewObject("Obstacle");
-        go.transform.position = new Vector3(0f, 1.5f, z);
-        go.transform.localScale = new Vector3(1f, 1f, 0.3f);
-        go.AddComponent<CollisionObject>().type = CollisionType.Box;
-        return go.AddComponent<GrindingObstacle>();
+        return Play.CollisionBox("Obstacle", new Vector3(0f, 1.5f, z), new Vector3(1f, 1f, 0.3f)).AddComponent<GrindingObstacle>();
     }
 
-    /// <summary>Runs frames until the player grinds (it falls onto the rail below); at most 30.</summary>
+    /// <summary>Runs the first frame, gives the player the grind move, then runs frames until it grinds (it falls onto the rail below); at most 30.</summary>
     static void FallOntoRail(UserPlayer player)
     {
-        for (int i = 0; i < 30 && !player.grinding; i++)
-        {
-            StandIn.RunFrame();
-        }
+        StandIn.RunFrame();
+        player.moveset.grind = true;
+        Play.RunUntil(() => player.grinding, 30);
         Assert.True(player.grinding);
     }
 
@@ -66,10 +58,8 @@ public class GrindingTests
         RailStalker stalker = stalkerLook.gameObject.AddComponent<RailStalker>();
         stalker.startingRail = first;
 
-        StandIn.RunFrame();
-        player.moveset.grind = true;
-        int energy = player.energy;
         FallOntoRail(player);
+        int energy = player.energy;
         // The grind starts at the nearer end, first.start, and has made its first step.
         Play.Near(new Vector3(0f, 1f, 0.3f), player.transform.position);
         float stalkerSeenAt = -1f;
@@ -126,7 +116,7 @@ public class GrindingTests
         Assert.False(stalkerLook.enabled);
         Assert.True(top > 2f);
         Assert.True(player.transform.position.y < 0.5f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -137,8 +127,6 @@ public class GrindingTests
         first.leftSuccessor = Rail(0f, 3f, -3f, 3f);
         first.rightSuccessor = Rail(3f, 3f, 0f, 3f);
 
-        StandIn.RunFrame();
-        player.moveset.grind = true;
         FallOntoRail(player);
         Input.SetAxis("sx", 1f);
         StandIn.RunFrames(12);
@@ -148,6 +136,6 @@ public class GrindingTests
         StandIn.RunFrames(9);
         Assert.False(player.grinding);
         Play.Near(new Vector3(3f, 1f, 3f), player.transform.position);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

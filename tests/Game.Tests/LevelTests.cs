@@ -1,14 +1,8 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class LevelTests
 {
-    static string Scene()
-    {
-        return SceneManager.GetActiveScene().name;
-    }
-
     [Fact]
     public void J25_DoorSavesFadesAndLoadsItsLevelAtItsStartPointFlyingIn()
     {
@@ -16,10 +10,7 @@ public class LevelTests
         string saves = Application.persistentDataPath;
         MeshRenderer loading = SceneBuilder.NewRenderer("LoadingScreen");
         loading.gameObject.AddComponent<FadeOut>();
-        GameObject gate = SceneBuilder.NewObject("Gate");
-        gate.transform.position = new Vector3(4f, 0.5f, 0f);
-        gate.transform.localScale = new Vector3(2f, 2f, 2f);
-        LevelLoader door = gate.AddComponent<LevelLoader>();
+        LevelLoader door = Play.Box("Gate", new Vector3(4f, 0.5f, 0f), new Vector3(2f, 2f, 2f)).AddComponent<LevelLoader>();
         door.levelNumberToLoad = 1;
         door.loadingScreen = loading;
         door.useNonStandardStartingPoint = true;
@@ -32,10 +23,7 @@ public class LevelTests
         GameManager.instance.setMoveInSave(2, true);
 
         Input.SetAxis("sx", 1f);
-        for (int i = 0; i < 30 && scene.player.enabled; i++)
-        {
-            StandIn.RunFrame();
-        }
+        Play.RunUntil(() => !scene.player.enabled, 30);
         Input.SetAxis("sx", 0f);
         Assert.InRange(scene.player.transform.position.x, 3f, 3.4f);
         Assert.True(loading.enabled);
@@ -44,10 +32,10 @@ public class LevelTests
         Assert.Equal(8, Play.WrittenSlot(saves, 1)[0]);
         StandIn.RunFrames(40);
         Assert.InRange(loading.material.color.a, 0.45f, 0.55f);
-        Assert.Equal("DemoLevel", Scene());
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrames(42);
-        Assert.Equal("Swamp (Level 1)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Equal("Swamp (Level 1)", Play.Scene());
+        Play.NothingThrew();
 
         // emergeFlying: the next scene's flying pad starts a flight (fly is learnt in the save) and
         // a death goes back to the door's initialSafePosition.
@@ -59,7 +47,7 @@ public class LevelTests
         Assert.True(next.player.flying);
         Assert.True(next.player.transform.position.y > 2.5f);
         Assert.Equal(new Vector3(1f, 0f, 2f), next.player.lastCheckpointPosition);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -70,9 +58,7 @@ public class LevelTests
         lift.driving = true;
         lift.drivingEnd = new Vector3(-10f, 3f, 0f);
         lift.drivingSpeed = 0.2f;
-        GameObject pad = SceneBuilder.NewObject("Teleporter");
-        pad.transform.position = new Vector3(3f, 0.5f, 0f);
-        pad.AddComponent<CollisionObject>().type = CollisionType.Box;
+        GameObject pad = Play.CollisionBox("Teleporter", new Vector3(3f, 0.5f, 0f), Vector3.one);
         Reseter reseter = pad.AddComponent<Reseter>();
         reseter.tilesToReset = new[] { lift };
         reseter.keysToReset = new Key[0];
@@ -87,10 +73,7 @@ public class LevelTests
         StandIn.RunFrames(10);
 
         Input.SetAxis("sx", 1f);
-        for (int i = 0; i < 30 && !scene.player.autoMovement; i++)
-        {
-            StandIn.RunFrame();
-        }
+        Play.RunUntil(() => scene.player.autoMovement, 30);
         Input.SetAxis("sx", 0f);
         Vector3 arrival = scene.player.transform.position;
         Assert.True((arrival - teleporter.GoalPosition).magnitude < 0.31f);
@@ -104,16 +87,13 @@ public class LevelTests
         Vector3 step = scene.player.transform.position - arrival;
         Assert.True(step.magnitude > 2f);
         Assert.True(Vector3.Dot(step.normalized, -scene.camera.transform.right) > 0.99f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     /// <summary>An entrance box of scale 2 round (0, 0.5, 0), where the player starts, with its loading screen.</summary>
     static T Entrance<T>(string sceneToLoad) where T : SpecialLevelTeleporter
     {
-        GameObject go = SceneBuilder.NewObject("Entrance");
-        go.transform.position = new Vector3(0f, 0.5f, 0f);
-        go.transform.localScale = new Vector3(2f, 2f, 2f);
-        T entrance = go.AddComponent<T>();
+        T entrance = Play.Box("Entrance", new Vector3(0f, 0.5f, 0f), new Vector3(2f, 2f, 2f)).AddComponent<T>();
         entrance.sceneToLoad = sceneToLoad;
         entrance.loadingScreen = SceneBuilder.NewRenderer("LoadingScreen");
         return entrance;
@@ -128,26 +108,26 @@ public class LevelTests
         rocket.door = scene.AddTile(new Vector3(0f, 1f, 1f), new Vector3(2f, 2f, 0.2f));
         StandIn.RunFrames(20);
         Assert.False(scene.player.enabled);
-        Assert.True((scene.player.transform.position - new Vector3(0f, 0.5f, 0f)).magnitude < 0.001f);
+        Play.Near(new Vector3(0f, 0.5f, 0f), scene.player.transform.position);
         Assert.Equal(7f, rocket.door.transform.position.y, 3);
         StandIn.RunFrames(79);
         Assert.Equal(47.9f, scene.player.transform.position.y, 2);
         Assert.Equal(47f, rocket.fatherTile.transform.position.y, 2);
-        Assert.Equal("DemoLevel", Scene());
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrame();
         Assert.True(rocket.loadingScreen.enabled);
-        Assert.Equal("Space (Level 9)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Equal("Space (Level 9)", Play.Scene());
+        Play.NothingThrew();
 
         scene = Play.Floor();
         screenLevelentranceScript screen = Entrance<screenLevelentranceScript>("Electrocity (Level 7)");
         StandIn.RunFrames(20);
-        Assert.True((scene.player.transform.position - new Vector3(0f, 0.5f, 0f)).magnitude < 0.001f);
-        Assert.Equal("DemoLevel", Scene());
+        Play.Near(new Vector3(0f, 0.5f, 0f), scene.player.transform.position);
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrame();
         Assert.True(screen.loadingScreen.enabled);
-        Assert.Equal("Electrocity (Level 7)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Equal("Electrocity (Level 7)", Play.Scene());
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -158,9 +138,7 @@ public class LevelTests
         cloner.enabled = false;
         cloner.rotationNumber = 2;
         cloner.copyPointOfReference = new Vector3(20f, 10f, 0f);
-        GameObject ring = SceneBuilder.NewObject("Ring");
-        ring.transform.position = new Vector3(3f, 1f, 0f);
-        ring.transform.localScale = new Vector3(2f, 2f, 2f);
+        GameObject ring = Play.Box("Ring", new Vector3(3f, 1f, 0f), new Vector3(2f, 2f, 2f));
         RotationCloneTeleporter original = ring.AddComponent<RotationCloneTeleporter>();
         original.original = true;
         original.clonerParent = cloner.gameObject;
@@ -175,14 +153,11 @@ public class LevelTests
         // Walking into the ring pulls the player in; 120 frames later it leaves at the copy.
         Play.Axis("sx", 1f, 10);
         Assert.False(scene.player.enabled);
-        for (int i = 0; i < 200 && scene.player.transform.position.x < 10f; i++)
-        {
-            StandIn.RunFrame();
-        }
-        Assert.True((scene.player.transform.position - (copy + new Vector3(0f, -0.57f, 0f))).magnitude < 0.001f);
+        Play.RunUntil(() => scene.player.transform.position.x >= 10f, 200);
+        Play.Near(copy + new Vector3(0f, -0.57f, 0f), scene.player.transform.position);
         Play.Press("a");
         Assert.True(scene.player.enabled);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -190,8 +165,7 @@ public class LevelTests
     {
         SceneBuilder scene = Play.Floor();
         string saves = Application.persistentDataPath;
-        GameObject spot = SceneBuilder.NewObject("EasyModeToggle");
-        spot.transform.position = new Vector3(0f, 0.5f, 0f);
+        GameObject spot = Play.Box("EasyModeToggle", new Vector3(0f, 0.5f, 0f), Vector3.one);
         EasyModeToggle toggle = spot.AddComponent<EasyModeToggle>();
         toggle.activationDistance = new Vector3(1f, 1f, 1f);
         toggle.explanationText = SceneBuilder.NewTextures(1);
@@ -216,8 +190,8 @@ public class LevelTests
         Assert.True(GameManager.instance.getEasyInSave());
         Assert.True(GameManager.instance.getBlueInSave());
         Assert.False(toggle.toEasyModeText.enabled);
-        Assert.Equal("Lab (Overworld)", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Equal("Lab (Overworld)", Play.Scene());
+        Play.NothingThrew();
 
         // The next level loads the saved flags.
         scene = Play.Floor(saves: saves, nextScene: true);
@@ -247,7 +221,7 @@ public class LevelTests
         Assert.True(easyOnly.enabled);
         Play.Axis("sx", 1f, 15);
         Assert.InRange(scene.player.lastCheckpointPosition.x, 2.5f, 3.5f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     static Checkpoint EasyCheckpoint()
@@ -273,32 +247,26 @@ public class LevelTests
         return credits;
     }
 
-    static Texture Shown(Renderer renderer)
-    {
-        return renderer.material.GetTexture("_MainTex");
-    }
-
     [Fact]
     public void J27_CreditsShowEachImageAndCaptionThenTheTitle()
     {
         Credits.perfectEnding = false;
         Credits credits = RollCredits();
-        Renderer image = credits.GetComponent<Renderer>();
         for (int i = 0; i < 3; i++)
         {
             StandIn.RunFrames(i == 0 ? 1 : 10);
-            Assert.Same(credits.creditImages[i], Shown(image));
+            Assert.Same(credits.creditImages[i], Play.Shown(credits));
             Assert.False(credits.textRenderer.enabled);
             StandIn.RunFrames(i == 0 ? 4 : 5);
             Assert.True(credits.textRenderer.enabled);
-            Assert.Same(credits.creditImagesText[i], Shown(credits.textRenderer));
+            Assert.Same(credits.creditImagesText[i], Play.Shown(credits.textRenderer));
         }
         Assert.False(credits.overlayRenderer.enabled);
         StandIn.RunFrames(30);
-        Assert.Equal("DemoLevel", Scene());
+        Assert.Equal("DemoLevel", Play.Scene());
         Play.Press("a");
-        Assert.Equal("TitleScene", Scene());
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Equal("TitleScene", Play.Scene());
+        Play.NothingThrew();
 
         // With the U64 floppy in the save, the last image is the perfect ending.
         GameManager.instance.setU64FloppyInSave(true);
@@ -306,7 +274,7 @@ public class LevelTests
         Play.WrittenSlot(saves, 1);
         credits = RollCredits(saves);
         StandIn.RunFrames(30);
-        Assert.Same(credits.perfectEndingTexture, Shown(credits.GetComponent<Renderer>()));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Same(credits.perfectEndingTexture, Play.Shown(credits));
+        Play.NothingThrew();
     }
 }

@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests
@@ -28,15 +27,15 @@ public class MenuTests
         Play.Axis("cy", -1f, 8);
         StandIn.RunFrames(130);
         Play.Axis("cy", 1f, 6);
-        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
+        Assert.Equal("DemoLevel", Play.Scene());
         StandIn.RunFrames(120);
 
-        Assert.Equal("Lab (Overworld)", SceneManager.GetActiveScene().name);
+        Assert.Equal("Lab (Overworld)", Play.Scene());
         Assert.False(scene.camera.yInverted);
         Assert.True(config.blackscreen.enabled);
         // Config flags 0 (configured) and 1 (x inverted) set, 2 (y inverted) not: byte 23, bits 5 and 4.
         Assert.Equal(0x30, Play.WrittenSlot(dir, 1)[23]);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -104,9 +103,9 @@ public class MenuTests
         Play.Press("a");
         Assert.False(File.Exists(Play.Slot(dir, 1)));
         Play.Press("y");
-        Assert.Equal("TitleScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("TitleScene", Play.Scene());
         bytes[23] = 0x10; // config flag 1
         Assert.Equal(bytes, Play.WrittenSlot(dir, 1));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Scenes, input and save-folder steps the tests share.</summary>
@@ -53,6 +54,24 @@ static class Play
         return box;
     }
 
+    /// <summary>Asserts that no script has thrown since the scene was built.</summary>
+    public static void NothingThrew()
+    {
+        Assert.Equal(0, StandIn.ExceptionCount);
+    }
+
+    /// <summary>The active scene's name: the one the game last asked for.</summary>
+    public static string Scene()
+    {
+        return SceneManager.GetActiveScene().name;
+    }
+
+    /// <summary>The main texture that an object's renderer shows.</summary>
+    public static Texture Shown(Component holder)
+    {
+        return holder.GetComponent<Renderer>().material.mainTexture;
+    }
+
     /// <summary>Asserts that two positions are within a thousandth of a unit.</summary>
     public static void Near(Vector3 expected, Vector3 actual)
     {
@@ -83,6 +102,15 @@ static class Play
             Thread.Sleep(5);
         }
         return File.ReadAllBytes(Slot(dir, slot));
+    }
+
+    /// <summary>Runs frames until done holds, at most the given number.</summary>
+    public static void RunUntil(Func<bool> done, int most)
+    {
+        for (int i = 0; i < most && !done(); i++)
+        {
+            StandIn.RunFrame();
+        }
     }
 
     /// <summary>Holds a button for the given frames, then releases it for one frame.</summary>

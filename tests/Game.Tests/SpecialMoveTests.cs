@@ -67,15 +67,11 @@ public class SpecialMoveTests
         Assert.True(player.flying);
         Play.Axis("sx", 1f, 10);
         Assert.Equal(20f, player.transform.eulerAngles.y, 1);
-        int frames = 0;
-        while (player.flying && frames++ < 100)
-        {
-            StandIn.RunFrame();
-        }
+        Play.RunUntil(() => !player.flying, 100);
         float distance = (player.transform.position - pad.transform.position).magnitude;
         Assert.InRange(distance, 20f, 20.5f);
         Assert.True(player.transform.position.x > 3f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -133,17 +129,22 @@ public class SpecialMoveTests
         Assert.Equal(WalljumpState.idle, walljump.state);
         Assert.True(player.transform.position.x < 3f);
         Assert.InRange(player.transform.position.y, 0f, 0.1f);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
+    }
+
+    /// <summary>A long floor toward +z with a rush zone (rushtimer 20) across the path at z 3, after 10 frames.</summary>
+    static UserPlayer RushScene()
+    {
+        UserPlayer player = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f)).player;
+        Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>().rushtimer = 20;
+        StandIn.RunFrames(10);
+        return player;
     }
 
     [Fact]
     public void J9_RushInitiatorForcesARushThatStopsRushtimerFramesAfterTheZone()
     {
-        SceneBuilder scene = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f));
-        UserPlayer player = scene.player;
-        RushInitiator zone = Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>();
-        zone.rushtimer = 20;
-        StandIn.RunFrames(10);
+        UserPlayer player = RushScene();
 
         // Harmless mistake: walking through the zone before sidestep (the rush move) is learnt: no rush.
         Play.Axis("sy", -1f, 15);
@@ -190,15 +191,13 @@ public class SpecialMoveTests
         player.transform.position = new Vector3(0f, 0f, 3f);
         StandIn.RunFrame();
         Assert.True(player.rushing);
-        scene = Play.Floor(size: new Vector3(40f, 1f, 100f), shift: new Vector3(0f, 0f, 40f));
-        Play.CollisionBox("Rush", new Vector3(0f, 0.5f, 3f), new Vector3(4f, 1f, 1f)).AddComponent<RushInitiator>().rushtimer = 20;
-        StandIn.RunFrames(10);
-        scene.player.moveset.sidestep = true;
-        scene.player.transform.position = new Vector3(0f, 0f, 3f);
+        player = RushScene();
+        player.moveset.sidestep = true;
+        player.transform.position = new Vector3(0f, 0f, 3f);
         StandIn.RunFrame();
-        Assert.True(scene.player.rushing);
+        Assert.True(player.rushing);
         StandIn.RunFrames(25);
-        Assert.False(scene.player.rushing);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.False(player.rushing);
+        Play.NothingThrew();
     }
 }

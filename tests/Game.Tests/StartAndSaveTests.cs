@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartAndSaveTests
@@ -51,7 +50,7 @@ public class StartAndSaveTests
         Assert.Contains(" paused 0 ", Program.Step("start", player));
         Program.Step("sx=1 10", player);
         Assert.Equal(before.x + 3f, player.transform.position.x, 3);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -98,7 +97,7 @@ public class StartAndSaveTests
         StandIn.RunFrames(2);
         Assert.False(scene.gameManager.getFloppyFromSave(3, 4));
         Assert.Equal(0, scene.gameManager.totalFloppy);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 
     /// <summary>
@@ -151,8 +150,8 @@ public class StartAndSaveTests
         byte[] bytes = TwoFloppiesThreeNonos();
         File.WriteAllBytes(Play.Slot(dir, 2), bytes);
         SceneBuilder scene = TitleScene(dir, out SavestateLoader pad, out overlay[] counts);
-        Assert.Equal(scene.digits[2], counts[0].GetComponent<Renderer>().material.mainTexture);
-        Assert.Equal(scene.digits[3], counts[1].GetComponent<Renderer>().material.mainTexture);
+        Assert.Equal(scene.digits[2], Play.Shown(counts[0]));
+        Assert.Equal(scene.digits[3], Play.Shown(counts[1]));
 
         ArmDeleteAndStepOnSlot2();
         Assert.True(pad.deleteText.enabled);
@@ -167,9 +166,9 @@ public class StartAndSaveTests
         Assert.True(pad.deleteText.enabled);
         Play.Press("y");
         Assert.False(File.Exists(Play.Slot(dir, 2)));
-        Assert.Equal(scene.digits[0], counts[0].GetComponent<Renderer>().material.mainTexture);
-        Assert.Equal("DemoLevel", SceneManager.GetActiveScene().name);
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Assert.Equal(scene.digits[0], Play.Shown(counts[0]));
+        Assert.Equal("DemoLevel", Play.Scene());
+        Play.NothingThrew();
 
         // Slot 2 with config flag 0 goes on to the overworld, without it to the control config.
         foreach (bool configured in new[] { true, false })
@@ -179,10 +178,10 @@ public class StartAndSaveTests
             scene = TitleScene(dir, out pad, out counts);
             Play.Axis("sx", 1f, 10);
             StandIn.RunFrames(3);
-            Assert.Equal(configured ? "Lab (Overworld)" : "ControlConfig", SceneManager.GetActiveScene().name);
+            Assert.Equal(configured ? "Lab (Overworld)" : "ControlConfig", Play.Scene());
             Assert.Equal(2, GameManager.saveFileNumber);
             Assert.True(scene.gameManager.getFloppyFromSave(0, 1));
-            Assert.Equal(0, StandIn.ExceptionCount);
+            Play.NothingThrew();
         }
     }
 
@@ -221,6 +220,6 @@ public class StartAndSaveTests
         gm.saveGame();
         gm.saveGameImmediately();
         Assert.Equal(bytes, Play.WrittenSlot(dir, 1));
-        Assert.Equal(0, StandIn.ExceptionCount);
+        Play.NothingThrew();
     }
 }
