@@ -95,7 +95,7 @@ public class Key : MonoBehaviour {
 		}
 	}
 
-	public void activate() {
+	public virtual void activate() {
 		active = true;
 
 		if (renderer != null) {

@@ -51,10 +51,10 @@ public class KeyMultiLock : Key {			//Use this, this allows multiple keys to be 
 	}
 
 	/// <summary>
-	/// Hides Key.activate; a call through a Key reference runs the base version, which touches only
-	/// locking.
+	/// Overrides Key.activate, so a call through a Key reference also withdraws the key from every
+	/// lock in lockings.
 	/// </summary>
-	public void activate() {
+	public override void activate() {
 		active = true;
 
 		if (renderer != null) {

@@ -119,15 +119,15 @@ public class Lock : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns false when every slot is already taken. Even then the ordered branch below still
-	/// runs with i equal to requiredKeys, and the timed one adds its time to the full lock.
+	/// Returns false when every slot is already taken. Then the ordered branch below shows no
+	/// marker, and the timed one only adds its time to the full lock.
 	/// </summary>
 	public bool ActivateKey(Key key) {
 		int i = 0;
 		for (; i < requiredKeys && activeKeys[i] != null; ++i);
 		if (i < requiredKeys)
     		activeKeys[i] = key;
-		if (unlockBehaviour == UnlockBehaviour.OrderedKeys) {
+		if (unlockBehaviour == UnlockBehaviour.OrderedKeys && i < requiredKeys) {
 			int index = getIndexOfKey(activeKeys[i]);
 			visualRepresentationOfKeyOrder[index].SetActive(true);
 			visualRepresentationOfKeyOrder[index].transform.position = visualRepresentationOfKeyOrdersPositions[i];

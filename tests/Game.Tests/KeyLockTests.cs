@@ -209,6 +209,9 @@ public class KeyLockTests
         // requiredKeys comes from keyOrder, whatever the inspector says.
         Lock ordered = AddLock(scene, 0f, Lock.UnlockBehaviour.OrderedKeys, 0);
         Key a = AddKey(ordered, 2f), b = AddKey(ordered, 4f);
+        // A third key of the lock that stays when used, reached while both slots are full, is turned away.
+        Key late = AddKey(ordered, 5f);
+        late.vanishOnUnlock = false;
         ordered.keyOrder = rightOrder ? new[] { a, b } : new[] { b, a };
         ordered.keyToActivate = targetKey;
         ordered.visualRepresentationOfKeyOrder = new[] { SceneBuilder.NewObject("Mark0"), SceneBuilder.NewObject("Mark1") };
@@ -216,6 +219,7 @@ public class KeyLockTests
         Play.Axis("sx", 1f, 20);
         Assert.Equal(rightOrder, target.activated);
         Assert.True(ordered.visualRepresentationOfKeyOrder[1].activeSelf);
+        Assert.False(late.active);
         StandIn.RunFrames(20);
         // Right: the markers go out; wrong: the keys are re-armed for another try.
         Assert.False(ordered.visualRepresentationOfKeyOrder[1].activeSelf);
@@ -280,10 +284,14 @@ public class KeyLockTests
         Lock first = AddLock(scene, 4f), second = AddLock(scene, 5f);
         sequence.keys = new[] { AddKey(first, 40f, KeyActivationMethod.kill), AddKey(second, 40f, KeyActivationMethod.kill) };
         sequence.keys[1].keySequenceFrame = 10;
-        // x 10: a key that the button at x 12 re-arms.
-        Lock rearmed = AddLock(scene, 6f);
+        // x 10: a key for two locks that the button at x 12 re-arms.
+        Lock rearmed = AddLock(scene, 6f), alsoRearmed = AddLock(scene, 7f);
+        rearmed.myKeys = new List<Key>();
+        alsoRearmed.myKeys = new List<Key>();
         KeyDeactivator button = FlatBox("Button", 12f).AddComponent<KeyDeactivator>();
-        button.key = AddKey(rearmed, 10f);
+        KeyMultiLock rearmedKey = AddKey<KeyMultiLock>(rearmed, 10f);
+        rearmedKey.lockings = new[] { rearmed, alsoRearmed };
+        button.key = rearmedKey;
         // x 14: a key whose lock at x 16 turns into a reset button for a stomp.
         Lock reset = FlatBox("ResetButton", 16f).AddComponent<Lock>();
         reset.unlockBehaviour = Lock.UnlockBehaviour.activateKeyReseter;
@@ -311,9 +319,9 @@ public class KeyLockTests
 
         // The button, shown once its key is used, re-arms it after 60 frames; the key is away 60 frames.
         Play.Axis("sx", 1f, 13);
-        Assert.True(rearmed.activated && button.GetComponent<Renderer>().enabled);
+        Assert.True(rearmed.activated && alsoRearmed.activated && button.GetComponent<Renderer>().enabled);
         StandIn.RunFrames(60);
-        Assert.False(rearmed.activated);
+        Assert.False(rearmed.activated || alsoRearmed.activated);
         Assert.True(button.key.active);
         Assert.False(button.key.gameObject.activeSelf);
         StandIn.RunFrames(60);
