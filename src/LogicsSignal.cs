@@ -58,12 +58,12 @@ public class LogicsSignal : MonoBehaviour {
 	}
 	
 	public void uUpdate() {
-		// Followers are refreshed before this signal copies its own synchro value. In a chain,
-		// they see the value from before the refresh.
+		// This signal copies its own synchro value before its followers are refreshed, so a chain
+		// passes the new value on to its end.
+		if (synchroSignal) value = synchroSignal.value;
 		for (int i = 0; i < synchrosignals.Count; ++i) {
 			synchrosignals[i].uUpdate();
 		}
-		if (synchroSignal) value = synchroSignal.value;
 		
 		if (renderer) {
 			if (value && renderer.material.color != activeColor) {
@@ -77,9 +77,10 @@ public class LogicsSignal : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	    // Without an attached object, this disables itself but still runs the rest of this frame.
+	    // Without an attached object, this disables itself and stops.
 	    if (!attachedGameObject){
 			    enabled = false;
+			    return;
 		 }
 		if (resetAttachedGameObjectOnActivation && value && !attachedGameObject.active) {
 			if (attachedTile) {

@@ -36,11 +36,16 @@ public class LogicsSwitch : MonoBehaviour {
 		Vector3 t = transform.position;
 		if (synchronised) {
 			signal.value = synchroSwitch.signal.value;
-			if (!pressableWhenSynchronised) return;
+			signal.uUpdate();
+			if (!pressableWhenSynchronised) {
+				renderer.material.color = signal.renderer.material.color;
+				return;
+			}
 		}
 		// Cheap check on the horizontal box first: more than 2 units away on x or z skips the
-		// collision test.
+		// collision test, but not the colour.
 		if (Mathf.Abs(v.x - t.x) > 2 || Mathf.Abs(v.z - t.z) > 2) {
+			renderer.material.color = signal.renderer.material.color;
 			return;
 		}
 		if (UserPlayer.instance.stomping && collisionObject.collisionDetection(CollisionProvider.instance.collisionObject)) {

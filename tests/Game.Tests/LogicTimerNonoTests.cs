@@ -58,6 +58,13 @@ public class LogicTimerNonoTests
         LogicsSwitch switchA = AddSwitch(3f, a);
         AddSwitch(6f, b);
         LogicsGate gate = AddGate(LogicsGateType.and, new[] { a, b }, new[] { output });
+        // A far switch that mirrors switch A, and two signals that follow the output in a chain.
+        LogicsSwitch mirror = AddSwitch(40f, AddSignal(false));
+        mirror.synchronised = true;
+        mirror.synchroSwitch = switchA;
+        LogicsSignal follower = AddSignal(false), chainEnd = AddSignal(false);
+        follower.synchroSignal = output;
+        chainEnd.synchroSignal = follower;
         GameObject platform = scene.AddTile(new Vector3(0f, 1f, 6f), new Vector3(2f, 0.5f, 2f)).gameObject;
         output.attachedGameObject = platform;
         StandIn.RunFrames(10);
@@ -68,11 +75,12 @@ public class LogicTimerNonoTests
         KeyLockTests.JumpAndStomp();
         Assert.True(a.value);
         Assert.Equal(a.activeColor, switchA.GetComponent<Renderer>().material.color);
+        Assert.Equal(a.activeColor, mirror.GetComponent<Renderer>().material.color);
         Assert.False(output.value);
         Assert.False(platform.activeSelf);
         Play.Axis("sx", 1f, 10);
         KeyLockTests.JumpAndStomp();
-        Assert.True(b.value && output.value);
+        Assert.True(b.value && output.value && chainEnd.value);
         Assert.True(platform.activeSelf);
         Assert.Same(gate.materialActive, gate.GetComponent<Renderer>().sharedMaterial);
         Play.NothingThrew();
