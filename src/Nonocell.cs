@@ -21,7 +21,7 @@ public class Nonocell : MonoBehaviour
 	}
 
 	public void updateMaterial () {
-		renderer.material = value ? immutable ? NonocellAdministrator.instance.tickedMaterial : NonocellAdministrator.instance.tickedMaterialImmutable : rememberNotToTick ? NonocellAdministrator.instance.rememberNotToTickMaterial : NonocellAdministrator.instance.untickedMaterial;
+		renderer.material = value ? immutable ? NonocellAdministrator.instance.tickedMaterialImmutable : NonocellAdministrator.instance.tickedMaterial : rememberNotToTick ? NonocellAdministrator.instance.rememberNotToTickMaterial : NonocellAdministrator.instance.untickedMaterial;
 		renderer.enabled = visible;
 	}
 

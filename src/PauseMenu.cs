@@ -103,9 +103,8 @@ public class PauseMenu : MonoBehaviour {
 		pauseMenuNonos.enabled = true;
 		for (int i = 0; i < 10; i++) {
 			if (GameManager.instance.getFloppyFromSave(level, i)) {
-				// Collected floppies fill the array from the back, while uncollected ones use the
-				// forward index.
-				pauseMenuFloppysCollected[9-i].enabled = true;
+				// Collected and uncollected floppies share the slot of their index.
+				pauseMenuFloppysCollected[i].enabled = true;
 			} else {
 				pauseMenuFloppysNotCollected[i].enabled = true;
 			}

@@ -289,6 +289,7 @@ public class LogicTimerNonoTests
         Play.MenuStep("sx", 1f);
         Play.Press("a");
         Assert.True(board.cells[189].value && board.cells[190].value);
+        Assert.Same(board.tickedMaterial, board.cells[189].GetComponent<Renderer>().sharedMaterial);
         Play.Press("y");
         Assert.False(board.cells[190].value);
         Play.Press("x");
@@ -315,6 +316,7 @@ public class LogicTimerNonoTests
         board.initPuzzle(small);
         StandIn.RunFrames(2);
         Assert.Equal(board.cells[210].transform.position, board.marker.transform.position);
+        Assert.Same(board.tickedMaterialImmutable, board.cells[210].GetComponent<Renderer>().sharedMaterial);
         Play.NothingThrew();
     }
 }

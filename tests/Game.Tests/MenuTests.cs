@@ -64,8 +64,9 @@ public class MenuTests
         // Page 1: level 0's floppies and nonos, though this level's index is 10.
         Play.MenuStep("sx", 1f);
         Assert.True(menu.header[1].enabled && !menu.pointer.enabled);
-        Assert.True(menu.pauseMenuFloppysCollected[9].enabled && menu.pauseMenuFloppysCollected[8].enabled);
-        Assert.True(!menu.pauseMenuFloppysNotCollected[1].enabled && menu.pauseMenuFloppysNotCollected[2].enabled);
+        Assert.True(menu.pauseMenuFloppysCollected[0].enabled && menu.pauseMenuFloppysCollected[1].enabled);
+        Assert.True(!menu.pauseMenuFloppysCollected[2].enabled && menu.pauseMenuFloppysNotCollected[2].enabled);
+        Assert.True(!menu.pauseMenuFloppysNotCollected[1].enabled && !menu.pauseMenuFloppysCollected[9].enabled);
         Assert.Equal(scene.digits[3], menu.pauseMenuNonoDigits[0].material.mainTexture);
         Play.MenuStep("sx", -1f);
         Assert.True(menu.header[0].enabled);
