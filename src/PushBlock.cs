@@ -128,6 +128,10 @@ public class PushBlock : MonoBehaviour {
 		moving = false;
 		tile.enabled = false;
 		tile.driving = false;
+		// A block that reached the goal comes back with it.
+		enabled = true;
+		renderer.enabled = true;
+		collisionObject.enabled = true;
 		initUserInteractionFields();
 	}
 

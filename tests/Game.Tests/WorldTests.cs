@@ -34,6 +34,16 @@ public class WorldTests
         push.frontBorder = scene.AddTile(new Vector3(4f, 0.5f, 3f), Vector3.one);
         push.stoppingTiles = new Tile[] { scene.AddTile(new Vector3(7f, 0.5f, 0f), Vector3.one) };
         push.goalBlock = Play.Box("Goal", new Vector3(6f, 1f, 0f), Vector3.one);
+        // The second block, two rows back.
+        PushBlock second = scene.AddTile(new Vector3(4f, 1f, -2f), new Vector3(1f, 2f, 1f)).gameObject.AddComponent<PushBlock>();
+        second.leftBorder = push.leftBorder;
+        second.rightBorder = push.rightBorder;
+        second.backBorder = push.backBorder;
+        second.frontBorder = push.frontBorder;
+        second.stoppingTiles = push.stoppingTiles;
+        second.goalBlock = push.goalBlock;
+        second.secondBlock = push;
+        push.secondBlock = second;
         StandIn.RunFrames(10);
 
         // Jumping against the block does not push it: the player must push on the ground.
@@ -55,6 +65,17 @@ public class WorldTests
         Assert.False(push.goalBlock.activeSelf);
         Assert.False(block.GetComponent<Renderer>().enabled);
         Assert.False(block.GetComponent<CollisionObject>().enabled);
+
+        // The second block pushed to the right border; walking off the grid resets the puzzle,
+        // the block on the goal with it.
+        Play.Axis("sy", 1f, 7);
+        Play.Axis("sx", 1f, 3);
+        StandIn.RunFrames(10);
+        Assert.Equal(8f, second.transform.position.x, 2);
+        Play.Axis("sy", 1f, 15);
+        Assert.True(push.goalBlock.activeSelf);
+        Assert.Equal(3f, block.transform.position.x, 2);
+        Assert.True(block.GetComponent<Renderer>().enabled && block.GetComponent<CollisionObject>().enabled);
         Play.NothingThrew();
     }
 
