@@ -182,7 +182,7 @@ public class Tile : MonoBehaviour
     {
         angleX = angle;
         trans.rotation = Quaternion.Euler(angleX, 0f, 0f);
-        if (adjustSize) trans.localScale = new Vector3(trans.localScale.x, trans.localScale.y / Mathf.Cos(angleX), trans.localScale.z);
+        if (adjustSize) trans.localScale = new Vector3(trans.localScale.x, trans.localScale.y / Mathf.Cos(angleX * Mathf.PI / 180), trans.localScale.z);
     }
     public bool initiated = false;
     private Material material;
@@ -1223,8 +1223,8 @@ public class Tile : MonoBehaviour
                 }
             }
 		}
-		float cosinus = Mathf.Cos(currentswingdegree);
-		float sinus = Mathf.Sin(currentswingdegree);
+		float cosinus = Mathf.Cos(currentswingdegree * Mathf.PI / 180);
+		float sinus = Mathf.Sin(currentswingdegree * Mathf.PI / 180);
 		//This is a rotation matrix for arbitrary axis
 		Vector3 nextTranslation = new Vector3((cosinus + swingaxisdirection.x * swingaxisdirection.x * (1-cosinus))* zerodegreeswingpoint.x + 
 		                                      (swingaxisdirection.x * swingaxisdirection.y * (1-cosinus) - swingaxisdirection.z * sinus)* zerodegreeswingpoint.y +

@@ -193,39 +193,38 @@ public class PlatformTests
         Assert.True(player.position.y < 0f);
         Play.NothingThrew();
 
-        // Swinging about z (swingaxisdirection) from a pivot 3 above, 0.05 a frame between -0.3 and
-        // 0.3 (swing() takes cos and sin of the value: radians): the player who landed on it
-        // (1.1 off its centre) swings along to both ends.
+        // Swinging about z (swingaxisdirection) from a pivot 3 above, 2.5 degrees a frame between -15
+        // and 15: the player who landed on it (1.02 off its centre) swings along to both ends.
         tile = Platform(new Vector3(4f, 1f, 4f), above);
         tile.swinging = true;
         tile.rotationMidPoint = new Vector3(0f, 3f, 0f);
-        tile.minswingdegree = -0.3f;
-        tile.maxswingdegree = 0.3f;
-        tile.swingspeed = 0.05f;
-        Vector3 end = new Vector3(3f * Mathf.Sin(0.3f), 3f - 3f * Mathf.Cos(0.3f), 0f);
+        tile.minswingdegree = -15f;
+        tile.maxswingdegree = 15f;
+        tile.swingspeed = 2.5f;
+        Vector3 end = new Vector3(3f * Mathf.Sin(Mathf.PI / 12f), 3f - 3f * Mathf.Cos(Mathf.PI / 12f), 0f);
         foreach (int frames in new int[] { 32, 13 })
         {
             StandIn.RunFrames(frames);
             Play.Near(end, tile.transform.position);
-            Assert.Equal(1.1f, player.position.x - end.x, 2);
+            Assert.Equal(1.02f, player.position.x - end.x, 2);
             Assert.InRange(player.position.y - end.y, 0.5f, 0.6f);
             end.x = -end.x;
         }
         // A swinging block beside the player swings into him and pushes him along (as far as it
-        // moved, 1.48) but not back.
+        // moved, 1.29) but not back.
         scene = Play.Floor();
         tile = scene.AddTile(new Vector3(1f, 0.7f, 0f), new Vector3(1f, 1f, 4f));
         tile.swinging = true;
         tile.rotationMidPoint = new Vector3(0f, 5f, 0f);
-        tile.minswingdegree = -0.3f;
-        tile.maxswingdegree = 0.3f;
-        tile.swingspeed = -0.05f;
+        tile.minswingdegree = -15f;
+        tile.maxswingdegree = 15f;
+        tile.swingspeed = -2.5f;
         player = scene.player.transform;
         StandIn.RunFrames(6);
-        Assert.Equal(-1.48f, player.position.x, 2);
+        Assert.Equal(-1.29f, player.position.x, 2);
         StandIn.RunFrames(13);
-        Assert.Equal(2.48f, tile.transform.position.x, 2);
-        Assert.Equal(-1.48f, player.position.x, 2);
+        Assert.Equal(2.29f, tile.transform.position.x, 2);
+        Assert.Equal(-1.29f, player.position.x, 2);
         Play.NothingThrew();
 
         // Falling: shakes from the landing, harder from half of timeBeforeDrop, then drops 0.6 a
