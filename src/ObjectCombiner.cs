@@ -84,7 +84,8 @@ public class ObjectCombiner : MonoBehaviour {
 		uvindex = 0;
 		for (int i=0; i<renderers.Length; i++) {
 			for (int j=0; j<meshes[i].normals.Length; j++) {
-				meshNormals[uvindex++] = meshes[i].normals[j];
+				// Normals turn with their object, as its vertices do.
+				meshNormals[uvindex++] = objects[i].transform.rotation * meshes[i].normals[j];
 			}
 		}
 		uvindex = 0;

@@ -101,8 +101,8 @@ public class ObjectDisablerForPerformance : MonoBehaviour
         {
             if (
                 vecDiff.x <= invisibleFromDistance.x &&
-                vecDiff.y < invisibleFromDistance.y &&
-                vecDiff.z < invisibleFromDistance.z
+                vecDiff.y <= invisibleFromDistance.y &&
+                vecDiff.z <= invisibleFromDistance.z
             )
             {
                 visible = true;

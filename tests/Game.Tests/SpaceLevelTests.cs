@@ -88,6 +88,11 @@ public class SpaceLevelTests
         GameObject[] parts = { Play.Box("Part0", new Vector3(50f, 0f, 8f), Vector3.one), Play.Box("Part1", new Vector3(52f, 0f, 8f), 2f * Vector3.one) };
         foreach (GameObject part in parts)
             part.AddComponent<MeshFilter>().mesh = CubeMesh();
+        // Part0 is turned a quarter about y, its normals (all forward) with it.
+        parts[0].transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Vector3[] forward = new Vector3[24];
+        System.Array.Fill(forward, Vector3.forward);
+        parts[0].GetComponent<MeshFilter>().mesh.normals = forward;
         GameObject merged = Play.Box("Merged", Vector3.zero, Vector3.one);
         MeshFilter mergedMesh = merged.AddComponent<MeshFilter>();
         ObjectCombiner combiner = merged.AddComponent<ObjectCombiner>();
@@ -119,6 +124,7 @@ public class SpaceLevelTests
         Assert.True(ObjectDisablerForPerformance.mute);
         Assert.Equal(48, mergedMesh.mesh.vertexCount);
         Assert.Equal(new Vector3(54f, 0f, 8f), mergedMesh.mesh.vertices[25]);
+        Play.Near(Vector3.right, mergedMesh.mesh.normals[0]);
         Assert.Equal(24, mergedMesh.mesh.triangles[36]);
         Assert.True(merged.GetComponent<Renderer>().enabled);
         Assert.False(parts[1].GetComponent<Renderer>().enabled);
