@@ -165,9 +165,9 @@ public class CameraScript : MonoBehaviour {
         if (escapeCam)
             return;
         alpha = alphagoal = orientation;
-        // An orientation of exactly 0 falls back to the player's current yaw.
+        // An orientation of exactly 0 falls back to the player's current yaw, as the goal too.
         if (alpha == 0f)
-            alpha = UserPlayer.instance.transform.rotation.eulerAngles.y * Mathf.PI / 180;
+            alpha = alphagoal = UserPlayer.instance.transform.rotation.eulerAngles.y * Mathf.PI / 180;
         focused = true;
         ResetPosition2();
     }

@@ -62,7 +62,8 @@ public class LevelLoader : MonoBehaviour {
 
 	public void initiateTransferUser(){
 		transferUserInitiated = true;
-		loadingScreen.enabled = true;
+		if (loadingScreen != null)
+			loadingScreen.enabled = true;
 		// The save is written before levelIndex changes, so it is filed under the level being
 		// left.
 		GameManager.instance.saveGameImmediately ();

@@ -48,6 +48,16 @@ public class LevelTests
         Assert.True(next.player.transform.position.y > 2.5f);
         Assert.Equal(new Vector3(1f, 0f, 2f), next.player.lastCheckpointPosition);
         Play.NothingThrew();
+
+        // A door without a loading screen loads its level at once.
+        Play.Floor();
+        door = Play.Box("Gate", new Vector3(2f, 0.5f, 0f), new Vector3(2f, 2f, 2f)).AddComponent<LevelLoader>();
+        door.levelNumberToLoad = 2;
+        Input.SetAxis("sx", 1f);
+        Play.RunUntil(() => Play.Scene() != "DemoLevel", 20);
+        Input.SetAxis("sx", 0f);
+        Assert.Equal("Iceblocks (Level 2)", Play.Scene());
+        Play.NothingThrew();
     }
 
     [Fact]
@@ -66,7 +76,7 @@ public class LevelTests
         reseter.touchSensorsToReset = new OneTimeTouchSensor[0];
         Teleporter teleporter = pad.AddComponent<Teleporter>();
         teleporter.GoalPosition = new Vector3(-5f, 0f, 8f);
-        teleporter.cameradegree = 1f;
+        // Degree 0: the camera takes the player's heading (walking right: a quarter turn) and keeps it.
         teleporter.teleportReseter = reseter;
         // One step: walk left (x = -1) until frame 10 of the script.
         teleporter.autoControl = new[] { "0;-1;0;0;0;0;0;0", "10;end" };
@@ -77,12 +87,13 @@ public class LevelTests
         Input.SetAxis("sx", 0f);
         Vector3 arrival = scene.player.transform.position;
         Assert.True((arrival - teleporter.GoalPosition).magnitude < 0.31f);
-        Assert.Equal(1f, scene.camera.alpha, 3);
+        Assert.Equal(Mathf.PI / 2f, scene.camera.alpha, 3);
         Assert.True(lift.transform.position.z > -8f);
         StandIn.RunFrame();
         Assert.Equal(-10f, lift.transform.position.z, 3);
         StandIn.RunFrames(14);
         Assert.False(scene.player.autoMovement);
+        Assert.Equal(Mathf.PI / 2f, scene.camera.alpha, 3);
         // The script's step to the left is left as the turned camera sees it.
         Vector3 step = scene.player.transform.position - arrival;
         Assert.True(step.magnitude > 2f);
