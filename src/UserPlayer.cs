@@ -3187,7 +3187,7 @@ public class UserPlayer : MonoBehaviour {
     /// Each script line is "when;x;z;jump;stomp;run;cx;cy". It is applied once the call count since
     /// initMovementScript reaches when; the count is not reset per line, so when is absolute. At
     /// most one line applies per frame. A line with 2 or fewer fields ends scripted movement, and
-    /// one with 3 to 7 fields throws. Numbers are parsed with the current culture. The list must
+    /// one with 3 to 7 fields throws. Numbers are read with a decimal point in any culture. The list must
     /// not be empty when this runs.
     /// </summary>
     void updateAutoMovement()
@@ -3205,13 +3205,13 @@ public class UserPlayer : MonoBehaviour {
             return;
         }
 
-        this.autoX = float.Parse(entries[1]);
-        this.autoZ = float.Parse(entries[2]);
+        this.autoX = float.Parse(entries[1], System.Globalization.CultureInfo.InvariantCulture);
+        this.autoZ = float.Parse(entries[2], System.Globalization.CultureInfo.InvariantCulture);
         this.autoJump = entries[3] == "1";
         this.autoStomp = entries[4] == "1";
         this.autoRun = entries[5] == "1";
-        this.autoCX = float.Parse(entries[6]);
-        this.autoCY = float.Parse(entries[7]);
+        this.autoCX = float.Parse(entries[6], System.Globalization.CultureInfo.InvariantCulture);
+        this.autoCY = float.Parse(entries[7], System.Globalization.CultureInfo.InvariantCulture);
 
         this.autoMovementScript.RemoveAt(0);
 

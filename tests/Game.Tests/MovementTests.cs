@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -219,11 +220,24 @@ public class MovementTests
         UserPlayer player = Play.Floor(size: FloorSize).player;
         StandIn.RunFrames(10);
 
-        // autoZ -1 (the stick down) moves -z, 0.3 per frame, until "10;end".
-        player.initMovementScript(new[] { "0;0;-1;0;0;0;0;0", "10;end" });
-        StandIn.RunFrames(13);
+        // autoZ -0.5 (the stick half down) moves -z, 0.075 per frame (a quarter of the full stick's),
+        // until "10;end", also where a comma is the decimal separator.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            player.initMovementScript(new[] { "0;0;-0.5;0;0;0;0;0", "10;end" });
+            StandIn.RunFrames(13);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.False(player.autoMovement);
-        Play.Near(new Vector3(0f, 0f, -3f), player.transform.position);
+        Play.Near(new Vector3(0f, 0f, -0.75f), player.transform.position);
         Play.NothingThrew();
     }
 }
