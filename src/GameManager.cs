@@ -48,6 +48,7 @@ public class GameManager : MonoBehaviour
 
     public bool pauseMenuSwitch = false;
     private Thread saveThread;
+    private byte[] saveByteArray;
 
     private string path;
 
@@ -150,20 +151,22 @@ public class GameManager : MonoBehaviour
     {
         Debug.Log("Filepath: " + path);
 
-        // FileMode.Create truncates any existing file. This runs on a worker thread that reads the
-        // shared savedata array while the main thread may still be changing it.
+        // FileMode.Create truncates any existing file. This runs on a worker thread and writes the
+        // bytes that finaliseSave took from savedata on the main thread.
         FileStream file = new FileStream(path, FileMode.Create);
-        byte[] saveByteArray = toByteArray(savedata);
         file.Write(saveByteArray, 0, saveByteArray.Length);
         file.Close();
     }
 
     private void finaliseSave()
     {
+        // A save still being written finishes first, so two saves never write the file at once.
+        if (saveThread != null) saveThread.Join();
         // The path is rebuilt on every save so a change to saveFileNumber between saves is picked
         // up.
         path = Application.persistentDataPath + "/ReginaAndMac" + saveFileNumber + ".sav";
         Debug.Log("Saving.");
+        saveByteArray = toByteArray(savedata);
         saveThread = new Thread(SavingRoutine);
         saveThread.Start();
     }
@@ -184,8 +187,8 @@ public class GameManager : MonoBehaviour
         // The read length is cast to int, so only files under 2 GB fit. The single Read call is
         // taken as filling the whole buffer.
         file.Read(temp, 0, (int)file.Length);
-        savedata = fromByteArray(temp);
         file.Close();
+        savedata = fromByteArray(temp);
 
         // The camera may not exist yet, for example in menu scenes, so the flags are applied only
         // when it does.
@@ -556,7 +559,7 @@ public class GameManager : MonoBehaviour
         // This setter does not call saveGame, so the value is stored only when some other change
         // saves the file.
         savedata[1, 198] = value;
-        Credits.perfectEnding = value;
+        Credits.perfectEnding = getU64FloppyInSave();
     }
 
     public bool getEasyInSave()
@@ -567,7 +570,7 @@ public class GameManager : MonoBehaviour
     public void setBlueInSave(bool value)
     {
         savedata[1, 197] = value;
-        Credits.perfectEnding = value;
+        Credits.perfectEnding = getU64FloppyInSave();
         if (value)
         {
             EasyModeMaterialChanger.inform();

@@ -31,8 +31,9 @@ public class U64 : MonoBehaviour
     {
         transform.gameObject.SetActive(true);
         goingUp = true;
-        // Starts 4 units (40 × 0.1) below the target, so the rise ends exactly at position.
-        transform.position = position - upVector * maxMove;
+        // Starts 3.9 units (39 × 0.1, the steps that Update moves) below the target, so the rise
+        // ends exactly at position.
+        transform.position = position - upVector * (maxMove - 1);
         transform.rotation = Quaternion.Euler(orientation);
         move = 0;
         this.enabled = true;

@@ -2171,7 +2171,7 @@ public class UserPlayer : MonoBehaviour {
                         translation = this.slidingMomentumCounter / this.maximumSlidingmomentumCounter * this.slidingVector;
                     }
                     // The length is capped at maxspeed, or at 2 * maxspeed when running.
-                    if (translation.sqrMagnitude > (!run(true) ? 1 : 2) * (maxspeed * maxspeed))
+                    if (translation.sqrMagnitude > (!run(true) ? 1 : 4) * (maxspeed * maxspeed))
                     {
                         translation = translation.normalized * maxspeed * (!run(true) ? 1 : 2);
                     }

@@ -39,7 +39,7 @@ public class TextAndCameraTests
         Assert.True(scene.textboxRenderer.enabled);
         Assert.Same(pages[0], box.GetTexture("_MainTex"));
         Assert.True(prop.activeSelf);
-        Assert.Equal(-1f, u64.transform.position.y, 3);
+        Assert.Equal(-0.9f, u64.transform.position.y, 3);
 
         Input.SetAxis("sx", 1f);
         Play.Press("a");
