@@ -35,8 +35,11 @@ public class LogicsSwitch : MonoBehaviour {
 		Vector3 v = UserPlayer.instance.transform.position;
 		Vector3 t = transform.position;
 		if (synchronised) {
-			signal.value = synchroSwitch.signal.value;
-			signal.uUpdate();
+			// Only a change is handed on to the signal's colour and followers.
+			if (signal.value != synchroSwitch.signal.value) {
+				signal.value = synchroSwitch.signal.value;
+				signal.uUpdate();
+			}
 			if (!pressableWhenSynchronised) {
 				renderer.material.color = signal.renderer.material.color;
 				return;
