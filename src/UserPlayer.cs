@@ -3187,8 +3187,8 @@ public class UserPlayer : MonoBehaviour {
     /// Each script line is "when;x;z;jump;stomp;run;cx;cy". It is applied once the call count since
     /// initMovementScript reaches when; the count is not reset per line, so when is absolute. At
     /// most one line applies per frame. A line with 2 or fewer fields ends scripted movement, and
-    /// one with 3 to 7 fields throws. Numbers are read with a decimal point in any culture. The list must
-    /// not be empty when this runs.
+    /// one with 3 to 7 fields throws. Numbers are read with a decimal point in any culture. The
+    /// list must not be empty when this runs.
     /// </summary>
     void updateAutoMovement()
     {
